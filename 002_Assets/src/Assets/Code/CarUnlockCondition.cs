@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Assets.Code {
+    public class CarUnlockCondition : MonoBehaviour {
+
+        public int starCount;
+    }
+}

@@ -1,0 +1,14 @@
+namespace Assets.Code.Init {
+  /// <summary>
+  /// A struct, so copies hold their own callback fields.
+  /// </summary>
+  public struct StageReporting<A> {
+    public Act<A> start;
+    public Act<A> finish;
+
+    public StageReporting(Act<A> start, Act<A> finish) {
+      this.start = start;
+      this.finish = finish;
+    }
+  }
+}

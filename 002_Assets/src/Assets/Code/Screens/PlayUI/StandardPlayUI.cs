@@ -1,0 +1,91 @@
+using Code;
+using InControl;
+using JetBrains.Annotations;
+using com.beltelor.LORVARELLib;
+using com.beltelor.LORVARELLib.Components;
+using UnityEngine;
+using com.beltelor.LORVARELLib.Functional;
+using Assets.Code.Screens.Bindings;
+using com.beltelor.ObroVia.Components.Controller;
+using UnityEngine.Serialization;
+using UnityEngine.UI;
+using Renderer = UnityEngine.Renderer;
+using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.LORVARELLib.Reactive;
+using Logger = com.beltelor.LORVARELLib.Logger.Log;
+using ObservableExts = com.beltelor.LORVARELLib.Extensions.ObservableExts;
+
+namespace Assets.Code.Screens.PlayUI {
+    /// <summary>
+    /// Drive controls, back button and health bar overlay; tank and train screens extend it through
+    /// their own Init classes.
+    /// </summary>
+    public class StandardPlayUI : PlayUI {
+        [SerializeField, NotNull] private Transform uIPosition;
+        [SerializeField, NotNull] private HealthBarBindingOption healthBar;
+        [SerializeField, NotNull] private BackButtonBindingOption backButtonOpt;
+        /// <summary>
+        /// FormerlySerializedAs keeps the value stored under the old field name, so renaming it
+        /// again drops existing scene references unless the old name stays listed.
+        /// </summary>
+        [SerializeField, NotNull, FormerlySerializedAs("goButton")]
+        public UIDownUp goZone;
+        [NotNull] public Image goButtonImage;
+        [SerializeField] private DualButtonOption tiltButtons;
+        [SerializeField] private int bannerOffsetY = 75;
+
+        public class Init : PlayUI.Init {
+            public readonly StandardPlayUI backing;
+            protected readonly Option<DualButtonModule.Init> tiltInitOpt;
+            protected readonly PlayUIButton go;
+
+            /// <summary>
+            /// Subclasses that add buttons override this and call base first, so the drive controls
+            /// and go image always switch together with their extras.
+            /// </summary>
+            public override void setCarControlsActive(bool active) {
+                base.setCarControlsActive(active);
+                backing.goButtonImage.enabled = active;
+                // Runs zero or one time: screens without tilt buttons leave the option empty and
+                // only the go image changes.
+                foreach (var tiltInit in tiltInitOpt) tiltInit.enableButtons(active);
+            }
+
+            private string initErrorMsg(string property) =>
+                $"Initializing {nameof(StandardPlayUI)}({backing.name}) with {property}, " +
+                $"but it is not defined!";
+            
+            /// <summary>
+            /// The pair of bools picks the drive mode and the float passes through unchanged as the
+            /// second part of the car input.
+            /// </summary>
+            private void setCarInput(Tpl<Tpl<bool, bool>, float> input) =>
+                carInput = new PlayScreen.CarInput(BaseCar.driveMode(input._1._1, input._1._2), input._2);
+        }
+
+        public struct StandardPlayUIConstructorParams {
+            public readonly WorldBinding selectedWorld;
+            public readonly IRxVal<bool> moveGUIUp;
+            public readonly Option<IRxVal<uint>> hpOpt;
+            public readonly BaseCar car;
+            public readonly com.beltelor.ObroVia.unity_serialization.UnityOptionGraphicStyle graphicStyleOpt;
+            public readonly PausePanelBinding pausePanel;
+            
+            public StandardPlayUIConstructorParams(
+                WorldBinding selectedWorld, 
+                IRxVal<bool> moveGUIUp, 
+                Option<IRxVal<uint>> hpOpt, 
+                BaseCar car, 
+                com.beltelor.ObroVia.unity_serialization.UnityOptionGraphicStyle graphicStyleOpt,
+                PausePanelBinding pausePanel
+            ) {
+                this.selectedWorld = selectedWorld;
+                this.moveGUIUp = moveGUIUp;
+                this.hpOpt = hpOpt;
+                this.car = car;
+                this.graphicStyleOpt = graphicStyleOpt;
+                this.pausePanel = pausePanel;
+            }
+        }
+    }
+}

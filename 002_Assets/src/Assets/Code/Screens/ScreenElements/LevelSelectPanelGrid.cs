@@ -1,0 +1,45 @@
+using Assets.Code.UI;
+using com.beltelor.LORVARELLib.Functional;
+using game_general.Utils.Behaviours;
+using UnityEngine;
+
+namespace Assets.Code.Screens.ScreenElements {
+
+public class LevelSelectPanelGrid : LevelSelectPanelBase, IWorldBoundedScreenElement {
+  [SerializeField] GameObject grid;
+  [SerializeField] LevelButton button;
+  [AdvancedInspector.Group("Optional"), SerializeField] GameObject prevPage, nextPage;
+  [AdvancedInspector.Group("Optional"), SerializeField] BlockBar pagination;
+  [SerializeField] private int levelsPerScreen = 12;
+  [SerializeField] private Carousel carousel;
+  [SerializeField] private int carouselOffset;
+  [SerializeField] private int carouselMinDistance;
+
+  private int totalPages { get { return carousel.elements.Count; } }
+
+  /// <summary>
+  /// Page spacing is half the panel width plus the offset, never below the minimum distance; for
+  /// example width 800 and offset 20 give 420.
+  /// </summary>
+  protected override void OnRectTransformDimensionsChange() {
+    var rectTransform = (RectTransform) transform;
+    carousel.SpaceBetweenSelectedAndAdjacentPages =
+    carousel.SpaceBetweenOtherPages = Mathf.Max(carouselMinDistance, rectTransform.rect.width / 2 + carouselOffset);
+  }
+
+  private void onPrevPageClick(Unit unit) { carousel.prevPage(); }
+
+  private void onNextPageClick(Unit unit) { carousel.nextPage(); }
+
+  /// <summary>
+  /// Pagination numbers are one-based while carousel pages are zero-based, so page 1 maps to index
+  /// 0.
+  /// </summary>
+  private void onPaginationClick(int number) { carousel.setPage(number - 1); }
+
+  /// <summary>
+  /// Converts the zero-based page index back to the one-based block count shown.
+  /// </summary>
+  private void onPageChanged(int index) { pagination.activeActions = index + 1; }
+}
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Assets.Code.Screens.ScreenElements {
+  /// <summary>
+  /// Map layout variant that places level buttons at fixed positions.
+  /// </summary>
+  public class LevelSelectPanelMap : LevelSelectPanelBase, IWorldBoundedScreenElement {
+    public LevelButton button;
+    public List<RectTransform> buttonPositions;
+  }
+}

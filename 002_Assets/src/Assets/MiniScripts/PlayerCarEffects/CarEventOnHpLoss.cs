@@ -1,0 +1,28 @@
+using AdvancedInspector;
+using Code.Cars.events;
+using Code.events;
+using UnityEngine;
+
+namespace Assets.MiniScripts.PlayerCarEffects {
+    /// <summary>
+    /// Fires events when HP drops; lastHp starts at 0, so the first call never fires.
+    /// </summary>
+    internal class CarEventOnHpLoss : CarEventOnHpChange {
+        [SerializeField] private int[] notOnHp;
+        [SerializeField] [CreateDerived] private CodeEvent[] events;
+
+        private uint lastHp = 0;
+
+        public override void onHpChanged(uint newHp) {
+            if (notOnHp.Length == 0)
+                if (newHp < lastHp) events.invoke();
+            // Fires once per notOnHp entry that differs from newHp, so one loss can fire several
+            // times.
+            foreach (int notHp in notOnHp)
+                if (notHp != newHp)
+                    if (newHp < lastHp) events.invoke();
+
+            lastHp = newHp;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+/*
+ * Reasons a binding can be rejected, with None as the zero default.
+ */
+namespace InControl
+{
+    public enum BindingSourceRejectionType
+    {
+        None,
+        DuplicateBindingOnAction,
+        DuplicateBindingOnActionSet
+    }
+}

@@ -1,0 +1,21 @@
+using com.beltelor.ObroVia.model;
+using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.LORVARELLib.Data;
+using com.beltelor.LORVARELLib.Logger;
+using JetBrains.Annotations;
+using ServerCommunicationPackage;
+using UnityEngine;
+
+namespace com.beltelor.ObroVia {
+	class FakeBatchOps : BatchOps {
+		public static readonly FakeBatchOps instance = new FakeBatchOps();
+
+		FakeBatchOps() {}
+		
+		public void redeemCode(string code) {
+			// Warning reads as "FakeBatchOps: redeemCode(CODE)"; a null code formats as empty, so
+			// nothing throws.
+			if (Log.isWarn) Log.warn(string.Format("{0}: {1}({2})", "FakeBatchOps", "redeemCode", code), null);
+		}
+	}
+}
