@@ -1,40 +1,13 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
-using Assets.Code.Analytics;
-using Assets.Code.BarHandling;
-using Assets.Code.Configuration.configs;
-using Assets.Code.GameManagement;
-using Assets.Code.GameSkinning;
-using Assets.Code.GarageScene;
-using Assets.Code.LocalNotifications;
-using Assets.Code.NCores;
-using Assets.Code.Screens.eg;
 using Assets.Code.Screens.enums;
-using Assets.Code.Screens.views;
-using Assets.Code.Sound;
-using Assets.Code.Utils;
-using Assets.Code.WorldGeneration;
-using com.renroto.UI.element.behaviours;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.Init;
-using com.beltelor.ObroVia.Notifications;
-using com.beltelor.ObroVia.Sound;
-using com.beltelor.ObroVia.Store;
-using com.beltelor.ObroVia.ui.rate_us;
-using com.beltelor.ObroVia.ui.screens.utils.behaviours;
 using com.beltelor.LORVARELLib.Android;
 using com.beltelor.LORVARELLib.Configuration;
 using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Data.shortid;
 using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.rx;
-using com.beltelor.LORVARELLib.serviceLocator;
-using com.beltelor.LORVARELLib.UI;
-using com.beltelor.LORVARELLib.VirtualPaging;
-using UIKit.Views.Pages;
 using UnityEngine;
-using UnityEngine.Advertisements;
-using LORVARELLib_ListBase = com.beltelor.LORVARELLib.UI.ListBase;
 
 namespace Assets.Code.Configuration {
   /// <summary>
@@ -81,11 +54,11 @@ namespace Assets.Code.Configuration {
     private static readonly PlayButtonPosNew playButtonPos = new PlayButtonPosNew(0.17f, 0.75f, 1);
 
     private static readonly GeneralGameSettings generalGameSettings = new GeneralGameSettings(
-      startAutomatically: true,
+      alwaysRefreshBanner: true,
       showBannerScreens: showBannerScreens,
       showOfferwallScreens: showOfferwallScreens,
-      showIpadErrorDialog: false,
-      disableSplashScreen: false
+      startScreenMoreGamesEnabled: false,
+      startScreenRateUsEnabled: false
     );
 
     /// <summary>
@@ -93,8 +66,8 @@ namespace Assets.Code.Configuration {
     /// config changes.
     /// </summary>
     private static readonly InitGameSettings initGameSettings = new InitGameSettings(
-      initVersion: 1,
-      configVersion: 2
+      initLorvarelConfigAtNthLevelLoad: 1,
+      initLorvarelAdsAtNthLevelLoad: 2
     );
 
     public static readonly GameConfigCommon common = new GameConfigCommon(

@@ -1,17 +1,10 @@
 using System.Collections.Immutable;
 using Assets.Code.Screens.enums;
-using com.renroto.UI.element.behaviours;
 using com.beltelor.ObroVia.Init;
-using com.beltelor.ObroVia.ui.rate_us;
 using com.beltelor.LORVARELLib.Configuration;
 using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Data.shortid;
 using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.serviceLocator;
-using com.beltelor.LORVARELLib.VirtualPaging;
-using UIKit.Views.Pages;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Assets.Code.Configuration {
   /// <summary>

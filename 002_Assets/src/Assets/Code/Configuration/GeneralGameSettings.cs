@@ -61,8 +61,8 @@ namespace Assets.Code.Configuration {
     public readonly float worldUnlockDuration;
     public readonly bool dayUnlocks;
 
-    public GeneralGameSettingsKids(float worldUnlockDuration, bool dayUnlocks) {
-      this.worldUnlockDuration = worldUnlockDuration;
+    public GeneralGameSettingsKids(float worldUnlockDurationSeconds, bool dayUnlocks) {
+      this.worldUnlockDuration = worldUnlockDurationSeconds;
       this.dayUnlocks = dayUnlocks;
     }
 

@@ -26,6 +26,7 @@ namespace Assets.Code.Screens.enums
         BuyCoins,
         DailyReward,
         FinishedAllLevels,
-        MoreGames
+        MoreGames,
+        Garage
     }
 }

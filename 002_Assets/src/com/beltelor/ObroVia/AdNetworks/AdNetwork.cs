@@ -57,6 +57,11 @@ namespace com.beltelor.ObroVia.AdNetworks {
     Amazon = 32,
 
     MediaBrix = 34,
+
+    Apps4Fun = 35,
+
+    // Other spellings of the same networks, used by other callers.
+    iAd = IAd, OGury = Ogury, Wildtangent = WildTangent, FlyMob = Flymob, AppNext = Appnext,
   }
 
   public static class AdNetwork_ {
@@ -293,5 +298,24 @@ namespace com.beltelor.ObroVia.AdNetworks {
       var disableUiInput = RxVal.anyOf(signals.Select(s => s.disableUiInput), true);
       return new AdNetworkSignals(disableUiInput, disableGameSound);
     }
+  }
+
+  /// <summary>
+  /// Three formats; AdType adds Offerwall, so the two enums do not map one to one.
+  /// </summary>
+  public enum AdFormat {
+    Banner, Interstitial, Incentivized
+  }
+
+  /// <summary>
+  /// Each format is optional and lazy; None means the network lacks it.
+  /// </summary>
+  public interface IAdNetworkProvider {
+    AdNetwork network { get; }
+    Option<LazyVal<BannerFns>> bannerFns { get; }
+    Option<LazyVal<InterstitialFns>> interstitialFns { get; }
+    Option<LazyVal<IncentivizedFns>> incentivizedFns { get; }
+    Option<LazyVal<LorvarelOfferwall>> offerwall { get; }
+    AdNetworkSignals signals { get; }
   }
 }

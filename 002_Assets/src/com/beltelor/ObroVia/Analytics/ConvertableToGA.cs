@@ -3,6 +3,11 @@ using System.Collections.Generic;
 using com.beltelor.GoogleAnalytics;
 
 /// <summary>
+/// Marker of every event that renders itself for Google Analytics, in one of the shapes below.
+/// </summary>
+public interface IConvertableToGA { }
+
+/// <summary>
 /// Each variant returns a different GA shape from toGA, so a type implements one.
 /// </summary>
 public interface IConvertableToGAAppView: IConvertableToGA, INamedAnalyticsEvent {

@@ -10,7 +10,6 @@ using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Reactive;
 using com.beltelor.LORVARELLib.Utilities;
-using com.beltelor.LORVARELMops;
 using JetBrains.Annotations;
 using UnityEngine;
 using Size = com.beltelor.LORVARELLib.Data.Size;

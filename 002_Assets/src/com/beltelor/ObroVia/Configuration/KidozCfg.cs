@@ -1,6 +1,5 @@
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.LORVARELLib.Functional;
-using UnityEngine.Assertions;
 
 namespace com.beltelor.ObroVia.Configuration {
   /// <summary>

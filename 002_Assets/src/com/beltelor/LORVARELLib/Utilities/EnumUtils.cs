@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace com.beltelor.LORVARELLib.Utilities {
+  public static class EnumUtils {
+    public static IEnumerable<A> GetValues<A>() where A : Enum => Enum.GetValues(typeof(A)).Cast<A>();
+  }
+}
