@@ -21,7 +21,7 @@ namespace UnityEngine {
     public static bool isPlaying => true;
     public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
     public static string version { get; internal set; } = "1.0";
-    public static string identifier { get; internal set; } = "com.beltelor.monstermoto";
+    public static string identifier { get; internal set; } = "com.example.game";
     public static string bundleIdentifier => identifier;
     public static int targetFrameRate { get; set; } = -1;
     public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.ReachableViaLocalAreaNetwork;

@@ -47,7 +47,7 @@ namespace com.beltelor.LORVARELLib.Data {
   }
 
   /// <summary>A value kept in PlayerPrefs under a key; the default until it is set.</summary>
-  public class PrefVal<A> {
+  public class PrefVal<A> : Ref<A> {
     readonly string key;
     readonly A defaultValue;
     readonly IPrefValueRW<A> rw;

@@ -9,7 +9,7 @@ namespace com.beltelor.LORVARELLib.Reactive {
     A value { get; }
   }
 
-  public interface IRxRef<A> : IRxVal<A> {
+  public interface IRxRef<A> : IRxVal<A>, Data.Ref<A> {
     new A value { get; set; }
   }
 

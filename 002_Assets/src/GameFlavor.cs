@@ -1,0 +1,2 @@
+/// <summary>Which family of games a build belongs to.</summary>
+public enum GameFlavor { FKRs }

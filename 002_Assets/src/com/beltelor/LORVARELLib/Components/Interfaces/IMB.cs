@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace com.beltelor.LORVARELLib.Components.Interfaces {
+  // A MonoBehaviour that implements one of these declares the engine message it handles.
+  public interface IMB_Awake { void Awake(); }
+  public interface IMB_Start { void Start(); }
+  public interface IMB_OnEnable { void OnEnable(); }
+  public interface IMB_Update { void Update(); }
+  public interface IMB_FixedUpdate { void FixedUpdate(); }
+  public interface IMB_OnValidate { void OnValidate(); }
+  public interface IMB_OnDestroy { void OnDestroy(); }
+  public interface IMB_OnDrawGizmosSelected { void OnDrawGizmosSelected(); }
+  public interface IMB_OnTriggerEnter2D { void OnTriggerEnter2D(Collider2D other); }
+  public interface IMB_OnTriggerExit2D { void OnTriggerExit2D(Collider2D other); }
+  public interface IMB_OnCollisionEnter2D { void OnCollisionEnter2D(Collision2D collision); }
+}
