@@ -24,6 +24,9 @@ namespace UnityEngine {
       pendingScene = null;
       openedUrls.Clear();
       quitCalled = false;
+      Input.reset();
+      Physics2D.touching.Clear();
+      RenderSettings.fogDensity = 0.01f;
     }
 
     public static void frame(float dt = 1 / 60f) {
@@ -52,6 +55,16 @@ namespace UnityEngine {
     }
 
     public static void layerName(int layer, string name) => LayerMask.names[layer] = name;
+
+    // Input: a key held down or released, the device's acceleration.
+    public static void key(KeyCode key, bool down) {
+      if (down) Input.held.Add(key);
+      else Input.held.Remove(key);
+    }
+    public static Vector3 acceleration { set => Input.acceleration = value; }
+
+    // Whether two colliders touch, for Rigidbody2D.IsTouchingLayers; the collision messages go apart, by sendMessage.
+    public static void touching(Collider2D a, Collider2D b, bool value = true) => Physics2D.setTouching(a, b, value);
 
     // Delivers a message (e.g. "OnTriggerEnter2D" with a Collider2D) to every MonoBehaviour of an active object.
     // Like Unity's physics messages, disabled behaviours get it too.

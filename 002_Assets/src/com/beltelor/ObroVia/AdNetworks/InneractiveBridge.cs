@@ -4,6 +4,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
   using com.beltelor.LORVARELLib.Android;
   using com.beltelor.LORVARELLib.Android.Ads;
   using com.beltelor.LORVARELLib.Functional;
+  using com.beltelor.ObroVia.Configuration;
 
   public static class InneractiveBridge {
     public static readonly AndroidJavaClass klass = new AndroidJavaClass("com.beltelor.inneractive.UnityBridge");

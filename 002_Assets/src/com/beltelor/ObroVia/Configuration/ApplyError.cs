@@ -2,6 +2,9 @@ using com.beltelor.LORVARELLib.Configuration;
 using com.beltelor.LORVARELLib.Functional;
 
 namespace com.beltelor.ObroVia.Configuration {
+  /// <summary>Why a fetched config could not be applied: one of the classes below.</summary>
+  public interface ApplyError { }
+
   public static class ApplyErrorExts {
     /// <summary>
     /// Only the two error types below produce a message; any other ApplyError yields None.

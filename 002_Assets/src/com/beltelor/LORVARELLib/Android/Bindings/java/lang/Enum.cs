@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace com.beltelor.LORVARELLib.Android.Bindings.java.lang {
+  public class Enum : Binding {
+    public Enum(AndroidJavaObject java) : base(java) { }
+  }
+}
