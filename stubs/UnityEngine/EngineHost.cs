@@ -15,6 +15,7 @@ namespace UnityEngine {
 
     public static void reset(bool keepPlayerPrefs = false) {
       PlayerLoop.reset();
+      EventSystems.UIHost.reset();
       Time.reset();
       if (!keepPlayerPrefs) PlayerPrefs.DeleteAll();
       Application.platform = RuntimePlatform.Android;

@@ -149,6 +149,7 @@ namespace UnityEngine {
       pass("Update");
       resume(c => !(c.wait is WaitForFixedUpdate || c.wait is WaitForEndOfFrame), true);
       pass("LateUpdate");
+      pass("OnGUI");
       resume(c => c.wait is WaitForEndOfFrame, false);
       processDestroys();
     }

@@ -163,12 +163,22 @@ namespace UnityEngine {
     public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
     public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
     public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-    public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
+    Vector2 _sizeDelta = new Vector2(100, 100);
+    // A new size is told to the object's behaviours, as Unity does.
+    public Vector2 sizeDelta {
+      get => _sizeDelta;
+      set {
+        if (_sizeDelta == value) return;
+        _sizeDelta = value;
+        foreach (var c in gameObject.components.ToArray())
+          if (c is MonoBehaviour mb && mb.isActiveAndEnabled) PlayerLoop.message(mb, "OnRectTransformDimensionsChange", null);
+      }
+    }
 
     internal RectTransform() { }
 
     internal void copyRect(RectTransform s) {
-      anchorMin = s.anchorMin; anchorMax = s.anchorMax; pivot = s.pivot; sizeDelta = s.sizeDelta;
+      anchorMin = s.anchorMin; anchorMax = s.anchorMax; pivot = s.pivot; _sizeDelta = s._sizeDelta;
     }
 
     Rect parentRect => parent is RectTransform p ? p.rect : new Rect(0, 0, 0, 0);

@@ -4,7 +4,6 @@ using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Reactive;
 using UnityEngine;
-using Tpl = com.beltelor.LORVARELLib.Functional.Tpl;
 
 namespace Assets.Code.Models
 {

@@ -138,6 +138,10 @@ namespace com.beltelor.LORVARELLib.Concurrent {
     public static Future<Either<L, R>> onSuccess<L, R>(this Future<Either<L, R>> future, Act<R> action) =>
       future.onComplete(e => { foreach (var r in e.rightValue) action(r); });
 
+    /// <summary>The value, computed on the next frame unless something forces it first.</summary>
+    public static Future<A> asFuture<A>(this LazyVal<A> lazy) =>
+      lazy.initialized ? Future<A>.successful(lazy.get) : Future<A>.async(p => ASync.AfterXFrames(1, () => p.complete(lazy.get)));
+
     public static Future<A> toFuture<A>(this Option<A> opt) =>
       opt.fold(() => Future<A>.unfulfilled, Future<A>.successful);
   }

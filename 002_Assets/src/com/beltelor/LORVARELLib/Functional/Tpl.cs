@@ -40,8 +40,3 @@ namespace System {
     public override string ToString() => $"({_1},{_2},{_3})";
   }
 }
-
-namespace com.beltelor.LORVARELLib.Functional {
-  /// <summary>Non-generic companion of System.Tpl, named by aliases.</summary>
-  public static class Tpl { }
-}
