@@ -1,7 +1,7 @@
 /*
  * Plays a 4 by 4 tile animation at 30 frames per second by moving the texture offset and scale of
  * a material. Start swaps each renderer onto one copy per original material. Update then advances
- * a timer and picks the tile, but only for the first instance that runs in each frame.
+ * a timer and picks the tile, but only for the first instance of each material copy in a frame.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -9,10 +9,10 @@ using System.Collections.Generic;
 public class Animated : MonoBehaviour {
   private float uTime = 0;
   /// <summary>
-  /// Shared by every instance, so only the first Animated to update in a frame advances its timer
-  /// and writes its material; the rest return early.
+  /// Per material copy, so only the first Animated of a material to update in a frame advances its
+  /// timer and writes that material; the rest return early.
   /// </summary>
-  static int lastTick = int.MinValue;
+  static readonly Dictionary<Material, int> lastTicks = new Dictionary<Material, int>();
   /// <summary>
   /// Keyed by the instance id of the original shared material, so renderers that start with the
   /// same material share one copy and animate together.
@@ -38,8 +38,9 @@ public class Animated : MonoBehaviour {
   }
 
   void Update() {
-    if (lastTick == Time.frameCount) return;
-    lastTick = Time.frameCount;
+    int lastTick;
+    if (lastTicks.TryGetValue(renderer.sharedMaterial, out lastTick) && lastTick == Time.frameCount) return;
+    lastTicks[renderer.sharedMaterial] = Time.frameCount;
 
     uTime += Time.deltaTime;
     // Example: after 0.5 s the frame is 0.5 × 30 = 15, which is column 3 and row 3, giving the

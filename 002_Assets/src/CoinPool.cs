@@ -14,6 +14,6 @@ public class CoinPool : MonoBehaviour {
   public GameObjectPool<GameObject> pool => _pool.get;
 
   private CoinPool() {
-    _pool = lazy(() => GameObjectPool.create(new GameObjectPool.Init<GameObject>($"{nameof(CoinPool)} Coins", () => Instantiate(coinPrefab))));
+    _pool = lazy(() => GameObjectPool.a(new GameObjectPool.Init<GameObject>($"{nameof(CoinPool)} Coins", () => Instantiate(coinPrefab))));
   }
 }

@@ -29,7 +29,7 @@ public class ToggleSpriteRenderer : MonoBehaviour
         // Each enable inverts flipX again, so a second enable returns the sprite to its earlier
         // orientation.
         if (randomFlip == RandomFlip.True)
-            if (Random.Range(1, 1) == 1)
+            if (Random.Range(0, 2) == 1)
                 this.ToggleX();
     }
 

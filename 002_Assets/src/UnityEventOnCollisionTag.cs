@@ -3,6 +3,7 @@
  * equals tagMask. With onlyOnce set, only the first matching hit counts.
  */
 using AdvancedInspector;
+using Code.events;
 using com.beltelor.LORVARELLib.Components.Interfaces;
 using UnityEngine;
 using UnityEngine.Events;

@@ -23,6 +23,8 @@ namespace UnityEngine {
 
     public AudioClip clip { get; set; }
     public float volume { get; set; } = 1;
+    public float pitch { get; set; } = 1;
+    public bool mute { get; set; }
     public bool loop { get; set; }
     public AudioMixerGroup outputAudioMixerGroup { get; set; }
 

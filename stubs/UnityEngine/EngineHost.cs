@@ -26,6 +26,8 @@ namespace UnityEngine {
       openedUrls.Clear();
       quitCalled = false;
       Input.reset();
+      InControl.InputManager.reset();
+      physicsStepRealtime = 0;
       Physics2D.touching.Clear();
       RenderSettings.fogDensity = 0.01f;
     }
@@ -45,6 +47,8 @@ namespace UnityEngine {
 
     // One fixed step alone: FixedUpdate of every running behaviour, then the WaitForFixedUpdate coroutines.
     public static void fixedStep() => PlayerLoop.fixedStep();
+    // How long the physics of each fixed step takes in real time (Time.realtimeSinceStartup); no physics runs here.
+    public static float physicsStepRealtime;
 
     public static RuntimePlatform platform { set => Application.platform = value; }
     public static NetworkReachability internetReachability { set => Application.internetReachability = value; }
@@ -85,6 +89,7 @@ namespace UnityEngine {
       PlayerLoop.destroyScene();
       SceneManager.active = new Scene { name = name, buildIndex = Math.Max(0, Array.IndexOf(sceneNames, name)) };
       onLoadScene(name);
+      SceneManager.loaded();
     }
 
     internal static string sceneName(int index) => index >= 0 && index < sceneNames.Length ? sceneNames[index] : index.ToString();

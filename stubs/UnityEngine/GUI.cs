@@ -14,11 +14,25 @@ namespace UnityEngine {
     internal static void reset() {
       nextControlName = null;
       namedIds.Clear();
+      boxes.Clear();
+      boxesFrame = -1;
       color = Color.white;
       GUIUtility.reset();
     }
 
-    public static void Box(Rect position, GUIContent content, GUIStyle style) { }
+    // Boxes drawn in the current frame's GUI pass, with the color each was drawn in (read through UIHost.guiBoxes).
+    static readonly List<(Rect position, Color color)> boxes = new List<(Rect, Color)>();
+    static int boxesFrame = -1;
+    internal static IReadOnlyList<(Rect position, Color color)> boxesThisFrame =>
+      boxesFrame == Time.frameCount ? boxes : new List<(Rect, Color)>();
+
+    public static void Box(Rect position, GUIContent content, GUIStyle style) {
+      if (boxesFrame != Time.frameCount) {
+        boxes.Clear();
+        boxesFrame = Time.frameCount;
+      }
+      boxes.Add((position, color));
+    }
 
     public static void SetNextControlName(string name) => nextControlName = name;
     public static string GetNameOfFocusedControl() =>

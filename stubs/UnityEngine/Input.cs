@@ -2,7 +2,10 @@
 using System.Collections.Generic;
 
 namespace UnityEngine {
-  public enum KeyCode { None = 0, Keypad0 = 256 }
+  public enum KeyCode {
+    None = 0, Backspace = 8, Escape = 27, Space = 32, Alpha0 = 48, BackQuote = 96, R = 114, X = 120, Z = 122,
+    Keypad0 = 256, Keypad4 = 260, Keypad6 = 262, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
+  }
 
   public static class Input {
     internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();

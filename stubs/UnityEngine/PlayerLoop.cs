@@ -143,6 +143,7 @@ namespace UnityEngine {
     // --- frames ---
     internal static void frame(float dt) {
       Time.beginFrame(dt);
+      InControl.InputManager.update();
       runStarts();
       while (Time.fixedTimeD + Time.fixedDeltaTime <= Time.timeD + 1e-6) fixedStepInner();
       runStarts();
@@ -166,6 +167,7 @@ namespace UnityEngine {
       Time.inFixedStep = true;
       try {
         pass("FixedUpdate");
+        Time.extraRealtimeD += EngineHost.physicsStepRealtime;
         resume(c => c.wait is WaitForFixedUpdate, false);
       } finally { Time.inFixedStep = false; }
     }

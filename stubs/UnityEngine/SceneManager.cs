@@ -6,8 +6,14 @@ namespace UnityEngine.SceneManagement {
     public bool IsValid() => name != null;
   }
 
+  public enum LoadSceneMode { Single, Additive }
+
   public static class SceneManager {
     internal static Scene active = new Scene { name = "", buildIndex = 0 };
+
+    // Told after each load, once the host has built the scene.
+    public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
+    internal static void loaded() => sceneLoaded?.Invoke(active, LoadSceneMode.Single);
 
     public static Scene GetActiveScene() => active;
     // Like Unity, the load happens at the start of the next frame.

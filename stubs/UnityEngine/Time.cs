@@ -2,6 +2,8 @@
 namespace UnityEngine {
   public static class Time {
     internal static double timeD, fixedTimeD, unscaledTimeD;
+    // Real time spent beyond the frames' own: the physics steps' (EngineHost.physicsStepRealtime).
+    internal static double extraRealtimeD;
     internal static bool inFixedStep;
     static float _deltaTime, _unscaledDeltaTime;
 
@@ -11,7 +13,7 @@ namespace UnityEngine {
     public static float fixedTime => (float) fixedTimeD;
     public static float unscaledTime => (float) unscaledTimeD;
     public static float unscaledDeltaTime => _unscaledDeltaTime;
-    public static float realtimeSinceStartup => (float) unscaledTimeD;
+    public static float realtimeSinceStartup => (float) (unscaledTimeD + extraRealtimeD);
     public static float timeScale { get; set; } = 1f;
     public static int frameCount { get; private set; }
 
@@ -24,7 +26,7 @@ namespace UnityEngine {
     }
 
     internal static void reset() {
-      timeD = fixedTimeD = unscaledTimeD = 0;
+      timeD = fixedTimeD = unscaledTimeD = extraRealtimeD = 0;
       _deltaTime = _unscaledDeltaTime = 0;
       inFixedStep = false;
       fixedDeltaTime = 0.02f;

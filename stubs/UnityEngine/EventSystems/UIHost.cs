@@ -39,6 +39,9 @@ namespace UnityEngine.EventSystems {
     public static void focusGUIControl(string name) =>
       GUIUtility.keyboardControl = string.IsNullOrEmpty(name) ? 0 : GUI.controlId(name);
 
+    // The IMGUI boxes drawn in this frame's GUI pass: where, and in what color.
+    public static IReadOnlyList<(Rect position, Color color)> guiBoxes => GUI.boxesThisFrame;
+
     // Forgets IMGUI focus, names and editor states (with EngineHost.reset).
     public static void reset() => GUI.reset();
   }

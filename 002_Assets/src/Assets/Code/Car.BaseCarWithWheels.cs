@@ -2,15 +2,14 @@ using System;
 using AdvancedInspector;
 using Assets.Code.Sounds;
 using Assets.Code.Utils;
-using com.beltelor.LORVARELLib.Debugging;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Serialization;
 
 namespace Assets.Code {
+using com.beltelor.LORVARELLib.Reactive;
 [AdvancedInspector.AdvancedInspector(true)]
 public abstract class BaseCarWithWheels : BaseCar {
   private const string MOTORCYCLE = "Motorcycle";
@@ -184,6 +183,32 @@ public abstract class BaseCarWithWheels : BaseCar {
   }
 
   public virtual void updatePhysicsInner(DriveMode driveMode, float tilt, bool wheelsInAir) {}
+
+  WheelSprite[] wheelSprites = new WheelSprite[0];
+
+  public override void init(
+    bool realPlayer, Option<uint> startingHealth, Option<Tpl<CarSprites, UnityEngine.Audio.AudioMixerGroup>> carSpritesOpt,
+    Models.LevelNumber levelNumber
+  ) {
+    base.init(realPlayer, startingHealth, carSpritesOpt, levelNumber);
+    var left = _leftWheel.gameObject.EnsureComponent<Collision2DObs>().collisionEnterStay;
+    var right = _rightWheel.gameObject.EnsureComponent<Collision2DObs>().collisionEnterStay;
+    left.join(right).subscribe(onFirstGroundTouch);
+    left.subscribe(onWheelLeftTouch);
+    right.subscribe(onWheelRightTouch);
+    if (bikerHead) bikerHead.gameObject.EnsureComponent<Collision2DObs>().collisionEnter.subscribe(onHeadCollisionEnter);
+    // Each wheel sprite follows the physics wheel nearest to it.
+    if (carSprites) wheelSprites = carSprites.GetComponentsInChildren<WheelSprite>();
+    foreach (var sprite in wheelSprites) {
+      var p = sprite.transform.position;
+      var nearLeft = (p - _leftWheel.transform.position).magnitude <= (p - _rightWheel.transform.position).magnitude;
+      sprite.init(nearLeft ? _leftWheel : _rightWheel, this);
+    }
+  }
+
+  public void LateUpdate() {
+    foreach (var sprite in wheelSprites) sprite.onLateUpdate(_wheelPositionsLocked);
+  }
 
   private void onWheelTouch(Collision2D col) {
     if (!col.gameObject) return;

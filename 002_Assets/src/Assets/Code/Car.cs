@@ -219,7 +219,8 @@ namespace Assets.Code {
       }
 
       // if we're not moving for n seconds after flipping, it's a loss
-      if (flippedOver && (Time.time - Math.Max(lastWheelCollision, lastMoveTime) > cantMoveDelaySeconds)) {
+      // lastWheelCollision counts steps, so it is turned into seconds before the comparison.
+      if (flippedOver && Math.Min(lastWheelCollision * Time.fixedDeltaTime, Time.fixedTime - lastMoveTime) > cantMoveDelaySeconds) {
         lost = true;
       }
 

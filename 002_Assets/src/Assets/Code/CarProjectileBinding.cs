@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Assets.Code {
   public class CarProjectileBinding : MonoBehaviour {
     [Serializable]
-    public class ShootingSound : com.beltelor.ObroVia.unity_serialization.UnityOption<Assets.Code.Sounds.SoundInfo> { }
+    public class ShootingSound : Assets.Code.Sounds.SoundInfoOption { }
 
     /// <summary>
     /// Recoil force on the car when it shoots.

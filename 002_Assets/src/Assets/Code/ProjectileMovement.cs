@@ -1,6 +1,5 @@
 using com.beltelor.LORVARELLib.Components.Interfaces;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace Assets.Code {
   public class ProjectileMovement : MonoBehaviour, IMB_Update {

@@ -2,6 +2,7 @@ using System;
 using Assets.Code.Screens.enums;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.LORVARELLib.Configuration;
+using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Functional;
 
 namespace Assets.Code.Configuration {
@@ -48,6 +49,20 @@ namespace Assets.Code.Configuration {
       Enum.TryParse(s, true, out ScreensEnum screen) ? F.some(screen) : F.none<ScreensEnum>()
     );
 
+    public static readonly Config.Parser<GameConfigCommon> parser = Config.configParser.flatMapTry((_, cfg) =>
+      new GameConfigCommon(
+        rateUs: new RateUsData(cfg.getSubConfig("rate-us").get("delay-seconds", Duration.configParser)),
+        playButtonPos: cfg.get("play-button-pos", PlayButtonPosNew.parser),
+        generalSettings: cfg.get("general-settings", GeneralGameSettings.parser),
+        initSettings: cfg.get("init-settings", InitGameSettings.parser),
+        parentalGate: cfg.getBool("parental-gate"),
+        greedyGame: new GreedyGameConfig(
+          cfg.getSubConfig("greedy-game").get("more-expensive-than-banner", OfferwallMoreExpensiveThanBanner.parser)
+        ),
+        analytics: new AnalyticsData(cfg.getSubConfig("analytics").optString("experiment-name"))
+      )
+    );
+
     public override string ToString() =>
       $"{nameof(GameConfigCommon)}[{rateUs}, {playButtonPos}, {generalSettings}, {initSettings}, " +
       $"{nameof(parentalGate)}: {parentalGate}, {greedyGame}, {analytics}]";
@@ -60,6 +75,10 @@ namespace Assets.Code.Configuration {
     public AdvancedMotoGameConfig(AdvancedSettings advancedSettings) {
       this.advancedSettings = advancedSettings;
     }
+
+    public static readonly Config.Parser<AdvancedMotoGameConfig> parser = Config.configParser.flatMapTry((_, cfg) =>
+      new AdvancedMotoGameConfig(cfg.get("advanced-settings", AdvancedSettings.parser))
+    );
 
     public override string ToString() => $"{nameof(AdvancedMotoGameConfig)}[{advancedSettings}]";
   }

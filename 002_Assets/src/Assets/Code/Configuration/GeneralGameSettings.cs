@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
+using System.Linq;
 using Assets.Code.Screens.enums;
 using com.beltelor.ObroVia.AdNetworks;
+using com.beltelor.LORVARELLib.Configuration;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
 
@@ -45,6 +47,22 @@ namespace Assets.Code.Configuration {
       this.startScreenMoreGamesEnabled = startScreenMoreGamesEnabled;
       this.startScreenRateUsEnabled = startScreenRateUsEnabled;
     }
+
+    /// <summary>
+    /// "show-offerwall-screens" lists the screens that show an offerwall, each with the networks
+    /// banned there.
+    /// </summary>
+    public static readonly Config.Parser<GeneralGameSettings> parser = Config.configParser.flatMapTry((_, cfg) =>
+      new GeneralGameSettings(
+        alwaysRefreshBanner: cfg.getBool("always-refresh-banner"),
+        showBannerScreens: cfg.getList("show-banner-screens", GameConfigCommon.screensParser).ToImmutableArray(),
+        showOfferwallScreens: cfg.getList("show-offerwall-screens", Config.configParser.flatMapTry((__, s) =>
+          F.t(s.get("screen", GameConfigCommon.screensParser), s.as_(ShowOfferwallScreenOpts.parser))
+        )).ToDictionary(t => t._1, t => t._2),
+        startScreenMoreGamesEnabled: cfg.getBool("start-screen-more-games-enabled"),
+        startScreenRateUsEnabled: cfg.getBool("start-screen-rate-us-enabled")
+      )
+    );
 
     public override string ToString() {
       return $"{nameof(GeneralGameSettings)}[" +

@@ -1,3 +1,5 @@
+using com.beltelor.LORVARELLib.Configuration;
+
 namespace Assets.Code.Configuration {
   /// <summary>
   /// Both counters count level loads; the value says on which load each init step runs.
@@ -14,6 +16,10 @@ namespace Assets.Code.Configuration {
       initLORVARELConfigAtNthLevelLoad = initLorvarelConfigAtNthLevelLoad;
       initLORVARELAdsAtNthLevelLoad = initLorvarelAdsAtNthLevelLoad;
     }
+
+    public static readonly Config.Parser<InitGameSettings> parser = Config.configParser.flatMapTry((_, cfg) =>
+      new InitGameSettings(cfg.getUInt("init-config-at-nth-level-load"), cfg.getUInt("init-ads-at-nth-level-load"))
+    );
 
     public override string ToString() => $"{nameof(InitGameSettings)}[" +
                                          $"{nameof(initLORVARELConfigAtNthLevelLoad)}: {initLORVARELConfigAtNthLevelLoad}, " +

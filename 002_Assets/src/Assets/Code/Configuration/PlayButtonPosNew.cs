@@ -1,3 +1,5 @@
+using com.beltelor.LORVARELLib.Configuration;
+
 namespace Assets.Code.Configuration {
   public struct PlayButtonPosNew {
     public readonly float right;
@@ -13,6 +15,10 @@ namespace Assets.Code.Configuration {
       this.top = top;
       this.scale = scale;
     }
+
+    public static readonly Config.Parser<PlayButtonPosNew> parser = Config.configParser.flatMapTry((_, cfg) =>
+      new PlayButtonPosNew(cfg.getFloat("right"), cfg.getFloat("top"), cfg.getFloat("scale"))
+    );
 
     public override string ToString() {
       return $"{nameof(PlayButtonPosNew)}[" +

@@ -12,7 +12,7 @@ namespace Assets.Code.Init {
   /// unchanged.
   /// </summary>
   [PublicAPI]
-  public class AE_OnTrigger : IConvertableToGAEvent {
+  public class AE_OnTrigger : IConvertableToGAEvent, IFirebaseEvent, IFlurryEvent {
     public readonly string action;
     public readonly string label;
     public string eventName => "on_trigger";

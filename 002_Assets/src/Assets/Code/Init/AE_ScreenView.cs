@@ -12,7 +12,7 @@ namespace Assets.Code.Init {
   /// different GA interface.
   /// </summary>
   [PublicAPI]
-  public class AE_ScreenView : IConvertableToGAAppView {
+  public class AE_ScreenView : IConvertableToGAAppView, IFirebaseEvent, IFlurryEvent {
     public readonly string screenName;
     public string eventName => "screen_view";
     public AE_ScreenView(string screenName) {

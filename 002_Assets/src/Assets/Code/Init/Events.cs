@@ -11,7 +11,7 @@ namespace Assets.Code.Init {
   /// Analytics event for picking a car, with whether it was still locked at that moment.
   /// </summary>
   [PublicAPI]
-  public class AE_CarSelected : IConvertableToGAEvent {
+  public class AE_CarSelected : IConvertableToGAEvent, IFirebaseEvent, IFlurryEvent {
     public readonly string car;
     public readonly bool locked;
     public string eventName => "car_selected";
@@ -44,7 +44,7 @@ namespace Assets.Code.Init {
   /// says what was being bought.
   /// </summary>
   [PublicAPI]
-  public class AE_NotEnoughCoins : IConvertableToGAEvent {
+  public class AE_NotEnoughCoins : IConvertableToGAEvent, IFirebaseEvent, IFlurryEvent {
     public readonly string context, contextItem;
     public string eventName => "not_enough_coins";
     public AE_NotEnoughCoins(string context, string contextItem) {
@@ -68,7 +68,7 @@ namespace Assets.Code.Init {
   /// Records the outcome of confirming a world unlock, including the price that was asked.
   /// </summary>
   [PublicAPI]
-  public class AE_WorldUnlockConfirmation : IConvertableToGAEvent {
+  public class AE_WorldUnlockConfirmation : IConvertableToGAEvent, IFirebaseEvent, IFlurryEvent {
     public readonly string worldName;
     public enum Method : byte { Coins }
     public readonly Method method;
@@ -118,7 +118,7 @@ namespace Assets.Code.Init {
   /// Outcome of an in-app purchase, keyed by the product's analytics id.
   /// </summary>
   [PublicAPI]
-  public class AE_IAPPurchase : IConvertableToGAEvent {
+  public class AE_IAPPurchase : IConvertableToGAEvent, IFirebaseEvent, IFlurryEvent {
     public readonly string analyticsId;
     public readonly bool success;
     public string eventName => "iap_purchase";
@@ -146,7 +146,7 @@ namespace Assets.Code.Init {
   /// Sent after a rewarded video is watched to open a world.
   /// </summary>
   [PublicAPI]
-  public class AE_RVWatchedForWorld : IConvertableToGAEvent {
+  public class AE_RVWatchedForWorld : IConvertableToGAEvent, IFirebaseEvent, IFlurryEvent {
     public readonly string worldName;
     public string eventName => "rv_watched_for_world";
     public AE_RVWatchedForWorld(string worldName) {

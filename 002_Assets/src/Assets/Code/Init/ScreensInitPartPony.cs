@@ -1,7 +1,7 @@
 using System.Collections.Immutable;
 using Assets.Code.Screens;
-using Assets.Code.Screens.ChoosingScreens;
 using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.Reactive;
 
 namespace Assets.Code.Init {
   /// <summary>

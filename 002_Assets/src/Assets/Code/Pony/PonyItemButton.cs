@@ -7,7 +7,7 @@ using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Extensions;
 using Assets.Code.Advertising;
 using Assets.Code.Pony;
-using Assets.Code.Screens.PonyCustomizeScreen;
+using static Assets.Code.Screens.PonyCustomizeScreen;
 using Assets.Code.Spine;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;

@@ -1,5 +1,5 @@
 using System;
-using Assets.Code.Screens.PonyCustomizeScreen;
+using static Assets.Code.Screens.PonyCustomizeScreen;
 using com.beltelor.LORVARELLib.Data;
 
 namespace Assets.Code.Pony

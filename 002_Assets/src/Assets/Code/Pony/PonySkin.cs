@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Code.Screens.PonyCustomizeScreen;
+using static Assets.Code.Screens.PonyCustomizeScreen;
 using Assets.Code.Spine;
 using com.beltelor.LORVARELLib.Extensions;
 using Spine;

@@ -1,4 +1,4 @@
-using Assets.Code.Screens.PlayScreen.Init;
+using Assets.Code.Screens;
 using Code.events;
 using com.beltelor.LORVARELLib.Components.Interfaces;
 using UnityEngine;

@@ -1,6 +1,7 @@
 using AdvancedInspector;
 using Code.events;
 using JetBrains.Annotations;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.beltelor.LORVARELLib.Extensions;

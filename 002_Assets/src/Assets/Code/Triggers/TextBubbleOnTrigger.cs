@@ -10,6 +10,7 @@ using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
+using Coroutine = UnityEngine.Coroutine;
 
 namespace Assets.Code.Triggers {
   [RequireComponent(typeof(Collider2D))]

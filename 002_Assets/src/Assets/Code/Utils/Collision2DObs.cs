@@ -1,8 +1,8 @@
 using System;
-using com.beltelor.LORVARELLib.Reactive;
 using UnityEngine;
 
 namespace Assets.Code.Utils {
+    using com.beltelor.LORVARELLib.Reactive;
     class Collision2DObs : MonoBehaviour {
         /// <summary>
         /// Subjects are made lazily on first subscription, so collision callbacks push nothing

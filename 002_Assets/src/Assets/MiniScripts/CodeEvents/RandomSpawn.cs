@@ -24,9 +24,9 @@ namespace Assets.MiniScripts.CodeEvents
         {
             // toSpawn must not be empty, since an empty array leaves no valid index.
             var go = toSpawn[Random.Range(0, toSpawn.Length)];
-            // The integer Range excludes its upper end and is drawn again on every pass, but with
-            // the default 1 and 1 it returns 1, so exactly one copy spawns.
-            for (int i = 0; i < Random.Range(counToSpawnFrom, counToSpawnTo); i++)
+            // The count is drawn once, from counToSpawnFrom to counToSpawnTo inclusive; with the
+            // default 1 and 1 exactly one copy spawns.
+            for (int i = 0, count = Random.Range(counToSpawnFrom, counToSpawnTo + 1); i < count; i++)
             {
                 // Spawned with no rotation, at this object's pivot when no position is given.
                 var spawnedObject = Instantiate(go, position == null ? gameObject.transform.position : position.position, Quaternion.identity) as GameObject;

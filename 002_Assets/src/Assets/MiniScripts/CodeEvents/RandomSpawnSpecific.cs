@@ -30,9 +30,8 @@ namespace Assets.MiniScripts.CodeEvents
             // Both objects and the chosen entry's toSpawn must be non-empty to give a valid index.
             var obj = objects[Random.Range(0, objects.Length)];
             var go = obj.toSpawn[Random.Range(0, obj.toSpawn.Length)];
-            // The count bound is redrawn each pass and excludes counToSpawnTo, unless both ends
-            // are equal.
-            for (int i = 0; i < Random.Range(obj.counToSpawnFrom, obj.counToSpawnTo); i++)
+            // The count is drawn once, from counToSpawnFrom to counToSpawnTo inclusive.
+            for (int i = 0, count = Random.Range(obj.counToSpawnFrom, obj.counToSpawnTo + 1); i < count; i++)
             {
                 var spawnedObject = Instantiate(go, obj.position == null ? gameObject.transform.position : obj.position.position, Quaternion.identity) as GameObject;
 

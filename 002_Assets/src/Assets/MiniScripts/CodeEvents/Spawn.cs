@@ -22,9 +22,8 @@ namespace Assets.MiniScripts.CodeEvents
 
         public override void onEvent()
         {
-            // The integer Range excludes its upper end and is redrawn on every pass; equal bounds
-            // return that value.
-            for (int i = 0; i < Random.Range(counToSpawnFrom, counToSpawnTo); i++)
+            // The count is drawn once, from counToSpawnFrom to counToSpawnTo inclusive.
+            for (int i = 0, count = Random.Range(counToSpawnFrom, counToSpawnTo + 1); i < count; i++)
             {
                 var spawnedObject = Instantiate(toSpawn, position == null ? gameObject.transform.position : position.position, Quaternion.identity) as GameObject;
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using AdvancedInspector;
 using Code.Cars.events;
 using Code.events;
@@ -21,14 +22,7 @@ namespace Assets.MiniScripts.PlayerCarEffects {
                 firstSet = false;
                 return;
             }
-            if (notOnHp.Length == 0)
-                if (newHp > lastHp) events.invoke();
-
-            // Fires once per notOnHp entry that differs from newHp, so one gain can fire several
-            // times.
-            foreach(var notHp in notOnHp)
-                if (notHp != newHp)
-                    if (newHp > lastHp) events.invoke();
+            if (newHp > lastHp && !notOnHp.Contains((int) newHp)) events.invoke();
 
             lastHp = newHp;
         }

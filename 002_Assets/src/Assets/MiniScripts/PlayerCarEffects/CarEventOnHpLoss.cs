@@ -1,3 +1,4 @@
+using System.Linq;
 using AdvancedInspector;
 using Code.Cars.events;
 using Code.events;
@@ -14,13 +15,7 @@ namespace Assets.MiniScripts.PlayerCarEffects {
         private uint lastHp = 0;
 
         public override void onHpChanged(uint newHp) {
-            if (notOnHp.Length == 0)
-                if (newHp < lastHp) events.invoke();
-            // Fires once per notOnHp entry that differs from newHp, so one loss can fire several
-            // times.
-            foreach (int notHp in notOnHp)
-                if (notHp != newHp)
-                    if (newHp < lastHp) events.invoke();
+            if (newHp < lastHp && !notOnHp.Contains((int) newHp)) events.invoke();
 
             lastHp = newHp;
         }

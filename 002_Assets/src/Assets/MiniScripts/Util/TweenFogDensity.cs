@@ -31,8 +31,7 @@ namespace Assets.MiniScripts.Util {
         public void StartReverseTween(float seconds) {
             UpdateStartingValue();
 
-            // Called without reverse, so this runs exactly like StartTween.
-            StartCoroutine(Tween(seconds));
+            StartCoroutine(Tween(seconds, true));
         }
 
         private IEnumerator Tween(float seconds, bool reverse = false) {

@@ -65,7 +65,6 @@ namespace com.beltelor.ObroVia {
         
         static readonly IEqualityComparer<BlockUI> ShowSpinnerComparerInstance = new ShowSpinnerEqualityComparer();
 
-        [MustUseReturnValue]
         public static IEqualityComparer<BlockUI> showSpinnerComparer => ShowSpinnerComparerInstance;
     }
 }

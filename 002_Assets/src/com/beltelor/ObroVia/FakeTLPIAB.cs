@@ -6,7 +6,6 @@
 using System.Collections.Generic;
 using JetBrains.Annotations;
 using com.beltelor.LORVARELLib.Android;
-using UnityEngine.Advertisements;
 using com.beltelor.LORVARELLib.Logger;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Extensions;

@@ -25,3 +25,11 @@ public interface ITLPSupportedIAB: IPrefStoredPurchaseProvider {
     Future<Option<LORVARELPurchase>> purchaseProduct(string sku);
     void restorePurchases();
 }
+
+/// <summary>
+/// Which store setup TLPIAB.create runs; only supported platform data starts a store.
+/// </summary>
+public static partial class TLPIAB {
+    public abstract class InitData {}
+    public abstract class SupportedPlatformInitData : InitData {}
+}

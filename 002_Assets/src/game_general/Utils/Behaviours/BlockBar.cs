@@ -12,7 +12,7 @@ using com.beltelor.LORVARELLib.Components.Interfaces;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Serialization;
 using static com.beltelor.LORVARELLib.Extensions.ColorExts;
@@ -23,6 +23,7 @@ using static com.beltelor.LORVARELLib.Functional.F;
 using static UnityEngine.Mathf;
 
 namespace game_general.Utils.Behaviours {
+  using com.beltelor.LORVARELLib.Reactive;
   public class BlockBar : MonoBehaviour, IMB_Start, IMB_Awake {
     [SerializeField, NotNull, FormerlySerializedAs("firstBlock")]
     private BlockBarElement _firstBlock;

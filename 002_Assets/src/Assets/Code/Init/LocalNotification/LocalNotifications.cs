@@ -5,10 +5,11 @@ using com.beltelor.LORVARELLib.Components.DebugConsole;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
 using UTNotifications;
 
 namespace Assets.Code.Init.LocalNotification {
+  using com.beltelor.LORVARELLib.Reactive;
+
   /// <summary>
   /// Ids are value-compared; scheduling with an id that is already pending reuses that id, and
   /// cancelNotification targets every notification sharing it.
@@ -55,6 +56,13 @@ namespace Assets.Code.Init.LocalNotification {
 
     readonly ReplaySubject<ReceivedNotification> _receivedNotifications;
     public IObservable<ReceivedNotification> receivedNotifications => _receivedNotifications;
+
+    public LocalNotifications(Manager instance) {
+      this.instance = instance;
+      _receivedNotifications = new ReplaySubject<ReceivedNotification>();
+      instance.onReceived += _receivedNotifications.push;
+      DConsole.instance.onShow += setupDebugConsole;
+    }
 
     public void post(
       string title, string text,

@@ -6,6 +6,7 @@ using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Components.Controller;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.dispose;
+using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
@@ -14,8 +15,8 @@ namespace Assets.Code.Screens.Forwarded
 {
     public abstract class CarSelectScreenBase : ScreenBehaviour
     {
-        [SerializeField, NotNull] private Carousel carousel;
-        [SerializeField, NotNull] private ControllerScrolling controllerScrolling;
+        [SerializeField, NotNull] protected Carousel carousel;
+        [SerializeField, NotNull] protected ControllerScrolling controllerScrolling;
 
         public abstract Init createScreen(
             WorldModel world, IGameSpecificConfig config, CyteRo analytics,

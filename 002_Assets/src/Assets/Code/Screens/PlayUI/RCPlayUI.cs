@@ -10,7 +10,6 @@ using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.dispose;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
 using com.beltelor.LORVARELLib.Utilities;
 using JetBrains.Annotations;
 using UnityEngine;
@@ -19,6 +18,8 @@ using Log = com.beltelor.LORVARELLib.Logger.Log;
 using Object = UnityEngine.Object;
 
 namespace Assets.Code.Screens.PlayUI {
+  using com.beltelor.LORVARELLib.Reactive;
+
   public class RCPlayUI : StandardPlayUI, IMB_Update {
     [SerializeField] private float turboDuration;
     [SerializeField] private float turboCooldown;
@@ -71,6 +72,25 @@ namespace Assets.Code.Screens.PlayUI {
       /// <summary>
       /// Disposing the tracker releases every subscription registered on it.
       /// </summary>
+      public Init(RCPlayUI backing, StandardPlayUIConstructorParams parameters) : base(backing, parameters) {
+        this.backing = backing;
+        tracker = new DisposableTracker();
+        backing.onUpdate += onUpdate;
+        tracker.track(new Subscription(() => backing.onUpdate -= onUpdate));
+        backing.finishCounter.init(onRCFinished);
+        // Turbo puts the turbo values on the car for turboDuration, then its own values back.
+        foreach (var car in F.opt(parameters.car as Car)) {
+          var normal = new CarSpeedParameters(car);
+          backing.turbo.onClick.subscribe(_ => {
+            if (cooldownLeft > 0) return;
+            cooldownLeft = backing.turboCooldown;
+            backing.turboParameters.apply(car);
+            backing.turboSound.playIfSet();
+            ASync.WithDelay(backing.turboDuration, () => normal.apply(car), backing);
+          });
+        }
+      }
+
       public void Dispose() => tracker.Dispose();
       public IObservable<FinishPlace> onRCFinished => _onRCFinished;
       /// <summary>

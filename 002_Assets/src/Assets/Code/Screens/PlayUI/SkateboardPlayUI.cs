@@ -3,6 +3,7 @@ using com.beltelor.ObroVia.Components.Controller;
 using com.beltelor.LORVARELLib.Components;
 using com.beltelor.LORVARELLib.dispose;
 using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
 

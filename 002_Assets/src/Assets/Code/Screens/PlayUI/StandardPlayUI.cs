@@ -1,3 +1,4 @@
+using System;
 using Code;
 using InControl;
 using JetBrains.Annotations;
@@ -34,10 +35,57 @@ namespace Assets.Code.Screens.PlayUI {
         [SerializeField] private DualButtonOption tiltButtons;
         [SerializeField] private int bannerOffsetY = 75;
 
+        /// <summary>The plain standard play UI, built in code: pause and go.</summary>
+        public static StandardPlayUI create(Transform parent) {
+            var ui = createPlain<StandardPlayUI>("StandardPlayUI", parent);
+            ui.uIPosition = ui.transform;
+            ui.healthBar = new HealthBarBindingOption();
+            ui.backButtonOpt = new BackButtonBindingOption();
+            ui.tiltButtons = new DualButtonOption();
+            var go = ScreenViews.button(ui.transform, "Go", "Go");
+            ui.goButtonImage = go.GetComponent<Image>();
+            ui.goZone = go.gameObject.AddComponent<UIDownUp>();
+            return ui;
+        }
+
         public class Init : PlayUI.Init {
             public readonly StandardPlayUI backing;
             protected readonly Option<DualButtonModule.Init> tiltInitOpt;
             protected readonly PlayUIButton go;
+
+            public Init(StandardPlayUI backing, StandardPlayUIConstructorParams parameters) : base(
+                backing, parameters.car, parameters.graphicStyleOpt, parameters.pausePanel
+            ) {
+                this.backing = backing;
+                Fn<bool> notPaused = () => _pauseState.value != PauseState.PAUSED;
+                go = new PlayUIButton(
+                    backing, new[] { backing.goZone.gameObject },
+                    new[] {
+                        InputController.playerActions.rightTrigger, InputController.playerActions.a,
+                        InputController.playerActions.upKey
+                    },
+                    isActive: notPaused
+                );
+                tiltInitOpt = backing.tiltButtons.value.map(module => new DualButtonModule.Init(
+                    module, new[] { InputController.playerActions.left }, new[] { InputController.playerActions.right },
+                    notPaused
+                ));
+                // Go drives forward; the standard UI has no reverse.
+                var goDown = go.onDown.map(_ => true).join(go.onUp.map(_ => false)).toRxVal(false);
+                var tilt = tiltInitOpt.map(i => i.outputRx).getOrElse(RxVal.a(0f));
+                goDown.zip(RxVal.a(false)).zip(tilt).subscribeWhileAlive(backing, setCarInput);
+
+                foreach (var healthBar in backing.healthBar.value) {
+                    if (parameters.hpOpt.isDefined) healthBar.init(parameters.hpOpt.get);
+                    else healthBar.disable();
+                }
+                foreach (var backButton in backing.backButtonOpt.value) backButton.enable();
+                // Above a banner the controls move up.
+                var basePos = backing.uIPosition.localPosition;
+                parameters.moveGUIUp.subscribeWhileAlive(backing, up =>
+                    backing.uIPosition.localPosition = basePos + new Vector3(0, up ? backing.bannerOffsetY : 0, 0)
+                );
+            }
 
             /// <summary>
             /// Subclasses that add buttons override this and call base first, so the drive controls

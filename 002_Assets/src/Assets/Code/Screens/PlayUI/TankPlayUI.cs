@@ -39,6 +39,29 @@ namespace Assets.Code.Screens.PlayUI {
       protected Option<CarProjectileBinding> projectileBindingOpt;
       private readonly Subject<Unit> editorFireClick;
 
+      public Init(TankPlayUI backing, StandardPlayUIConstructorParams parameters) : base(backing, parameters) {
+        this.backing = backing;
+        dmm = new com.beltelor.LORVARELLib.dispose.DisposableTracker();
+        editorFireClick = new Subject<Unit>();
+        var car = parameters.car;
+        projectileBindingOpt = F.opt(car.GetComponentInChildren<CarProjectileBinding>());
+        fireCooldown = projectileBindingOpt.map(b => b.fireCooldown);
+        backing.onUpdate += onUpdate;
+        dmm.track(new Subscription(() => backing.onUpdate -= onUpdate));
+        var fire = new PlayUIButton(
+          backing, new[] { backing.fireClick.gameObject }, new[] { InputController.playerActions.x },
+          isActive: () => _pauseState.value != PauseState.PAUSED
+        );
+        // A shot waits for the cooldown to run out.
+        fire.onClick.join(editorFireClick).subscribe(_ => {
+          foreach (var binding in projectileBindingOpt) {
+            if (currentCooldown > 0) return;
+            currentCooldown = binding.fireCooldown;
+            backing.StartCoroutine(fireCannon(binding, car));
+          }
+        });
+      }
+
       public void Dispose() => dmm.Dispose();
 
       /// <summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Assets.Code.Models;
+using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Reactive;
 using UnityEngine.EventSystems;
 
@@ -11,9 +12,21 @@ namespace Assets.Code.Screens.ScreenElements {
 
     private WorldModel world;
 
+    /// <summary>
+    /// Makes a button for each level the world has; a click on an unlocked one is pushed.
+    /// </summary>
     public void init(WorldModel world) {
       this.world = world;
+      for (var i = buttons.Count; i < world.binding.numberOfLevels; i++) {
+        var level = new LevelId(i);
+        var button = createButton(i);
+        button.gameObject.uiClick().subscribe(_ => { if (button.unlocked) _levelButtonClick.push(level); });
+        buttons.Add(button);
+      }
+      refresh();
     }
+
+    protected abstract LevelButton createButton(int index);
 
     /// <summary>
     /// Rebinding on every enable keeps buttons current after progress changed while hidden.

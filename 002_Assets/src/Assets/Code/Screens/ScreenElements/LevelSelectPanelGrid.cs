@@ -17,6 +17,8 @@ public class LevelSelectPanelGrid : LevelSelectPanelBase, IWorldBoundedScreenEle
 
   private int totalPages { get { return carousel.elements.Count; } }
 
+  protected override LevelButton createButton(int index) => Instantiate(button, grid.transform);
+
   /// <summary>
   /// Page spacing is half the panel width plus the offset, never below the minimum distance; for
   /// example width 800 and offset 20 give 420.

@@ -8,5 +8,7 @@ namespace Assets.Code.Screens.ScreenElements {
   public class LevelSelectPanelMap : LevelSelectPanelBase, IWorldBoundedScreenElement {
     public LevelButton button;
     public List<RectTransform> buttonPositions;
+
+    protected override LevelButton createButton(int index) => Instantiate(button, buttonPositions[index]);
   }
 }

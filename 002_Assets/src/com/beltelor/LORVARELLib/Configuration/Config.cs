@@ -67,7 +67,20 @@ namespace com.beltelor.LORVARELLib.Configuration {
     public static readonly Parser<bool> boolParser = value("bool", tryGet<bool>);
     public static readonly Parser<int> intParser = value("int", tryGet<int>);
     public static readonly Parser<uint> uintParser = value("uint", tryGet<uint>);
+    public static readonly Parser<long> longParser = value("long", tryGet<long>);
     public static readonly Parser<float> floatParser = value("float", tryGet<float>);
+
+    /// <summary>An enum member by name, in any case.</summary>
+    public static Parser<A> enumParser<A>() where A : struct, Enum =>
+      stringParser.flatMap(s => Enum.TryParse(s, true, out A a) && Enum.IsDefined(a) ? new Option<A>(a) : Option<A>.None);
+
+    /// <summary>None when the value is missing or null.</summary>
+    public static Parser<Option<A>> optParser<A>(Parser<A> parser) =>
+      new Parser<Option<A>>((path, node) =>
+        node == null
+          ? new Either<ConfigLookupError, Option<A>>(Option<A>.None)
+          : parser.parse(path, node).mapRight(a => new Option<A>(a))
+      );
 
     public static Parser<ImmutableList<A>> immutableListParser<A>(Parser<A> parser) =>
       new Parser<ImmutableList<A>>((path, node) => {

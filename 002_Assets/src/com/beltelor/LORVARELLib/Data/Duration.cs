@@ -18,6 +18,10 @@ namespace com.beltelor.LORVARELLib.Data {
     /// <summary>Reads a number of seconds, such as 30 or 0.5.</summary>
     public static readonly Config.Parser<Duration> configParser = Config.floatParser.map(fromSeconds);
 
+    /// <summary>Steps of one second.</summary>
+    public static readonly typeclasses.Numeric<Duration> numeric =
+      new typeclasses.Numeric.Lambda<Duration>((a, b) => a + b, fromSeconds);
+
     public static Duration operator +(Duration a, Duration b) => new Duration(a.millis + b.millis);
     public static Duration operator -(Duration a, Duration b) => new Duration(a.millis - b.millis);
     public static bool operator >=(Duration a, Duration b) => a.millis >= b.millis;

@@ -72,6 +72,12 @@ namespace com.beltelor.LORVARELLib.Data {
       (arr, idx) => F.some(new DeserializeInfo<byte>(arr[idx], 1))
     );
 
+    /// <summary>Milliseconds as 4 bytes.</summary>
+    public static readonly ISerializedRW<Duration> duration = new Lambda<Duration>(
+      d => BitConverter.GetBytes(d.millis),
+      (arr, idx) => F.some(new DeserializeInfo<Duration>(new Duration(BitConverter.ToInt32(arr, idx)), 4))
+    );
+
     public static ISerializedRW<B> map<A, B>(ISerializedRW<A> rw, Fn<A, Option<B>> deserialize, Fn<B, A> serialize) =>
       new Lambda<B>(
         b => rw.serialize(serialize(b)).toArray(),

@@ -34,9 +34,9 @@ namespace com.beltelor.LORVARELLib.Logger {
 
       public void log(Level l, string msg) {
         var line = $"[{l}] {msg}";
-        if (l >= Level.ERROR) Debug.LogError(line);
-        else if (l == Level.WARN) Debug.LogWarning(line);
-        else Debug.Log(line);
+        if (l >= Level.ERROR) UnityEngine.Debug.LogError(line);
+        else if (l == Level.WARN) UnityEngine.Debug.LogWarning(line);
+        else UnityEngine.Debug.Log(line);
       }
     }
   }

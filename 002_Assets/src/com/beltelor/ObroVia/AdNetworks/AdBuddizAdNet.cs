@@ -1,3 +1,4 @@
+using System;
 using com.beltelor.LORVARELLib.Components.DebugConsole;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Logger;
@@ -7,6 +8,7 @@ using UnityEngine;
 namespace com.beltelor.ObroVia.AdNetworks {
   partial class AdBuddizAdNet : AdNetworkProviderHelpers {
     const AdNetwork NETWORK = AdNetwork.AdBuddiz;
+    struct FactoryData { }
 
     public static readonly AdNetworkProvider.IFactory factory =
       new AdNetworkProvider.Factory<FactoryData>(

@@ -14,7 +14,6 @@ using JetBrains.Annotations;
 using UnityEngine;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Data;
-using com.beltelor.ObroVia.ApplicationStates;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   [PublicAPI]

@@ -9,14 +9,21 @@ using com.beltelor.LORVARELLib.Components.DebugConsole;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
 using com.beltelor.LORVARELLib.Utilities;
 using UnityEngine;
 using Coroutine = com.beltelor.LORVARELLib.Concurrent.Coroutine;
 
 namespace com.beltelor.ObroVia.AdNetworks {
+  using com.beltelor.LORVARELLib.Reactive;
   public abstract class AdNetworkProviderHelpers {
-    public enum CacheResult : byte { Ad, Fail, NoFill, Expired }
+    public enum CacheResult : byte {
+      Ad, Fail, NoFill, Expired,
+      // Other names that adapters use for the same results.
+      Available = Ad, Fetched = Ad, Loaded = Ad, OK = Ad, Success = Ad, SUCCESS = Ad,
+      ErrorLoading = Fail, Failed = Fail, FAILED = Fail, Failure = Fail, NOT_LOADED = Fail,
+      ErrorNoFill = NoFill, NotAvailable = NoFill,
+      CACHE_EXPIRED = Expired, Disposed = Expired
+    }
 
     public static readonly ImmutableArray<BannerCfg.Type> bannerTypes = EnumUtils.GetValues<BannerCfg.Type>().ToImmutableArray();
 
@@ -155,6 +162,13 @@ namespace com.beltelor.ObroVia.AdNetworks {
       var showHide = new BannerShowHideFns(show, hide);
       return new BannerFns(waterfallFns(network, cache, showHide, cacheResult));
     }
+
+    /// <summary>A banner of the maker's Java wrappers: shown and hidden through its visibility.</summary>
+    public static BannerFns standardBannerFns(
+      AdNetwork network, IStandardBanner banner, IObservable<CacheResult> cacheResult
+    ) => bannerFnsWithoutCheck(
+      network, banner.load, () => banner.setVisibility(true), () => banner.setVisibility(false), cacheResult
+    );
 
     public static BannerFns bannerFns(
       AdNetwork network, Action cache, Fn<bool> check, Action show, Action hide, IObservable<CacheResult> cacheResult

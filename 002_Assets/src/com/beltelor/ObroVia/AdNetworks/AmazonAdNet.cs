@@ -286,7 +286,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
     }
 
     public static Config.Parser<AmazonAdSize> parser =
-      Config.stringParser.flatMap<string, AmazonAdSize>(parse);
+      Config.stringParser.flatMap<AmazonAdSize>(parse);
   }
 
   public static class AmazonAdSizeExts {

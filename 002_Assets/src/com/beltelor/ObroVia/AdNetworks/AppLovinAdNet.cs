@@ -3,7 +3,6 @@ using com.beltelor.LORVARELLib.Android;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Components.DebugConsole;
 using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Unity.Monos;
 using UnityEngine;
 
 namespace com.beltelor.ObroVia.AdNetworks {

@@ -3,18 +3,17 @@ using com.beltelor.ObroVia.Configuration;
 using com.beltelor.LORVARELLib.Android;
 using com.beltelor.LORVARELLib.Android.Ads;
 using com.beltelor.LORVARELLib.Android.Bindings;
-using com.beltelor.LORVARELLib.Async;
 using com.beltelor.LORVARELLib.Components.DebugConsole;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
 using static com.beltelor.LORVARELLib.Data.DurationExts;
 using static com.beltelor.ObroVia.AdNetworks.AdNetworkProviderHelpers;
 
 namespace com.beltelor.ObroVia.AdNetworks {
+  using com.beltelor.LORVARELLib.Reactive;
   /// <summary>
   /// Registers Appnext for Android: debug-console test entries, a standard interstitial and a
   /// standard rewarded video.

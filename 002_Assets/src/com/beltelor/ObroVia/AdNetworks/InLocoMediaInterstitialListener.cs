@@ -1,6 +1,5 @@
 using System;
 using com.beltelor.LORVARELLib.Android.Ads;
-using com.beltelor.LORVARELLib.Android.Java;
 using JetBrains.Annotations;
 using UnityEngine;
 

@@ -147,12 +147,11 @@ namespace com.beltelor.ObroVia.AdNetworks {
         }));
 
       // Starts the clock so the first interstitial is allowed once Time.time reaches
-      // firstInterstitialDelay: with cooldown 30 and delay 60, lastInterstitial is -90 and next
-      // possible time is -90+30 = -60+... i.e. 0-30-60+30 = -60+0, so showing opens at time 60.
+      // firstInterstitialDelay: with cooldown 30 and delay 60, lastInterstitial is 30 and the next
+      // possible time is 30+30 = 60.
       lastInterstitial = config.interstitials
-                               .map(a => 0
-                                         - a.cooldownBetweenInterstitials
-                                         - a.firstInterstitialDelay)
+                               .map(a => a.firstInterstitialDelay
+                                         - a.cooldownBetweenInterstitials)
                                .getOrElse(() => int.MinValue);
       cooldownBetweenInterstitials =
         config.interstitials.map(_ => _.cooldownBetweenInterstitials).getOrElse(() => 0);
@@ -254,7 +253,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
         void registerProviders(string name, Func<IAdNetworkProvider, bool> predicate) =>
           r.register($"Show {name} providers", () =>
             providers.Where(predicate).Select(p => p.network).ToArray()
-              .asString(pretty: false)
+              .asString()
           );
 
         registerProviders("all", p => true);

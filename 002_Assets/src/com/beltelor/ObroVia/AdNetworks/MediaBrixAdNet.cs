@@ -1,14 +1,11 @@
 using JetBrains.Annotations;
 using System;
 using com.beltelor.ObroVia.Configuration;
-using com.beltelor.ObroVia.lib;
-using com.beltelor.ObroVia.Service;
 using com.beltelor.LORVARELLib.Android;
 using com.beltelor.LORVARELLib.Android.Ads;
 using com.beltelor.LORVARELLib.Android.Bindings;
 using com.beltelor.LORVARELLib.Android.Bindings.android.app;
 using com.beltelor.LORVARELLib.Android.Bindings.android.content;
-using com.beltelor.LORVARELLib.Android.Exts;
 using com.beltelor.LORVARELLib.Components.DebugConsole;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Extensions;

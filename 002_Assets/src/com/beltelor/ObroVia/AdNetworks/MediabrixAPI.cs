@@ -1,6 +1,7 @@
 using System.Runtime.CompilerServices;
 
 namespace com.beltelor.ObroVia.AdNetworks;
+using System;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Functional;
 using UnityEngine;

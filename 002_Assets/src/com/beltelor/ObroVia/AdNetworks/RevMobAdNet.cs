@@ -9,10 +9,10 @@ using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
 using UnityEngine;
 
 namespace com.beltelor.ObroVia.AdNetworks {
+  using com.beltelor.LORVARELLib.Reactive;
   class RevMobAdNet : AdNetworkProviderHelpers {
     public const AdNetwork NETWORK = AdNetwork.RevMob;
 

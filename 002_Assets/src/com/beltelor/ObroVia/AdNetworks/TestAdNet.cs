@@ -1,8 +1,7 @@
-using com.beltelor.ObroVia.interfaces;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Platform;
+using com.beltelor.LORVARELLib.Utilities;
 using com.beltelor.LORVARELLib.Reactive;
 using UnityEngine;
 
@@ -17,15 +16,15 @@ namespace com.beltelor.ObroVia.AdNetworks {
 
     public static readonly AdNetworkProvider.IFactory factory =
       new AdNetworkProvider.Factory<Unit>(
-        @for: NETWORK, 
-        forPlatforms: Log.isDebug ? RuntimePlatform2.all : new RuntimePlatform[0], 
+        network: NETWORK, 
+        supportedPlatforms: Log.isDebug ? RuntimePlatform2.all : new RuntimePlatform[0], 
         initializer: config => createData(F.unit),
-        onStart: __ => {
+        createInterstitialFns: __ => {
           // One subject per start; each start call pushes a single failure after five seconds.
           var cacheResult = new Subject<CacheResult>();
           return interstitialFns(
-            NETWORK: NETWORK,
-            start: () => {
+            network: NETWORK,
+            cache: () => {
               // fail fetches after a delay
               ASync.WithDelay(5, () => cacheResult.push(CacheResult.Failure));
             },

@@ -3,11 +3,7 @@ using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.ObroVia.AdNetworks;
-using UnityEngine;
 using com.beltelor.ObroVia.Data;
-using Hashtable = System.Collections.Hashtable;
 
 
 /// <summary>

@@ -5,7 +5,6 @@ using com.beltelor.ObroVia.Data;
 using com.beltelor.LORVARELLib.Configuration;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Data.typeclasses;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;

@@ -19,7 +19,6 @@ using com.beltelor.LORVARELLib.Utilities;
 using JetBrains.Annotations;
 using static com.beltelor.LORVARELLib.Components.Validation.FieldValidations;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 
 namespace com.beltelor.ObroVia.Purchases {

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Immutable;
 using System.Linq;
 using com.beltelor.LORVARELLib.Data;
+using com.beltelor.LORVARELLib.Data.typeclasses;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;
 
@@ -27,7 +29,9 @@ namespace com.beltelor.LORVARELLib.Components.DebugConsole {
       public override string ToString() => $"{group}/{name}";
     }
 
-    public static readonly DConsole instance = new DConsole();
+    static readonly DConsole _instance = new DConsole();
+    /// <summary>Each use makes sure the way to open the console is there (DConsoleView).</summary>
+    public static DConsole instance { get { DConsoleView.ensure(); return _instance; } }
     public static readonly bool[] bools = { true, false };
 
     public event Act<DConsole> onShow;
@@ -85,6 +89,20 @@ namespace com.beltelor.LORVARELLib.Components.DebugConsole {
     public void registerToggle(string name, Fn<bool> get, Act<bool> set) {
       register($"{name}?", get);
       foreach (var b in DConsole.bools) register($"{name} = {b}", () => set(b));
+    }
+
+    /// <summary>
+    /// Shows the optional value and sets it: to None, to each preset, or a step up or down from it
+    /// (from defaultVal when None).
+    /// </summary>
+    public void registerNumericOpt<A>(
+      string name, Ref<Option<A>> r, A defaultVal, Numeric<A> num, ImmutableList<A> presets
+    ) {
+      register($"{name}?", () => r.value);
+      register($"{name} = None", () => r.value = Option<A>.None);
+      foreach (var preset in presets) register($"{name} = {preset}", () => r.value = F.some(preset));
+      foreach (var step in new[] { 1, -1 })
+        register($"{name} {step:+0;-0}", () => r.value = F.some(num.add(r.value.getOrElse(defaultVal), num.fromInt(step))));
     }
 
     public void registerToggle(string name, Ref<bool> r) => registerToggle(name, () => r.value, v => r.value = v);

@@ -17,3 +17,10 @@ namespace com.beltelor.ObroVia.AdNetworks.waterfall_controller {
     });
   }
 }
+
+namespace com.beltelor.ObroVia.AdNetworks.waterfall_controller {
+  public static class AdFetchReport_ {
+    public static AdFetchReport create(Analytics.CyteRo analytics, AdType type) =>
+      (network, state) => analytics.report(new Analytics.AE_LORVARELAds_AdFetch(network, type, state));
+  }
+}

@@ -45,6 +45,7 @@ namespace com.beltelor.ObroVia.AdNetworks.waterfall_controller {
       [PublicAPI] public readonly A value;
 
       [PublicAPI] public static IAdStatus<A> a(A value) => new GotAd(value);
+      [PublicAPI] public static IAdStatus<A> create(A value) => a(value);
 
       GotAd(A value) { this.value = value; }
 

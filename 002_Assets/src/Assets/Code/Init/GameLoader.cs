@@ -1,0 +1,226 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Immutable;
+using System.Diagnostics;
+using System.Linq;
+using Assets.Code.Configuration;
+using Assets.Code.GameType;
+using Assets.Code.Models;
+using Assets.Code.Screens;
+using Assets.Code.Utils;
+using com.beltelor.LORVARELLib.caching;
+using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.LORVARELLib.Configuration;
+using com.beltelor.LORVARELLib.Data;
+using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.LORVARELLib.Utilities;
+using com.beltelor.ObroVia;
+using com.beltelor.ObroVia.AdNetworks;
+using com.beltelor.ObroVia.Analytics;
+using com.beltelor.ObroVia.Components.MouseCursor;
+using com.beltelor.ObroVia.Configuration;
+using com.beltelor.ObroVia.Data;
+using com.beltelor.ObroVia.Init;
+using com.beltelor.ObroVia.Services;
+using UnityEngine;
+using Debug = UnityEngine.Debug;
+
+namespace Assets.Code.Init {
+  /// <summary>
+  /// The start component of the first scene: runs the stages of InitStageName in order, drawing
+  /// the loading bar, and hands the game to MainControllerFKRs with the parts that the scene's
+  /// game type needs.
+  /// </summary>
+  public class GameLoader : MonoBehaviour {
+    public DataForGameType gameData;
+    public LoaderStyle loaderStyle;
+    public SpriteRenderer background;
+    public Ferr2DT_PathTerrain menuTerrain;
+    public AudioSource backgroundAudio;
+    public Camera canvasCamera;
+    public Canvas canvas;
+    public AudioBinding audioTemplate;
+    public ChainBackgroundPlayer chainBackgroundPlayer;
+    public ChainBackgroundAudio chainBackgroundAudio;
+    public ControllerMouseCursor mouseCursor;
+
+    static readonly Duration configFetchTimeout = 5.seconds();
+    static readonly ILog log = Log.defaultLogger.withScope(nameof(GameLoader));
+
+    readonly Stopwatch total = Stopwatch.StartNew(), stage = new Stopwatch();
+    readonly List<AE_Loader_StageTiming> timings = new List<AE_Loader_StageTiming>();
+    Option<CyteRo> analytics;
+    float progress;
+
+    StageReporting<InitStageName> stageReporting => new StageReporting<InitStageName>(
+      name => {
+        log.info($"Stage {name}");
+        stage.Restart();
+      },
+      name => {
+        timings.Add(new AE_Loader_StageTiming(name.ToString(), new Duration(stage.Elapsed), new Duration(total.Elapsed)));
+        foreach (var a in analytics) reportTimings(a);
+        progress = (float) (name + 1) / Enum.GetValues(typeof(InitStageName)).Length;
+      }
+    );
+
+    void reportTimings(CyteRo a) {
+      foreach (var t in timings) a.report(t);
+      timings.Clear();
+    }
+
+    /// <summary>One layer of the remote config: where it comes from, and how it is read.</summary>
+    class ConfigLayer<A> {
+      readonly string name;
+      readonly Config.Parser<A> parser;
+      readonly ICachedBlob<byte[]> cache;
+      readonly Future<Either<LORVARELConfigFetcher.Failure, ConfigJsonWithURLAndCfgVer>> fetched;
+
+      public ConfigLayer(string name, Option<Url> customUrl, CfgVer cfgVer, Config.Parser<A> parser) {
+        this.name = name;
+        this.parser = parser;
+        cache = new FileCachedBlob($"config-{name}");
+        var urls = customUrl.fold(ConfigUrls.PRODUCTION_URLS, url => ImmutableArray.Create(url));
+        fetched = LORVARELConfigFetcher.instance.fetch(
+          cfgVer, LORVARELGeocoder.instance.androidCountryCode.value.flatten().map(c => new GeocodeResult(c)),
+          configFetchTimeout, new LORVARELConfigFetcherUrls(urls, checkServerHeaders: true), F.none<int>(), log
+        );
+      }
+
+      public bool done => fetched.isCompleted;
+
+      /// <summary>The fetched config, else the last good one, else None.</summary>
+      public Option<A> config(ITiming timing) {
+        Fn<ConfigJsonWithURL, Option<A>> apply = json => {
+          var res = LORVARELConfigCreator.apply(json, parser, timing);
+          foreach (var err in res.leftValue) log.error($"Config {name} can't be applied: {err}");
+          return res.rightValue;
+        };
+        foreach (var json in fetched.value.flatMap(e => e.rightValue)) {
+          var cfg = apply(json.configJson);
+          if (cfg.isSome) {
+            ConfigJsonWithURLCacheOps.instance.store(cache, json.configJson, log);
+            return cfg;
+          }
+        }
+        log.warn($"Config {name} not fetched, using the cached one if any");
+        return ConfigJsonWithURLCacheOps.instance.read(cache, log).flatMap(apply);
+      }
+    }
+
+    IEnumerator Start() {
+      var reporting = stageReporting;
+      var timing = new Timing(log);
+
+      reporting.start(InitStageName.StartFetchConfigs);
+      var isAdvanced = gameData is DataForGameTypeAdvanced;
+      var commonLayer = new ConfigLayer<GameConfigCommon>(
+        "game-common", GeneratedBuildInfo.customTestGameCommonConfig, new CfgVer("1"), GameConfigCommon.parser
+      );
+      var gameLayer = new ConfigLayer<IGameSpecificConfig>(
+        "game", GeneratedBuildInfo.customTestGameConfig, new CfgVer(FKRsGameConfig.version.ToString()),
+        isAdvanced
+          ? AdvancedMotoGameConfig.parser.map(c => (IGameSpecificConfig) c)
+          : FKRsGameConfig.parser.map(c => (IGameSpecificConfig) c)
+      );
+      var obroViaLayer = new ConfigLayer<LORVARELConfig>(
+        "obrovia", GeneratedBuildInfo.customObroViaTestConfig, LORVARELConfig.cfgVer, LORVARELConfig.parser
+      );
+      reporting.finish(InitStageName.StartFetchConfigs);
+
+      reporting.start(InitStageName.WaitingForConfigs);
+      while (!(commonLayer.done && gameLayer.done && obroViaLayer.done)) yield return null;
+      reporting.finish(InitStageName.WaitingForConfigs);
+
+      reporting.start(InitStageName.ParsingGameConfig);
+      yield return null;
+      var commonConfig = commonLayer.config(timing).getOrElse(DefaultGameConfigs.common);
+      var gameConfig = gameLayer.config(timing).getOrElse(() =>
+        isAdvanced ? DefaultGameConfigs.advanced : (IGameSpecificConfig) DefaultGameConfigs.fkrs
+      );
+      var obroViaConfig = obroViaLayer.config(timing);
+      reporting.finish(InitStageName.ParsingGameConfig);
+
+      reporting.start(InitStageName.InitObroVia);
+      yield return null;
+      LORVARELErrorReporting.init();
+      Log.defaultLogger.readLogLevel();
+      var cyteRo = CyteRoImpl.create(new GoogleAnalytics.RecordingGAClient(), new Flurry.FlurryAgentStandIn(), log);
+      analytics = F.some(cyteRo);
+      reportTimings(cyteRo);
+      var iab = TLPIAB.create(
+        cyteRo,
+        Application.platform == RuntimePlatform.Android
+          ? new TLPIAB.AndroidInitData(GeneratedBuildInfo.androidPublicKey)
+          : Application.platform == RuntimePlatform.IPhonePlayer
+            ? TLPIAB.IOSInitData.instance : (TLPIAB.InitData) TLPIAB.EditorInitData.instance,
+        gameData.allIAPs().Select(iap => iap.iap.skuForCurrentPlatform).ToImmutableArray()
+      );
+      reporting.finish(InitStageName.InitObroVia);
+
+      reporting.start(InitStageName.MiscInit);
+      yield return null;
+      AudioPlayer.init(new AudioPlayer(audioTemplate));
+      if (chainBackgroundPlayer) chainBackgroundPlayer.init(chainBackgroundAudio);
+      RocqAnalytics.instance.initialize();
+      reporting.finish(InitStageName.MiscInit);
+
+      reporting.start(InitStageName.ModelsInit);
+      yield return null;
+      var batchUnlockedAll = RxRef.a(false);
+      var models = new ModelsInitPart(gameData, iab, batchUnlockedAll, cyteRo, timing);
+      reporting.finish(InitStageName.ModelsInit);
+
+      reporting.start(InitStageName.BatchInit);
+      yield return null;
+      foreach (var cfg in BatchGameSupport.instance.createBatchCfg(models.wModels, batchUnlockedAll, cyteRo, null))
+        BatchSupport.init(cfg);
+      reporting.finish(InitStageName.BatchInit);
+
+      reporting.start(InitStageName.LORVARELAdsInit);
+      yield return null;
+      var adsPart = new AdsInitPart(
+        obroViaConfig.map(cfg => (Fn<LORVARELAds>) (() => new LorvarelAdsImpl(cfg, cyteRo, iab, F.some<ITiming>(timing)))),
+        commonConfig.initSettings.initLORVARELAdsAtNthLevelLoad
+      );
+      reporting.finish(InitStageName.LORVARELAdsInit);
+
+      var cursor = mouseCursor ? new ControllerMouseCursor.Init(mouseCursor, RxVal.a(canvas)) : null;
+      yield return MainControllerFKRs.run(
+        new MainControllerCommonArgs(
+          reporting, gameData, background, menuTerrain, backgroundAudio, models, canvasCamera, cursor
+        ),
+        () => adsPart,
+        (selectedWorld, ads) => {
+          var args = new ScreensInitPartArgs(
+            gameData, models.wModels, selectedWorld,
+            isAdvanced ? F.none<GameCoinsModel>() : F.some(new GameCoinsModel()),
+            isAdvanced
+              ? F.some(new AdvancedGameModel(((AdvancedMotoGameConfig) gameConfig).advancedSettings, (DataForGameTypeAdvanced) gameData))
+              : F.none<AdvancedGameModel>(),
+            gameConfig, cyteRo, ads.ads, iab, GameFlavor.FKRs, canvas.transform
+          );
+          return gameData is DataForGameTypePony pony
+            ? new ScreensInitPartPony(args, new PonyCustomizeScreen.Init(pony.ponyScreenPrefab.clone()))
+            : new ScreensInitPart(args, ImmutableList<IScreen>.Empty);
+        },
+        screens => new PurchasesInitPart(iab)
+      );
+
+      reporting.start(InitStageName.GC);
+      yield return null;
+      GC.Collect();
+      reporting.finish(InitStageName.GC);
+    }
+
+    void OnGUI() {
+      if (progress >= 1) return;
+      var style = loaderStyle ? loaderStyle.loadingBarStyle : gameData.loadingStyle;
+      GUI.color = style.graphicColor;
+      GUI.Box(new Rect(Screen.width * 0.1f, Screen.height * 0.9f, Screen.width * 0.8f * progress, 20), GUIContent.none, new GUIStyle());
+    }
+  }
+}

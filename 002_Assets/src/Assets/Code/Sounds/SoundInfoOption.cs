@@ -1,0 +1,7 @@
+using System;
+using com.beltelor.ObroVia.unity_serialization;
+
+namespace Assets.Code.Sounds {
+  [Serializable]
+  public class SoundInfoOption : UnityOption<SoundInfo> { }
+}

@@ -1,0 +1,101 @@
+// Stand-in for the Supersonic (ironSource) Unity plug-in: the agent and its static events. Init
+// succeeds and a video or interstitial is ready a frame later; a shown interstitial closes, a shown
+// rewarded video rewards and closes, and the next video is ready a frame after that.
+using System;
+using System.Collections.Generic;
+using com.beltelor.LORVARELLib.Concurrent;
+using UnityEngine;
+
+public class SupersonicError {
+  public readonly int code;
+  public readonly string description;
+  public SupersonicError(int code, string description) { this.code = code; this.description = description; }
+  public override string ToString() => $"SupersonicError({code}, {description})";
+}
+
+public class SupersonicPlacement {
+  public readonly string placementName;
+  public SupersonicPlacement(string placementName) { this.placementName = placementName; }
+  public override string ToString() => $"SupersonicPlacement({placementName})";
+}
+
+public class Supersonic {
+  public static readonly Supersonic Agent = new Supersonic();
+
+  bool started, interstitialReady, videoAvailable;
+
+  static void later(Action a) => ASync.AfterXFrames(1, a);
+
+  public void start() => started = true;
+
+  public void initInterstitial(string appKey, string userId) =>
+    later(() => { if (started) SupersonicEvents.raise(SupersonicEvents.onInterstitialInitSuccessEvent); });
+
+  public void initRewardedVideo(string appKey, string userId) => later(() => {
+    if (!started) return;
+    SupersonicEvents.raise(SupersonicEvents.onRewardedVideoInitSuccessEvent);
+    setVideoAvailable(true);
+  });
+
+  public void initOfferwall(string appKey, string userId) =>
+    later(() => { if (started) SupersonicEvents.raise(SupersonicEvents.onOfferwallInitSuccessEvent); });
+
+  void setVideoAvailable(bool available) {
+    videoAvailable = available;
+    SupersonicEvents.onVideoAvailabilityChangedEvent?.Invoke(available);
+  }
+
+  public void loadInterstitial() => later(() => {
+    interstitialReady = true;
+    SupersonicEvents.raise(SupersonicEvents.onInterstitialReadyEvent);
+  });
+
+  public bool isInterstitialReady() => interstitialReady;
+
+  public void showInterstitial() {
+    if (!interstitialReady) {
+      SupersonicEvents.onInterstitialShowFailedEvent?.Invoke(new SupersonicError(509, "No ads to show"));
+      return;
+    }
+    interstitialReady = false;
+    SupersonicEvents.raise(SupersonicEvents.onInterstitialShowSuccessEvent);
+    later(() => SupersonicEvents.raise(SupersonicEvents.onInterstitialCloseEvent));
+  }
+
+  public bool isRewardedVideoAvailable() => videoAvailable;
+  public bool isRewardedVideoPlacementCapped(string placementName) => false;
+
+  public void showRewardedVideo(string placementName) {
+    if (!videoAvailable) {
+      SupersonicEvents.onRewardedVideoShowFailEvent?.Invoke(new SupersonicError(509, "No ads to show"));
+      return;
+    }
+    setVideoAvailable(false);
+    SupersonicEvents.raise(SupersonicEvents.onRewardedVideoAdOpenedEvent);
+    later(() => {
+      SupersonicEvents.onRewardedVideoAdRewardedEvent?.Invoke(new SupersonicPlacement(placementName));
+      SupersonicEvents.raise(SupersonicEvents.onRewardedVideoAdClosedEvent);
+      later(() => setVideoAvailable(true));
+    });
+  }
+}
+
+public class SupersonicEvents : MonoBehaviour {
+  public static Action
+    onRewardedVideoInitSuccessEvent, onRewardedVideoAdOpenedEvent, onRewardedVideoAdClosedEvent,
+    onVideoStartEvent, onVideoEndEvent, onInterstitialInitSuccessEvent, onInterstitialReadyEvent,
+    onInterstitialShowSuccessEvent, onInterstitialClickEvent, onInterstitialCloseEvent,
+    onOfferwallInitSuccessEvent, onOfferwallOpenedEvent, onOfferwallClosedEvent;
+  public static Action<SupersonicError>
+    onRewardedVideoInitFailEvent, onInterstitialInitFailedEvent, onInterstitialLoadFailedEvent,
+    onInterstitialShowFailedEvent, onOfferwallInitFailEvent, onOfferwallShowFailEvent,
+    onGetOfferwallCreditsFailEvent, onRewardedVideoShowFailEvent;
+  public static Action<SupersonicPlacement> onRewardedVideoAdRewardedEvent;
+  public static Action<bool> onVideoAvailabilityChangedEvent;
+  public static Action<Dictionary<string, object>> onOfferwallAdCreditedEvent;
+
+  internal static void raise(Action a) => a?.Invoke();
+
+  // The plug-in's own patch of a misnamed native callback; the stand-in's callbacks are all named right.
+  public static void FixedBadCallbackName() { }
+}

@@ -1,0 +1,140 @@
+using System.Reflection;
+using Assets.Code.Utils;
+using Code.events;
+using UnityEngine;
+using UnityEngine.Events;
+using Xunit;
+
+public class LevelComponentsTests {
+  public LevelComponentsTests() { EngineHost.reset(); }
+
+  const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+  static void set(object o, string field, object value) => o.GetType().GetField(field, all).SetValue(o, value);
+  static object call(object o, string method, params object[] args) => o.GetType().GetMethod(method, all).Invoke(o, args);
+  static System.Type game(string name) => typeof(Body2DMove).Assembly.GetType(name);
+
+  static Collider2D collider(string name, int layer) {
+    var go = new GameObject(name) { layer = layer };
+    return go.AddComponent<Collider2D>();
+  }
+
+  class Counter : CodeEvent {
+    public int count;
+    public override void onEvent() => count++;
+  }
+
+  [Fact]
+  public void layerTriggerFiresItsEventsOnce() {
+    var trigger = new GameObject("trigger").AddComponent<UnityEventOnTriggerLayer>();
+    var counter = trigger.gameObject.AddComponent<Counter>();
+    var unityEvents = 0;
+    var unityEvent = new UnityEvent();
+    unityEvent.AddListener(() => unityEvents++);
+    set(trigger, "layerMask", (LayerMask) (1 << 8));
+    set(trigger, "codeEvents", new CodeEvent[] { counter });
+    set(trigger, "unityEvent", unityEvent);
+
+    EngineHost.sendMessage(trigger.gameObject, "OnTriggerEnter2D", collider("other", 9));
+    Assert.Equal(0, counter.count);
+    var body = collider("body", 8);
+    EngineHost.sendMessage(trigger.gameObject, "OnTriggerEnter2D", body);
+    EngineHost.sendMessage(trigger.gameObject, "OnTriggerEnter2D", body);
+    Assert.Equal((1, 1), (counter.count, unityEvents));
+  }
+
+  [Fact]
+  public void body2DMoveMovesEachFixedStep() {
+    var go = new GameObject("mover");
+    var body = go.AddComponent<Rigidbody2D>();
+    go.AddComponent<Body2DMove>();
+    EngineHost.fixedStep();
+    Assert.Equal(0.02f, body.position.x, 4);
+    EngineHost.fixedStep();
+    Assert.Equal(0.04f, body.position.x, 4);
+  }
+
+  [Fact]
+  public void hillTerrainLeapfrogsPastTheCamera() {
+    var cam = new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
+    cam.transform.position = new Vector3(100, 0, -10);
+    var hills = new GameObject("hills");
+    hills.AddComponent<HillGeneratorBase>().scale = Vector2.one;
+    var terrain = hills.AddComponent<HillTerrain>();
+    terrain.generator = hills.GetComponent<HillGeneratorBase>();
+    var first = terrain.terrain1 = new GameObject("t1").AddComponent<Ferr2DT_PathTerrain>();
+    terrain.terrain2 = new GameObject("t2").AddComponent<Ferr2DT_PathTerrain>();
+    EngineHost.frame(0.02f);
+    Assert.Equal(0f, first.Path.pathVerts[1].x);
+
+    cam.transform.position = new Vector3(151, 0, -10);
+    EngineHost.frame(0.02f);
+    var verts = first.Path.pathVerts;
+    Assert.Equal((200f, 300f), (verts[1].x, verts[verts.Count - 2].x));
+    Assert.Equal(verts.Count, first.GetComponent<MeshFilter>().sharedMesh.vertexCount);
+    Assert.Same(first, terrain.terrain2);
+  }
+
+  [Fact]
+  public void parallaxMovesByTheCameraMoveTimesItsFactor() {
+    var cam = new GameObject("camera") { tag = "MainCamera" }.AddComponent<Camera>();
+    var layer = new GameObject("layer").AddComponent<Parallax>();
+    layer.parallaxFactor = 0.5f;
+    EngineHost.frame();
+    cam.transform.position += new Vector3(10, 0, 0);
+    EngineHost.frame();
+    Assert.Equal(5f, layer.transform.localPosition.x, 4);
+  }
+
+  [Fact]
+  public void cannonPutsOutTheFireOnce() {
+    var fire = collider("fire", 0);
+    fire.isTrigger = true;
+    var fireComponent = fire.gameObject.AddComponent(game("Assets.Code.Firefighters.FirefighterFire"));
+    var extinguished = 0;
+    var onExtinguished = new UnityEvent();
+    onExtinguished.AddListener(() => extinguished++);
+    set(fireComponent, "fireExtinguished", onExtinguished);
+
+    var body = new GameObject("truck").AddComponent<Rigidbody2D>();
+    var cannon = new GameObject("cannon").AddComponent(game("Assets.Code.Firefighters.FirefighterCannon"));
+    call(cannon, "init", body, true);
+    EngineHost.sendMessage(body.gameObject, "OnTriggerEnter2D", fire);
+    call(cannon, "enableCannon", true);
+    for (var i = 0; i < 120; i++) EngineHost.fixedStep();
+
+    Assert.Equal(1, extinguished);
+    Assert.False(fire.enabled);
+    Assert.False((bool) cannon.GetType().GetProperty("hasTarget").GetValue(cannon));
+  }
+
+  [Fact]
+  public void setMesh2ColorsPacksTheTwoColours() {
+    var mesh = new Mesh { vertices = new Vector3[4] };
+    game("Assets.Code.Spine.SpineHelpers").GetMethod("setMesh2Colors")
+      .Invoke(null, new object[] { mesh, new Color(1, 0, 0, 1), new Color(0.2f, 0.4f, 0.6f, 1) });
+    Assert.All(mesh.colors, c => Assert.Equal(new Color(1, 0, 0, 0.2f), c));
+    Assert.All(mesh.uv2, uv => Assert.Equal(new Vector2(0.4f, 0.6f), uv));
+  }
+
+  [Fact]
+  public void poolLendsAReleasedObjectAgain() {
+    var made = 0;
+    var pool = GameObjectPool.a(new GameObjectPool.Init<GameObject>("coins", () => new GameObject("coin " + ++made)));
+    var coin = pool.borrow();
+    pool.release(coin);
+    Assert.False(coin.activeSelf);
+    Assert.Same(coin, pool.borrow());
+    Assert.True(coin.activeSelf);
+    Assert.Equal(1, made);
+  }
+
+  [Fact]
+  public void hpLossSkipsOnlyTheListedHitPoints() {
+    var effect = new GameObject("effect").AddComponent(game("Assets.MiniScripts.PlayerCarEffects.CarEventOnHpLoss"));
+    var counter = effect.gameObject.AddComponent<Counter>();
+    set(effect, "notOnHp", new[] { 2, 3 });
+    set(effect, "events", new CodeEvent[] { counter });
+    foreach (var hp in new uint[] { 5, 4, 2, 3 }) call(effect, "onHpChanged", hp);
+    Assert.Equal(1, counter.count);
+  }
+}

@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Immutable;
+using System.Linq;
+using Assets.Code;
+using Assets.Code.GameType;
+using Assets.Code.Init;
+using Assets.Code.Models;
+using Assets.Code.Screens.enums;
+using Assets.Code.Screens.Forwarded;
+using Assets.Code.Screens.ScreenElements;
+using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.ObroVia;
+using com.beltelor.ObroVia.AdNetworks;
+using com.beltelor.ObroVia.Analytics;
+using com.beltelor.ObroVia.Purchases;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+public class ScreensTests {
+  class Analytics : CyteRo {
+    public readonly List<IAnalyticsEvent> events = new List<IAnalyticsEvent>();
+    public void report(IAnalyticsEvent data, bool skipWhitelist = false, Action onCrunchySuccess = null) => events.Add(data);
+  }
+
+  class Purchase : IPrefStoredPurchase {
+    public string sku { get; set; }
+    public IRxRef<bool> bought = RxRef.a(false);
+    public IRxRef<Option<LORVARELSku>> sku_ = RxRef.a(F.none<LORVARELSku>());
+    public IRxVal<bool> everBeenPurchased => bought;
+    public IRxVal<Option<LORVARELSku>> details => sku_;
+  }
+
+  // The store as a device sees it: prices known, every purchase answered unpaid.
+  class Store : ITLPIAB, ITLPSupportedIAB {
+    public readonly Dictionary<string, Purchase> purchases = new Dictionary<string, Purchase>();
+    public readonly List<string> asked = new List<string>();
+    public IPrefStoredPurchase getPurchase(string sku) {
+      if (!purchases.ContainsKey(sku)) purchases[sku] = new Purchase { sku = sku };
+      return purchases[sku];
+    }
+    public Future<Option<ITLPSupportedIAB>> billingSupported => Future.successful(F.some<ITLPSupportedIAB>(this));
+    public Future<Option<LORVARELPurchase>> purchaseProduct(string sku) {
+      asked.Add(sku);
+      return Future.successful(F.none<LORVARELPurchase>());
+    }
+    public void restorePurchases() {}
+  }
+
+  class Game {
+    public readonly Analytics analytics = new Analytics();
+    public readonly Store store = new Store();
+    public readonly ImmutableArray<WorldModel> worlds;
+    public readonly ScreensInitPart part;
+    public readonly List<System.Tpl<LevelId, Option<CarSprites>>> played = new List<System.Tpl<LevelId, Option<CarSprites>>>();
+
+    public Game(int carsPerWorld = 2, int carsPerPage = 4) {
+      EngineHost.reset();
+      var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+      var data = new GameObject("Data").AddComponent<DataForGameType>();
+      data.gameIAPs = new GameIAPs();
+      data.worlds = new[] { "DESERT", "ICE" }.Select(name => {
+        var w = new GameObject(name).AddComponent<WorldBinding>();
+        w.iapData = new IAP { androidSku = name.ToLower() };
+        w.carSelectScreenPrefab = CarSelectScreenFKR.create(carsPerPage);
+        return w;
+      }).ToArray();
+      worlds = data.worlds.Select(w => new WorldModel(store, w,
+        Enumerable.Range(0, carsPerWorld).Select(i => {
+          var car = CarsSkinModel.a(store, new GameObject(w.name + "Car" + i).AddComponent<CarSprites>());
+          if (i == 0) car.unlockTemporary();
+          return car;
+        }).ToImmutableArray(),
+        ImmutableArray<CarsSkinModel>.Empty, analytics
+      )).ToImmutableArray();
+      worlds[0].unlockTemporary();
+      part = new ScreensInitPart(new ScreensInitPartArgs(
+        data, worlds, RxRef.a(worlds[0]), F.none<GameCoinsModel>(), F.none<AdvancedGameModel>(),
+        null, analytics, Future.unfulfilled<LORVARELAds>(), store, GameFlavor.FKRs, canvas.transform
+      ), ImmutableList<Assets.Code.Screens.IScreen>.Empty);
+      part.init(null, null);
+      part.play.subscribe(played.Add);
+      part.sc.changeScreen(part.screens.start);
+    }
+
+    public ScreensEnum active => part.sc.active.value.screenType;
+    public void tap(string name) => Assert.True(UIHost.tap(UIHost.find(name)), name);
+    public LevelButton[] levels => part.screens.levelSelect.value.gameObject.GetComponentsInChildren<LevelButton>();
+  }
+
+  [Fact]
+  public void clicksWalkFromStartToCarSelectAndBackReturns() {
+    var g = new Game();
+    g.tap("Play");
+    Assert.Equal(ScreensEnum.WorldSelect, g.active);
+    g.tap("World1");
+    Assert.Equal(ScreensEnum.LevelSelect, g.active);
+    UIHost.tap(g.levels[0].gameObject);
+    Assert.Equal(ScreensEnum.CarSelect, g.active);
+    g.tap("Car1");
+    Assert.Equal(0, g.played.Single()._1.id);
+    EngineHost.key(KeyCode.Escape, true);
+    EngineHost.frame();
+    Assert.Equal(ScreensEnum.LevelSelect, g.active);
+    Assert.Equal(new[] { "Start", "WorldSelect", "LevelSelectDESERT", "CarSelect", "LevelSelectDESERT" },
+      g.analytics.events.OfType<AE_ScreenView>().Select(e => e.screenName));
+  }
+
+  [Fact]
+  public void lockedLevelsAndCarsDoNotGoOn() {
+    var g = new Game();
+    g.tap("Play");
+    g.tap("World1");
+    UIHost.tap(g.levels[1].gameObject);
+    Assert.Equal(ScreensEnum.LevelSelect, g.active);
+    UIHost.tap(g.levels[0].gameObject);
+    g.tap("Car2");
+    Assert.Empty(g.played);
+  }
+
+  [Fact]
+  public void rightTriggerTurnsToTheNextCarPage() {
+    var g = new Game(carsPerWorld: 5, carsPerPage: 2);
+    g.tap("Play");
+    g.tap("World1");
+    UIHost.tap(g.levels[0].gameObject);
+    Assert.True(UIHost.find("Page1"));
+    var pad = new InControl.InputDevice();
+    InControl.InputManager.AttachDevice(pad);
+    pad.press(InControl.InputControlType.RightTrigger, true);
+    EngineHost.frame();
+    InControl.InputManager.DetachDevice(pad);
+    Assert.False(UIHost.find("Page1"));
+    Assert.True(UIHost.find("Page2"));
+  }
+
+  [Fact]
+  public void lockedWorldShowsItsPriceAndAnUnpaidBuyKeepsItLocked() {
+    var g = new Game();
+    g.store.getPurchase("ice");
+    g.store.purchases["ice"].sku_.value = F.some(new LORVARELSku("ice", "0,99 €"));
+    g.tap("Play");
+    g.tap("World2");
+    Assert.Equal(ScreensEnum.WorldUnlock, g.active);
+    Assert.Equal("0,99 €", UIHost.find("Price").GetComponent<UnityEngine.UI.Text>().text);
+    g.tap("Buy");
+    Assert.Equal(new[] { "ice" }, g.store.asked);
+    Assert.False(g.worlds[1].isUnlocked.value);
+    Assert.False(UIHost.find("BuyAll"));
+  }
+
+  [Fact]
+  public void mapFogFollowsLevelsCompleted() {
+    var g = new Game();
+    // The fog is internal to the game: built through its serialized fields, as the designer does.
+    var fogType = typeof(LevelButton).Assembly.GetType("Assets.Code.Screens.ScreenElements.AdvancedMapFog");
+    var blockType = fogType.GetNestedType("FogBlockData", System.Reflection.BindingFlags.NonPublic);
+    var fog = new GameObject("Fog").AddComponent(fogType);
+    var content = (RectTransform) new GameObject("Content", typeof(RectTransform)).transform;
+    var blocks = Array.CreateInstance(blockType, 2);
+    var gos = new[] { new GameObject("Block1"), new GameObject("Block2") };
+    for (var i = 0; i < 2; i++) {
+      var b = Activator.CreateInstance(blockType, true);
+      foreach (var (f, v) in new (string, object)[] { ("go", gos[i]), ("minLevel", i * 5), ("maxLevel", i * 5 + 4), ("scrollWidth", 100 + i * 100) })
+        blockType.GetField(f).SetValue(b, v);
+      blocks.SetValue(b, i);
+    }
+    fogType.GetField("blockDatas").SetValue(fog, blocks);
+    fogType.GetField("scrollContent").SetValue(fog, content);
+    ((Assets.Code.Screens.IWorldBoundedScreenElement) fog).init(g.worlds[0]);
+    Assert.Equal((true, false), (gos[0].activeSelf, gos[1].activeSelf));
+    g.worlds[0].levelsCompleted.value = 5;
+    Assert.Equal((false, true, 200f), (gos[0].activeSelf, gos[1].activeSelf, content.sizeDelta.x));
+  }
+}
