@@ -4,11 +4,13 @@ using System.Linq;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Utilities;
+using Assets.Code.Ads.GreedyGame;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.AdNetworks.waterfall_controller;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Configuration;
 using UnityEngine;
+using GreedyGame.Runtime;
 using Xunit;
 
 public class AdsTests {
@@ -21,6 +23,11 @@ public class AdsTests {
 
   public AdsTests() { EngineHost.reset(); }
 
+  // Its console entries list the configured banners, so they can't be left default.
+  static readonly SuperAwesomeCfg noSuperAwesome = new SuperAwesomeCfg(
+    default, default, ImmutableArray<System.Tpl<SuperAwesomeHelpers.AdId, SuperAwesomeHelpers.BannerSize>>.Empty, false, default
+  );
+
   static AdWaterfallConfig wf(params AdNetwork[] networks) => new AdWaterfallConfig(
     new AdWaterfallControllerConfig(5.seconds(), 30.seconds()), ImmutableList.Create(networks)
   );
@@ -30,7 +37,7 @@ public class AdsTests {
       F.none<BannerCfg>(), F.some(new InterstitialsCfg(0, 0, 0, interstitials)), F.some(new IncentivizedCfg(incentivized)),
       new OfferwallsCfg(ImmutableList<OfferwallsCfg.OfferwallEntry>.Empty, false), new IAPData("no_ads"),
       new AdBuddizCfg("key"), default, new AmazonCfg("key", AmazonAdSize.SIZE_AUTO), new AppLovinCfg(appLovinKey),
-      null, default, default, default, default, default, default, default, null, default,
+      null, default, default, default, default, default, default, default, null, noSuperAwesome,
       new SupersonicCfg("key", "incentivized", "video")
     ), analytics, null, F.none<ITiming>());
 
@@ -72,11 +79,77 @@ public class AdsTests {
       F.none<BannerCfg>(), F.some(new InterstitialsCfg(0, 60, 30, wf(AdNetwork.Amazon))), F.none<IncentivizedCfg>(),
       new OfferwallsCfg(ImmutableList<OfferwallsCfg.OfferwallEntry>.Empty, false), new IAPData("no_ads"),
       default, default, new AmazonCfg("key", AmazonAdSize.SIZE_AUTO), default, null, default, default, default, default,
-      default, default, default, null, default, default
+      default, default, default, null, noSuperAwesome, default
     ), analytics, null, F.none<ITiming>());
     EngineHost.frames(3);
     Assert.Equal(F.none<AdNetwork>(), impl.showInterstitial("Menu"));
     EngineHost.frames(60 * 60);
     Assert.Equal(F.some(AdNetwork.Amazon), impl.showInterstitial("Menu"));
+  }
+
+  LorvarelAdsImpl adsOf(
+    Option<BannerCfg> banner = default, Option<AdWaterfallConfig> incentivized = default, AdmobCfg admob = default,
+    InMobiCfg inMobi = default, InneractiveCfg inneractive = default, RevMobCfg revmob = default
+  ) => new LorvarelAdsImpl(new LORVARELConfig(
+    banner, F.none<InterstitialsCfg>(), incentivized.map(w => new IncentivizedCfg(w)),
+    new OfferwallsCfg(ImmutableList<OfferwallsCfg.OfferwallEntry>.Empty, false), new IAPData("no_ads"),
+    default, admob, default, default, null, default, inMobi, inneractive, default, default, default, revmob, null, noSuperAwesome, default
+  ), analytics, null, F.none<ITiming>());
+
+  [Fact]
+  public void bannersOfPluginAndJavaSdkShowAndHide() {
+    foreach (var (network, ads) in new (AdNetwork, System.Func<LorvarelAdsImpl>)[] {
+      (AdNetwork.AdMob, () => adsOf(F.some(new BannerCfg(BannerCfg.Type.Bottom, wf(AdNetwork.AdMob))), admob: new AdmobCfg("i", "b", F.none<bool>()))),
+      (AdNetwork.Inneractive, () => adsOf(F.some(new BannerCfg(BannerCfg.Type.Top, wf(AdNetwork.Inneractive))), inneractive: new InneractiveCfg(
+        "banner", "i", 30, F.none<int>(), F.none<InneractiveCfg.Gender>(), F.none<string>(), false, InneractiveInterstitialSkip.Mode.Default
+      )))
+    }) {
+      EngineHost.reset();
+      var impl = ads();
+      EngineHost.frames(3);
+      Assert.True(impl.bannerLoaded);
+      Assert.Equal(F.some(network), impl.showBanner("Menu"));
+      Assert.Equal(F.some(network), impl.bannerShowing.value);
+      impl.hideBanner();
+      Assert.Equal(F.none<AdNetwork>(), impl.bannerShowing.value);
+    }
+  }
+
+  [Fact]
+  public void rewardedVideoOfJavaSdkAndMessagePluginPaysOut() {
+    foreach (var (network, ads) in new (AdNetwork, System.Func<LorvarelAdsImpl>)[] {
+      (AdNetwork.InMobi, () => adsOf(incentivized: F.some(wf(AdNetwork.InMobi)), inMobi: new InMobiCfg(
+        "account", 1, 2, 3, 30, new Size(320, 50), new Size(320, 50), F.none<InMobiCfg.AgeGroup>(), F.none<InMobiCfg.Gender>()
+      ))),
+      (AdNetwork.RevMob, () => adsOf(incentivized: F.some(wf(AdNetwork.RevMob)), revmob: new RevMobCfg("app", default, default, false)))
+    }) {
+      EngineHost.reset();
+      var impl = ads();
+      EngineHost.frames(4);
+      var result = impl.showIncentivized("LevelEnd").get;
+      Assert.Equal(network, result.network);
+      EngineHost.frames(4);
+      Assert.Equal(F.some(true), result.videoWatched.value);
+    }
+  }
+
+  [Fact]
+  public void greedyGameWithoutCampaignKeepsOrHidesPlacements() {
+    GreedyGameBillboard.textures = GreedyGameCoin.textures = ImmutableList<Texture2D>.Empty;
+    var values = new GreedyGameValues();
+    foreach (var (f, v) in new[] { ("_mainLogoNativeUnitId", (object) "logo"), ("_billboardNativeUnitIds", new[] { "b" }), ("_coinNativeUnitIds", new[] { "c" }) })
+      typeof(GreedyGameValues).GetField(f, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(values, v);
+    var manager = new GreedyGameLORVARELManager(new GreedyGameInstance(new RealGreedyGameAgent(new GreedyGameAgent())), values);
+    var kept = new GameObject("kept").AddComponent<GreedyGameBillboard>();
+    typeof(GreedyGameBillboard).GetField("noFillMode", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+      .SetValue(kept, GreedyGameBillboard.NoFillMode.LeaveDefaultTexture);
+    var hidden = new GameObject("hidden").AddComponent<GreedyGameBillboard>();
+    var coin = new GameObject("coin").AddComponent<GreedyGameCoin>();
+    EngineHost.frames(5);
+    Assert.False(manager.nativeAdsAvailable);
+    Assert.False(manager.mainLogoF.isCompleted);
+    Assert.True(kept.gameObject.activeSelf);
+    Assert.False(hidden.gameObject.activeSelf);
+    Assert.False(coin.gameObject.activeSelf);
   }
 }

@@ -8,7 +8,7 @@ public class FlyMobRewardedVideo: IFlybMobRewardedVideoBridge, IFlyMobRewardedVi
 
     public FlyMobRewardedVideo (int zoneId)
     {
-        #if UNITY_ANDROID && !UNITY_EDITOR
+        #if UNITY_ANDROID
         bridge = new FlyMobRewardedVideoAndroidBridge(zoneId, this);
         #endif
     }

@@ -88,10 +88,6 @@ namespace Assets.Code {
       boostUntil = Time.time + duration;
     }
 
-    public void damage(uint amount) {
-      foreach (var hpRx in hp) hpRx.value = amount >= hpRx.value ? 0 : hpRx.value - amount;
-    }
-
     public void FixedUpdate() {
       if (!initialized) return;
       var mode = controlsActive ? inputDriveMode : DriveMode.Nothing;

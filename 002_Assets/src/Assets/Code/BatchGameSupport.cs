@@ -1,14 +1,11 @@
 using System.Collections.Immutable;
 using Assets.Code.Models;
-using Assets.Code.Models.Market;
 using Assets.Code.Screens.Factories;
 using Assets.Code.Utils;
 using com.beltelor.ObroVia;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Reactive;
-using CustomPurchasingShop;
-using Facebook.Unity;
 
 namespace Assets.Code
 {

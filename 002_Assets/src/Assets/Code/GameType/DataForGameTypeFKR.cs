@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Assets.Code.Currency;
+using Assets.Code.Sounds;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.ObroVia.Purchases;

@@ -8,6 +8,7 @@ using Assets.Code.Configuration;
 using Assets.Code.GameType;
 using Assets.Code.Models;
 using Assets.Code.Screens;
+using Assets.Code.Sounds;
 using Assets.Code.Utils;
 using com.beltelor.LORVARELLib.caching;
 using com.beltelor.LORVARELLib.Concurrent;

@@ -1,3 +1,5 @@
+using System;
+
 namespace Assets.Code.Init {
   /// <summary>
   /// A struct, so copies hold their own callback fields.

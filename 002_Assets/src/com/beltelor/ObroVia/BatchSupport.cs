@@ -1,8 +1,4 @@
-using com.beltelor.LORVARELLib.Android.Bindings.com.batch.android;
-using com.beltelor.LORVARELLib.Android.Bindings.com.batch.android.callback;
-using com.beltelor.LORVARELLib.Android.Bindings.com.batch.android.json;
-using com.beltelor.LORVARELLib.Android.Bindings.com.beltelor.forked_unity_jar.com.unity3d.player;
-using com.beltelor.LORVARELLib.Android.Impl.com.beltelor.forked_unity_jar.com.unity3d.player;
+using System;
 using com.beltelor.LORVARELLib.Components.Interfaces;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Data;

@@ -1,9 +1,7 @@
-using com.beltelor.ObroVia.model;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Logger;
 using JetBrains.Annotations;
-using ServerCommunicationPackage;
 using UnityEngine;
 
 namespace com.beltelor.ObroVia {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using com.beltelor.LORVARELLib.Android.Bindings.com.google.firebase.crash;
-using com.beltelor.LORVARELLib.Android.Bindings.com.beltelor.forked_unity_jar.com.unity3d.player;
-using com.beltelor.LORVARELLib.Android.Impl.com.beltelor.forked_unity_jar.com.unity3d.player;
 using com.beltelor.LORVARELLib.Collection;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;

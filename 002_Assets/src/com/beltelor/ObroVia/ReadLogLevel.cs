@@ -24,7 +24,7 @@ namespace com.beltelor.ObroVia {
             s == "none"
               ? F.none<Log.Level>()
               : s.parseInt().rightValue.flatMap(
-                  i => F.doTry(() => (Log.Level) i).toOption
+                  i => F.doTry(() => checked((Log.Level) i)).toOption.filter(System.Enum.IsDefined)
                 );
           return d.some();
         }

@@ -96,7 +96,7 @@ namespace Assets.Code.Ads.GreedyGame {
     delegate void Fetch(string unitId, GGAdunitListener listener);
 
     static Future<Texture2D> fetchTexture(string unitId, Fetch fetch) =>
-      Future<Texture2D>.a(promise => {
+      Future.a<Texture2D>(promise => {
         if (Log.isDebug) Log.rdebug($"GreedyGame fetch for unit '{unitId}' starting.");
 
         fetch(unitId, (unit_id, texture) => {

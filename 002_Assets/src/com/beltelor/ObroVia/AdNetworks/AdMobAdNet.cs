@@ -102,7 +102,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
         (data, type) => {
 
           // Tracks the last load outcome: set by a successful load, cleared by a failed one, and
-          // read by isAvailable. Hiding the banner does not reset it.
+          // read by check. Hiding the banner does not reset it.
           var loaded = false;
           var onAvailabilityChange = new Subject<CacheResult>();
           var bannerSize = getBannerSize(type);
@@ -126,13 +126,13 @@ namespace com.beltelor.ObroVia.AdNetworks {
           bannerView.Hide();
           return bannerFns(
             NETWORK,
-            onAvailabilityChange: onAvailabilityChange,
-            load: () => {
+            cacheResult: onAvailabilityChange,
+            cache: () => {
               bannerView.LoadAd(createRequest(
                 data.cfg.childDirected, "banner"
               ).Build());
             },
-            isAvailable: () => loaded,
+            check: () => loaded,
             show: () => bannerView.Show(),
             hide: () => bannerView.Hide()
           );

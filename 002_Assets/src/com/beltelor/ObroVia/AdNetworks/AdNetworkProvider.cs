@@ -28,8 +28,10 @@ namespace com.beltelor.ObroVia.AdNetworks {
     }
 
     public static IEnumerable<IFactory> factories => new[] {
-      AdBuddizAdNet.factory, AmazonAdNet.factory, AppLovinAdNet.factory, SupersonicAdNet.factory,
-      TestAdNet.factory
+      AdBuddizAdNet.factory, AdMobAdNet.factory, AmazonAdNet.factory, AppLovinAdNet.factory, AppNextAdNet.factory,
+      FlyMobAdNet.factory, InMobiAdNet.factory, InneractiveAdNet.factory, MediaBrixAdNet.factory, MobFoxAdNet.factory,
+      MoPubAdNet.factory, RevMobAdNet.factory, SmaatoAdNet.Factory, SmaatoVideoAdNet.factory, SuperAwesomeAdNet.factory,
+      SuperAwesomeVideoAdNet.factory, SupersonicAdNet.factory, TestAdNet.factory
     };
 
     public class Factory<Data> : IFactory {

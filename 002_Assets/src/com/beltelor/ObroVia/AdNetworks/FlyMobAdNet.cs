@@ -60,7 +60,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
           };
           // Carries only the FlyMob config into the interstitial builder below.
           return createData(new FactoryData(f));
-        }, interstitial: data => {
+        }, createInterstitialFns: data => {
           // One ad object per provider instance, using the configured interstitial zone.
           var interstitial = new FlyMobInterstitial(data.cfg.interstitialZoneId);
           var listener = new InterstitialListener();

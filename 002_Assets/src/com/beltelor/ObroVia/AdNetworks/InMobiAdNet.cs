@@ -132,8 +132,8 @@ namespace com.beltelor.ObroVia.AdNetworks {
 
         return createData(new FactoryData(bannerListener, interstitialListener, incentivizedListener, cfg));
       },
-      new AdNetworkProvider.Factory<FactoryData>.CreateBannerFns(data => {
-        var subject = bannerCacheResult<IStandardBanner>();
+      new AdNetworkProvider.Factory<FactoryData>.CreateBannerFns((data, type) => {
+        var subject = new Subject<CacheResult>();
         // While the banner is shown, receive and fail events come from refreshes of the visible
         // ad. They are dropped so they are not reported as fresh cache results.
         var isShowing = false;
@@ -146,17 +146,15 @@ namespace com.beltelor.ObroVia.AdNetworks {
         var banner = new InMobiBanner(
           data.cfg.bannerPlacementId, false, new Size(320, 50), data.cfg.bannerRefreshInterval, data.bannerListener
         );
-        var bfns = standardBannerFns(subject, banner);
-        // Visibility and isShowing are set before showBanner, and both are reset when it
-        // completes, so events outside a showing reach the cache subject again.
-        return new BannerFns(bfns.newestBanner, b => {
+        // Visibility and isShowing go together, so events outside a showing reach the cache subject
+        // again.
+        return bannerFnsWithoutCheck(NETWORK, banner.load, () => {
           banner.setVisibility(true);
           isShowing = true;
-          return bfns.showBanner(b).onComplete(_ => {
-            banner.setVisibility(false);
-            isShowing = false;
-          });
-        }, bfns.destroyBanner);
+        }, () => {
+          banner.setVisibility(false);
+          isShowing = false;
+        }, subject);
       }),
       data => {
         var cacheResult = new Subject<CacheResult>();

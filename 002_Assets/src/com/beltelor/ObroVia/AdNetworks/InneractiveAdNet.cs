@@ -94,7 +94,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
     public static readonly AdNetworkProvider.IFactory factory =
       new AdNetworkProvider.Factory<FactoryData>(
         network: NETWORK,
-        platforms: new UnityEngine.RuntimePlatform[] {
+        supportedPlatforms: new UnityEngine.RuntimePlatform[] {
           UnityEngine.RuntimePlatform.Android
         },
         initializer: initData => {
@@ -153,15 +153,19 @@ namespace com.beltelor.ObroVia.AdNetworks {
 
           AdNetworkSignals signals = new AdNetworkSignals(
             disableUiInput: disableUiInput,
-            interstitialShow: RxRef.a(false)
+            disableGameSound: RxRef.a(false)
           );
 
           return createData(factoryData, signals);
         },
-        createBannerFns: new AdNetworkProvider.Factory<FactoryData>.CreateBannerFns(
-          isTopBanner: false
-        ),
-        interstitialFns: data => {
+        createBannerFns: (data, type) => {
+          var cacheResult = new Subject<CacheResult>();
+          data.bannerListener.onLoaded += () => cacheResult.push(CacheResult.Success);
+          data.bannerListener.onFailure += error =>
+            cacheResult.push(error == InneractiveBridge.ErrorCode.NO_FILL ? CacheResult.NoFill : CacheResult.Fail);
+          return standardBannerFns(NETWORK, createBanner(data, type == BannerCfg.Type.Top), cacheResult);
+        },
+        createInterstitialFns: data => {
           var interstitial = createInterstitial(data);
           // The Java interstitial is released on app quit, because nothing else destroys it.
           ASync.onAppQuit.subscribe(_ => interstitial.destroy());
@@ -178,7 +182,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
 
           return interstitialFns(
             NETWORK,
-            cacheNow: () => interstitial.load(),
+            cache: () => interstitial.load(),
             show: () => interstitial.show(),
             cacheResult: cacheResult
           );

@@ -113,7 +113,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
     public static IFactory Factory => factory;
 
     static readonly IFactory factory = new Factory<FactoryData>(
-      NETWORK, new[] { Android },
+      NETWORK, new[] { RuntimePlatform.Android },
       initData => {
         // Forces the one-time Java setup before any listener or ad object is made.
         lazyInit.getM();
@@ -168,7 +168,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
         };
         return createData(new FactoryData(config.smaato, interstitialListener, interstitialShowing, stateListener, bannerListener));
       },
-      new CreateBannerFns(
+      new Factory<FactoryData>.CreateBannerFns(
         (data, type) => {
           var cfg = data.cfg;
           // A reload frequency of zero turns auto-reload off while the banner is visible.

@@ -34,7 +34,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
     }
 
     public static readonly AdNetworkProvider.IFactory factory = new Factory<FactoryData>(
-      NETWORK, new[] { Android },
+      NETWORK, new[] { RuntimePlatform.Android },
       initData => {
         var config = initData.cfg;
         var videoListener = new SmaatoVASTAdListener();

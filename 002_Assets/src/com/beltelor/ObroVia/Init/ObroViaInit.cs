@@ -5,13 +5,13 @@
  * ImmediateConfigData and ImmediateConfigs are plain carriers: the first pairs a config name with
  * its URLs and version, and the second holds the loaded common and game configs.
  */
+using System;
 using System.Collections.Immutable;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Configuration;
 using com.beltelor.ObroVia.unity_serialization;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Debugging;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;
 using com.beltelor.LORVARELLib.Utilities;

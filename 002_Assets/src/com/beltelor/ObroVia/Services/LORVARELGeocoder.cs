@@ -8,7 +8,6 @@ using com.beltelor.LORVARELLib.Logger;
 using com.beltelor.LORVARELLib.Android;
 using com.beltelor.LORVARELLib.Android.Bindings.android.content;
 using com.beltelor.LORVARELLib.Android.Bindings.android.telephony;
-using com.beltelor.LORVARELLib.Android.Bindings.android.location;
 using com.beltelor.LORVARELLib.Android.Bindings.com.beltelor.tlplib;
 using com.beltelor.LORVARELLib.Concurrent;
 

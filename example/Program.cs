@@ -1,0 +1,72 @@
+// The host's part of the start, what Unity and the device would do: starts the config stand-in,
+// builds the first scene in code, runs the player loop, and reads the player's taps and keys as
+// plain commands from standard input, one a line:
+//   frames N            run N frames (1/60 s each)
+//   key KEY down|up     press or release a key (a UnityEngine.KeyCode name, e.g. Space)
+//   tap NAME            tap the active UI object of that name
+//   screen              print the active screen: its visible texts and buttons
+//   quit
+// With no input it boots, runs a few seconds of frames and exits.
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using com.beltelor.LORVARELLib.Components;
+using com.beltelor.LORVARELLib.Data;
+using com.beltelor.LORVARELLib.Functional;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+static class Program {
+  static int Main() {
+    var server = new ConfigService.ConfigServer();
+    var url = server.start(freePort());
+    FirstScene.pointConfigsAt(url);
+    EngineHost.reset();
+    FirstScene.build();
+
+    var commands = 0;
+    string line;
+    while ((line = Console.ReadLine()) != null) {
+      var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+      if (words.Length == 0) continue;
+      commands++;
+      switch (words[0]) {
+        case "frames": EngineHost.frames(int.Parse(words[1])); break;
+        case "key": EngineHost.key(Enum.Parse<KeyCode>(words[1]), words[2] == "down"); break;
+        case "tap":
+          var go = UIHost.find(string.Join(" ", words.Skip(1)));
+          Console.WriteLine(go && UIHost.tap(go) ? $"tapped {go.name}" : $"nothing to tap named {words[1]}");
+          break;
+        case "screen": printScreen(); break;
+        case "quit": server.stop(); return 0;
+        default: Console.WriteLine($"unknown command: {line}"); break;
+      }
+    }
+    if (commands == 0) {
+      EngineHost.frames(5 * 60);
+      printScreen();
+    }
+    server.stop();
+    return 0;
+  }
+
+  static int freePort() {
+    var l = new TcpListener(IPAddress.Loopback, 0);
+    l.Start();
+    var port = ((IPEndPoint) l.LocalEndpoint).Port;
+    l.Stop();
+    return port;
+  }
+
+  /// <summary>The active panels of the canvas, with their active texts and buttons.</summary>
+  static void printScreen() {
+    foreach (Transform panel in FirstScene.canvas.transform) {
+      if (!panel.gameObject.activeSelf) continue;
+      Console.WriteLine($"[{panel.name}]");
+      foreach (var t in panel.GetComponentsInChildren<Text>()) Console.WriteLine($"  text: {t.text}");
+      foreach (var b in panel.GetComponentsInChildren<UIClickForwarder>()) Console.WriteLine($"  button: {b.name}");
+    }
+  }
+}

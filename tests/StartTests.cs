@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Assets.Code;
+using Assets.Code.Init;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+public class StartTests {
+  static int freePort() {
+    var l = new TcpListener(IPAddress.Loopback, 0);
+    l.Start();
+    var port = ((IPEndPoint) l.LocalEndpoint).Port;
+    l.Stop();
+    return port;
+  }
+
+  [Fact]
+  public void bootsThroughEveryStageToTheStartScreenWithTheFirstWorldsLook() {
+    EngineHost.reset();
+    var server = new ConfigService.ConfigServer();
+    FirstScene.pointConfigsAt(server.start(freePort()));
+    var stages = new List<string>();
+    Application.LogCallback onLog = (msg, _, __) => {
+      var i = msg.IndexOf("Stage ", StringComparison.Ordinal);
+      if (i >= 0) stages.Add(msg.Substring(i + 6));
+    };
+    Application.logMessageReceived += onLog;
+    try {
+      FirstScene.build();
+      for (var i = 0; i < 600 && !stages.Contains(nameof(InitStageName.GC)); i++) {
+        EngineHost.frame();
+        Thread.Sleep(5);
+      }
+      Assert.Equal(Enum.GetNames(typeof(InitStageName)), stages);
+      Assert.NotNull(UIHost.find("StartScreen"));
+      var world = FirstScene.loader.gameData.worlds[0];
+      Assert.Same(world.backgroundEither.value.leftValue.get, FirstScene.loader.background.sprite);
+      var audio = FirstScene.loader.backgroundAudio;
+      Assert.Same(world.backgroundMusic.value.get, audio.clip);
+      Assert.True(audio.isPlaying);
+      Settings.musicEnabled.value = false;
+      Assert.False(audio.isPlaying);
+      Settings.musicEnabled.value = true;
+    }
+    finally {
+      Application.logMessageReceived -= onLog;
+      server.stop();
+    }
+  }
+}
