@@ -58,6 +58,28 @@ public static class FirstScene {
     return c;
   }
 
+  /// <summary>A car body with two wheels, the left one on a motor joint.</summary>
+  static Car carPhysics() {
+    var c = prefab<Car>("Car Physics");
+    c.body = c.gameObject.AddComponent<Rigidbody2D>();
+    Rigidbody2D wheel(string name, float x) {
+      var w = new GameObject(name).AddComponent<Rigidbody2D>();
+      w.transform.SetParent(c.transform, false);
+      w.transform.localPosition = new Vector3(x, -1, 0);
+      return w;
+    }
+    var left = wheel("Wheel Left", -1);
+    set(c, "_leftWheel", left);
+    set(c, "_rightWheel", wheel("Wheel Right", 1));
+    left.gameObject.AddComponent<WheelJoint2D>().useMotor = true;
+    return c;
+  }
+
+  static T kept<T>(T c) where T : Component {
+    UnityEngine.Object.DontDestroyOnLoad(c.gameObject);
+    return c;
+  }
+
   static WorldBinding world(int index) {
     var w = prefab<WorldBinding>($"World{index}");
     set(w, "_prefix", $"WORLD{index}");
@@ -74,32 +96,39 @@ public static class FirstScene {
     set(w.backgroundMusic, "_isSome", true);
     set(w.backgroundMusic, "_value", music);
     w.terrain = ScriptableObject.CreateInstance<Ferr2DT_TerrainMaterial>();
+    w.levelsFromBlocks = new WorldBinding.LevelsFromBlocksOpt();
+    set(w, "_playerStartingHp", new com.beltelor.ObroVia.unity_serialization.UnityOptionInt());
+    w.carPhysics = carPhysics();
     return w;
   }
 
   public static void build() {
-    var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" }.GetComponent<Camera>();
-    new GameObject("EventSystem", typeof(EventSystem));
-    canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).GetComponent<Canvas>();
+    // The menus stay while levels load; a level brings its own main camera.
+    EngineHost.onLoadScene = name => Level.createMinimal();
+    var camera = kept(new GameObject("Canvas Camera").AddComponent<Camera>());
+    kept(new GameObject("EventSystem").AddComponent<EventSystem>());
+    canvas = kept(new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>());
     var rt = (RectTransform) canvas.transform;
     rt.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
     rt.sizeDelta = new Vector2(Screen.width, Screen.height);
 
-    var data = new GameObject("Game Data").AddComponent<DataForGameTypeFKR>();
+    var data = kept(new GameObject("Game Data").AddComponent<DataForGameTypeFKR>());
     data.worlds = new[] { world(1), world(2) };
     data.backgroundAudio = AudioClip.Create("music", 44100 * 60, 1, 44100, false);
     data.availableCarGroups = new[] { ScriptableObject.CreateInstance<CarsGroup>() };
     data.availableCarGroups[0].carList = new List<CarSprites>();
     data.gameIAPs = new GameIAPs();
+    data.loadingStyle = new com.beltelor.LORVARELLib.Utilities.GraphicStyle();
     var currency = ScriptableObject.CreateInstance<CurrencyModule>();
     currency.buyCoins = new List<IAPWithAmountAndExtraAmount>();
     set(data, "_currencyModule", currency);
 
-    var background = new GameObject("Background").AddComponent<SpriteRenderer>();
-    var terrain = new GameObject("Menu Terrain").AddComponent<Ferr2DT_PathTerrain>();
-    var audio = new GameObject("Background Audio").AddComponent<AudioSource>();
+    var background = kept(new GameObject("Background").AddComponent<SpriteRenderer>());
+    var terrain = kept(new GameObject("Menu Terrain").AddComponent<Ferr2DT_PathTerrain>());
+    var audio = kept(new GameObject("Background Audio").AddComponent<AudioSource>());
 
     var loaderGo = new GameObject("Loader");
+    UnityEngine.Object.DontDestroyOnLoad(loaderGo);
     loaderGo.SetActive(false);
     loader = loaderGo.AddComponent<GameLoader>();
     loader.gameData = data;

@@ -33,7 +33,7 @@ static class Program {
       if (words.Length == 0) continue;
       commands++;
       switch (words[0]) {
-        case "frames": EngineHost.frames(int.Parse(words[1])); break;
+        case "frames": frames(int.Parse(words[1])); break;
         case "key": EngineHost.key(Enum.Parse<KeyCode>(words[1]), words[2] == "down"); break;
         case "tap":
           var go = UIHost.find(string.Join(" ", words.Skip(1)));
@@ -45,11 +45,21 @@ static class Program {
       }
     }
     if (commands == 0) {
-      EngineHost.frames(5 * 60);
+      frames(5 * 60);
       printScreen();
     }
     server.stop();
     return 0;
+  }
+
+  /// <summary>Frames at the device's pace, so servers and real-time clocks keep up.</summary>
+  static void frames(int n) {
+    var watch = System.Diagnostics.Stopwatch.StartNew();
+    for (var i = 1; i <= n; i++) {
+      EngineHost.frame();
+      var ahead = i * 1000 / 60 - (int) watch.ElapsedMilliseconds;
+      if (ahead > 0) System.Threading.Thread.Sleep(ahead);
+    }
   }
 
   static int freePort() {

@@ -1,14 +1,34 @@
+using System.Collections.Immutable;
 using System.Reflection;
 using Assets.Code;
+using Assets.Code.GameType;
+using Assets.Code.Init;
+using Assets.Code.Screens;
+using Assets.Code.Screens.Bindings;
+using Assets.Code.Screens.PlayUI;
+using com.beltelor.ObroVia.unity_serialization;
+using DG.Tweening;
+using Assets.Code.Screens.enums;
+using Assets.Code.Screens.Forwarded;
+using Assets.Code.Screens.ScreenElements;
+using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.ObroVia;
+using com.beltelor.ObroVia.AdNetworks;
+using com.beltelor.ObroVia.Analytics;
+using com.beltelor.ObroVia.Purchases;
+using UnityEngine.EventSystems;
+using Assets.Code.Configuration;
 using Assets.Code.Models;
+using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Reactive;
 using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
 
-public class PlayTests {
+public class PlayTests : System.IDisposable {
   public PlayTests() { EngineHost.reset(); }
+  public void Dispose() => EngineHost.onLoadScene = null;
 
   const BindingFlags all = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
   static void set(object o, System.Type t, string field, object value) => t.GetField(field, all).SetValue(o, value);
@@ -44,6 +64,29 @@ public class PlayTests {
   }
 
   [Fact]
+  public void aBackflipPlaysItsTrickAnimation() {
+    var c = car(out _);
+    var ui = StandardPlayUI.create(null);
+    var anim = new GameObject("BackFlip").AddComponent<BackflipEffectBinding>();
+    anim.iconAnim = anim.textGraphic = anim.gameObject.AddComponent<DOTweenAnimation>();
+    anim.gameObject.SetActive(false);
+    var tricks = new TricksBindingOption { isSome = true };
+    set(tricks, typeof(UnityOption<TricksBinding>), "_value",
+      new TricksBinding { container = anim.gameObject, backFlipAnim = anim, frontFlipAnim = anim, wheelieAnim = anim.iconAnim });
+    set(ui, typeof(PlayUI), "tricksBindingOpt", tricks);
+    var panel = new GameObject("PausePanel").AddComponent<PausePanelBinding>();
+    panel.restart = panel.home = panel.resume = panel.gameObject.AddComponent<com.beltelor.LORVARELLib.Components.UIClickForwarder>();
+    var style = new UnityOptionGraphicStyle { isSome = true };
+    set(style, typeof(UnityOption<com.beltelor.LORVARELLib.Utilities.GraphicStyle>), "_value", new com.beltelor.LORVARELLib.Utilities.GraphicStyle());
+    new PlayUI.Init(ui, c, style, panel);
+    foreach (var z in new[] { 0, 0, 0, 90, 180, 270, 0 }) {
+      c.body.transform.eulerAngles = new Vector3(0, 0, z);
+      EngineHost.fixedStep();
+    }
+    Assert.True(anim.gameObject.activeSelf);
+  }
+
+  [Fact]
   public void aCarLyingOnItsRoofLosesAfterTheDelay() {
     var c = car(out _);
     c.body.transform.eulerAngles = new Vector3(0, 0, 180);
@@ -75,5 +118,99 @@ public class PlayTests {
     EngineHost.sendMessage(c.leftWheel.gameObject, "OnCollisionEnter2D", new Collision2D());
     EngineHost.fixedStep();
     Assert.False(c.wheelsInAir);
+  }
+
+  [Fact]
+  public void fuelRefillsOneUnitPerWaitSinceTheLastRefill() {
+    PrefVal.player.integer("advanced|fuel", 5).value = 3;
+    PrefVal.player.dateTime("advanced|lastRefill", System.DateTime.Now).value = System.DateTime.Now.AddSeconds(-150);
+    var model = new AdvancedGameModel(new AdvancedSettings(5, Duration.fromSeconds(60), false), null);
+    EngineHost.frames(70);
+    Assert.Equal(5, model.currentFuel.value);
+  }
+
+  class Analytics : CyteRo {
+    public void report(IAnalyticsEvent data, bool skipWhitelist = false, System.Action onCrunchySuccess = null) {}
+  }
+
+  class Purchase : IPrefStoredPurchase {
+    public string sku { get; set; }
+    public IRxVal<bool> everBeenPurchased => RxVal.a(false);
+    public IRxVal<Option<LORVARELSku>> details => RxVal.a(F.none<LORVARELSku>());
+  }
+
+  // No billing on this device: every purchase stays unpaid.
+  class Store : ITLPIAB {
+    public IPrefStoredPurchase getPurchase(string sku) => new Purchase { sku = sku };
+    public Future<Option<ITLPSupportedIAB>> billingSupported => Future.successful(F.none<ITLPSupportedIAB>());
+  }
+
+  // The menus of one world with one car, clicked through to its first level.
+  static ScreensInitPart playFirstLevel() {
+    var kept = new GameObject("Kept");
+    Object.DontDestroyOnLoad(kept);
+    var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+    canvas.transform.SetParent(kept.transform);
+    var data = kept.AddComponent<DataForGameType>();
+    data.gameIAPs = new GameIAPs();
+    var world = new GameObject("DESERT").AddComponent<WorldBinding>();
+    world.transform.SetParent(kept.transform);
+    world.iapData = new IAP { androidSku = "desert" };
+    world.levelsFromBlocks = new WorldBinding.LevelsFromBlocksOpt();
+    set(world, typeof(WorldBinding), "_playerStartingHp", new com.beltelor.ObroVia.unity_serialization.UnityOptionInt());
+    world.carSelectScreenPrefab = CarSelectScreenFKR.create(4);
+    world.carPhysics = car(out _);
+    world.carPhysics.transform.SetParent(kept.transform);
+    data.worlds = new[] { world };
+    var store = new Store();
+    var sprites = new GameObject("Sprites").AddComponent<CarSprites>();
+    sprites.iapData = new IAP { androidSku = "car" };
+    sprites.transform.SetParent(kept.transform);
+    var carModel = CarsSkinModel.a(store, sprites);
+    carModel.unlockTemporary();
+    var worlds = ImmutableArray.Create(
+      new WorldModel(store, world, ImmutableArray.Create(carModel), ImmutableArray<CarsSkinModel>.Empty, new Analytics())
+    );
+    worlds[0].unlockTemporary();
+    var part = new ScreensInitPart(new ScreensInitPartArgs(
+      data, worlds, RxRef.a(worlds[0]), F.none<GameCoinsModel>(), F.none<AdvancedGameModel>(),
+      null, new Analytics(), Future.unfulfilled<LORVARELAds>(), store, GameFlavor.FKRs, canvas.transform
+    ), ImmutableList<IScreen>.Empty);
+    part.init(null, null);
+    part.sc.changeScreen(part.screens.start);
+    EngineHost.onLoadScene = name => Level.createMinimal(finishX: 50);
+    UIHost.tap(UIHost.find("Play"));
+    UIHost.tap(UIHost.find("World1"));
+    UIHost.tap(part.screens.levelSelect.value.gameObject.GetComponentInChildren<LevelButton>().gameObject);
+    UIHost.tap(UIHost.find("Car1"));
+    EngineHost.frame();
+    return part;
+  }
+
+  [Fact]
+  public void goDrivesTheChosenCarPauseStopsTimeAndTheFinishOpensTheLevelFinishedScreen() {
+    var part = playFirstLevel();
+    Assert.Equal(ScreensEnum.Play, part.sc.active.value.screenType);
+    var car = PlayScreen.carInstance.get;
+    EngineHost.key(KeyCode.Space, true);
+    EngineHost.frames(2);
+    EngineHost.fixedStep();
+    Assert.True(car.body.velocity.x > 0);
+
+    UIHost.tap(UIHost.find("Pause"));
+    Assert.Equal(0, Time.timeScale);
+    Assert.True(UIHost.find("PausePanel").activeSelf);
+    UIHost.tap(UIHost.find("Resume"));
+    Assert.Equal(1, Time.timeScale);
+
+    car.body.position = new Vector2(60, 0);
+    EngineHost.frame();
+    Assert.Equal(ScreensEnum.LevelFinished, part.sc.active.value.screenType);
+    Assert.Equal(1, PlayScreen.instance.get.world.levelsCompleted.value);
+
+    UIHost.tap(UIHost.find("Next"));
+    EngineHost.frame();
+    Assert.Equal(1, PlayScreen.instance.get.levelId.id);
+    Assert.Equal(ScreensEnum.Play, part.sc.active.value.screenType);
   }
 }

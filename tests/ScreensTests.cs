@@ -70,7 +70,9 @@ public class ScreensTests {
       }).ToArray();
       worlds = data.worlds.Select(w => new WorldModel(store, w,
         Enumerable.Range(0, carsPerWorld).Select(i => {
-          var car = CarsSkinModel.a(store, new GameObject(w.name + "Car" + i).AddComponent<CarSprites>());
+          var sprites = new GameObject(w.name + "Car" + i).AddComponent<CarSprites>();
+          sprites.iapData = new IAP { androidSku = sprites.name.ToLower() };
+          var car = CarsSkinModel.a(store, sprites);
           if (i == 0) car.unlockTemporary();
           return car;
         }).ToImmutableArray(),
@@ -100,13 +102,14 @@ public class ScreensTests {
     Assert.Equal(ScreensEnum.LevelSelect, g.active);
     UIHost.tap(g.levels[0].gameObject);
     Assert.Equal(ScreensEnum.CarSelect, g.active);
-    g.tap("Car1");
-    Assert.Equal(0, g.played.Single()._1.id);
     EngineHost.key(KeyCode.Escape, true);
     EngineHost.frame();
     Assert.Equal(ScreensEnum.LevelSelect, g.active);
     Assert.Equal(new[] { "Start", "WorldSelect", "LevelSelectDESERT", "CarSelect", "LevelSelectDESERT" },
       g.analytics.events.OfType<AE_ScreenView>().Select(e => e.screenName));
+    UIHost.tap(g.levels[0].gameObject);
+    g.tap("Car1");
+    Assert.Equal(0, g.played.Single()._1.id);
   }
 
   [Fact]
@@ -130,8 +133,9 @@ public class ScreensTests {
     Assert.True(UIHost.find("Page1"));
     var pad = new InControl.InputDevice();
     InControl.InputManager.AttachDevice(pad);
-    pad.press(InControl.InputControlType.RightTrigger, true);
     EngineHost.frame();
+    pad.press(InControl.InputControlType.RightTrigger, true);
+    EngineHost.frames(2);
     InControl.InputManager.DetachDevice(pad);
     Assert.False(UIHost.find("Page1"));
     Assert.True(UIHost.find("Page2"));

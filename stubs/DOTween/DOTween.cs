@@ -72,6 +72,7 @@ namespace DG.Tweening {
   public class Tweener : Tween { 
     internal Tweener() { }
     internal override void apply(float inLoop, float eased) { }
+    internal virtual void from() { }
   }
 
   // A value tween: reads the start value when it starts, sets getter→end value eased over its duration.
@@ -88,10 +89,18 @@ namespace DG.Tweening {
 
     internal override void startup() {
       base.startup();
-      startValue = getter();
+      if (!isFrom) startValue = getter();
     }
 
-    internal override void apply(float inLoop, float eased) => setter(lerp(startValue, plugOptions, eased));
+    internal override void apply(float inLoop, float eased) => setter(lerp(startValue, plugOptions, isFrom ? 1 - eased : eased));
+
+    // From: the target jumps to the end value and the tween runs back to the value it had.
+    bool isFrom;
+    internal override void from() {
+      startValue = getter();
+      isFrom = true;
+      setter(lerp(startValue, plugOptions, 1));
+    }
   }
 
   public sealed class Sequence : Tween {
@@ -184,6 +193,7 @@ namespace DG.Tweening {
     public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = t.delayLeft = delay; return t; }
     public static T SetUpdate<T>(this T t, UpdateType updateType) where T : Tween { t.updateType = updateType; return t; }
     public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.independent = isIndependentUpdate; return t; }
+    public static T From<T>(this T t) where T : Tweener { t.from(); return t; }
     public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
     public static Sequence Append(this Sequence s, Tween t) { s.append(t); return s; }
     public static Sequence AppendInterval(this Sequence s, float interval) { s.appendInterval(interval); return s; }

@@ -91,6 +91,12 @@ namespace Spine {
     internal Attachment attachment;
     internal float r = 1, g = 1, b = 1, a = 1;
     public Slot(SlotData data) { this.data = data; }
+    internal float r2, g2, b2;
+    // Tints with two colours: the light one is the slot's colour, the dark one its second colour.
+    public void Set2Colors(UnityEngine.Color dark, UnityEngine.Color light) {
+      r = light.r; g = light.g; b = light.b; a = light.a;
+      r2 = dark.r; g2 = dark.g; b2 = dark.b;
+    }
     public SlotData Data => data;
     public Attachment Attachment { get => attachment; set => attachment = value; }
     public float R { get => r; set => r = value; }

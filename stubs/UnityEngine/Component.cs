@@ -80,6 +80,7 @@ namespace UnityEngine {
     public static T CreateInstance<T>() where T : ScriptableObject => (T) CreateInstance(typeof(T));
     public static ScriptableObject CreateInstance(Type type) {
       var so = (ScriptableObject) Activator.CreateInstance(type, true);
+      Cloner.fillSerializedDefaults(so);
       so.name = "";
       PlayerLoop.scriptableCreated(so);
       return so;

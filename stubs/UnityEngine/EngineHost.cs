@@ -22,6 +22,8 @@ namespace UnityEngine {
       Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
       screen(1920, 1080, 320);
       SceneManager.active = new Scene { name = "", buildIndex = 0 };
+      SceneManager.reset();
+      onLoadScene = null;
       pendingScene = null;
       openedUrls.Clear();
       quitCalled = false;

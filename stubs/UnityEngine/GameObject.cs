@@ -107,6 +107,7 @@ namespace UnityEngine {
       catch (TargetInvocationException e) { throw e.InnerException; }
       finally { Component.constructing = null; }
       c.gameObject = this;
+      Cloner.fillSerializedDefaults(c);
       components.Add(c);
       if (c is MonoBehaviour mb) PlayerLoop.register(mb);
       return c;

@@ -170,6 +170,26 @@ namespace UnityEngine {
       return res;
     }
 
+    // Like Unity's serializer, a game type's serialized field is never null: strings, arrays,
+    // lists and [Serializable] classes left null get an empty value, nested ones too.
+    internal static void fillSerializedDefaults(object obj, int depth = 0) {
+      if (depth > 7) return;
+      foreach (var (f, all) in fieldsOf(obj.GetType())) {
+        if (all || f.GetValue(obj) != null) continue;
+        var t = f.FieldType;
+        object v = null;
+        if (t == typeof(string)) v = "";
+        else if (t.IsArray) v = Array.CreateInstance(t.GetElementType(), 0);
+        else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(t);
+        else if (t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
+                 && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) {
+          v = Activator.CreateInstance(t, true);
+          fillSerializedDefaults(v, depth + 1);
+        }
+        if (v != null) f.SetValue(obj, v);
+      }
+    }
+
     static void copyFields(object src, object dst, Dictionary<Object, Object> map, int depth = 0) {
       foreach (var (f, all) in fieldsOf(src.GetType())) {
         var v = copyValue(f.GetValue(src), map, all, depth);

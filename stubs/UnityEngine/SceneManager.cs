@@ -14,6 +14,7 @@ namespace UnityEngine.SceneManagement {
     // Told after each load, once the host has built the scene.
     public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
     internal static void loaded() => sceneLoaded?.Invoke(active, LoadSceneMode.Single);
+    internal static void reset() => sceneLoaded = null;
 
     public static Scene GetActiveScene() => active;
     // Like Unity, the load happens at the start of the next frame.

@@ -17,6 +17,7 @@ using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.LORVARELLib.Reactive;
 using com.beltelor.LORVARELLib.Utilities;
 using com.beltelor.ObroVia;
 using com.beltelor.ObroVia.AdNetworks;
@@ -196,9 +197,11 @@ namespace Assets.Code.Init {
         ),
         () => adsPart,
         (selectedWorld, ads) => {
+          var incentivizedAdAvailable = RxRef.a(false);
+          ads.ads.onComplete(a => a.incentivizedAdAvailable.subscribe(v => incentivizedAdAvailable.value = v));
           var args = new ScreensInitPartArgs(
             gameData, models.wModels, selectedWorld,
-            isAdvanced ? F.none<GameCoinsModel>() : F.some(new GameCoinsModel()),
+            isAdvanced ? F.none<GameCoinsModel>() : F.some(new GameCoinsModel(incentivizedAdAvailable)),
             isAdvanced
               ? F.some(new AdvancedGameModel(((AdvancedMotoGameConfig) gameConfig).advancedSettings, (DataForGameTypeAdvanced) gameData))
               : F.none<AdvancedGameModel>(),

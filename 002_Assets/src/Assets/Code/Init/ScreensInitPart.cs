@@ -208,6 +208,7 @@ namespace Assets.Code.Init {
         }
       });
       initBackButton();
+      new PlayScreen.Init(this, args);
     }
 
     /// <summary>Asks the store for the purchase; the models follow what it answers.</summary>

@@ -5,7 +5,6 @@ using Spine;
 using com.beltelor.LORVARELLib.Reactive;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Extensions;
-using Assets.Code.Advertising;
 using Assets.Code.Pony;
 using static Assets.Code.Screens.PonyCustomizeScreen;
 using Assets.Code.Spine;

@@ -28,6 +28,6 @@ namespace Assets.Code.Screens {
     }
 
     public static void setLabel(Component button, string label) =>
-      button.GetComponentInChildren<Text>().text = label;
+      button.GetComponentInChildren<Text>(true).text = label;
   }
 }

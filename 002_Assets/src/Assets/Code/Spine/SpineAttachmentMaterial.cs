@@ -9,12 +9,12 @@ namespace Assets.Code.Spine {
   /// <summary>
   /// Gives Spine attachments materials built from a prototype while keeping the atlas texture.
   /// </summary>
-  public class SpineAttachmentMaterial {
+  public static class SpineAttachmentMaterial {
     private static readonly Dictionary<Attachment, AtlasRegion> originalAttachmentRegions = new Dictionary<Attachment, AtlasRegion>();
     private static readonly MaterialCache<int> matCache = new MaterialCache<int>((mat, _) => { });
 
     public static void attachmentUpdateMaterial(
-      Attachment attachment, UnityEngine.Material materialPrototype
+      this Attachment attachment, UnityEngine.Material materialPrototype
     ) {
       // Saves the first region seen for each attachment, so repeated calls still convert from the
       // atlas region and not from a region made earlier.

@@ -7,7 +7,6 @@ using Assets.Code.Screens.Events;
 using Assets.Code.Screens.LevelFinish;
 using DG.Tweening;
 using Assets.Code.Utils;
-using Assets.Code.Views;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.LORVARELLib.Components;
@@ -16,12 +15,13 @@ using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace Assets.Code.Screens.Forwarded {
+  using com.beltelor.LORVARELLib.Reactive;
+
   public class LevelFinishedScreenWithCoins : LevelFinishedScreen {
     [SerializeField, NotNull] UIClickForwarder box;
     [SerializeField, NotNull] protected WinningsBox winningsBox;
@@ -291,8 +291,8 @@ namespace Assets.Code.Screens.Forwarded {
               watchIncentivizedInit.animateOut();
               if (success) {
                 resetCooldownTimer();
-                // prepareForShowing already added amount, so this adds fullAmount on top. The
-                // counter is then tweened to twice fullAmount to show the doubled total.
+                // prepareForShowing already added fullAmount, so this doubles it. The counter is
+                // then tweened to twice fullAmount to show the doubled total.
                 gameCoins.coins += coins.fullAmount;
 
                 var exponentialAmount = coins.fullAmount * 2;
@@ -551,8 +551,8 @@ namespace Assets.Code.Screens.Forwarded {
               winningsBox.carButton.setModel(car.car);
               car.car.unlockPermanently();
             }, currency => {
-              gameCoins.coins += currency.amount;
-              currencyTarget = currency.amount;
+              gameCoins.coins += currency.fullAmount;
+              currencyTarget = currency.fullAmount;
             });
 
           backing.coinPile.SetActive(false);

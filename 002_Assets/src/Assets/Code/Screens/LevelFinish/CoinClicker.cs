@@ -11,7 +11,6 @@ using com.beltelor.LORVARELLib.Reactive;
 using DG.Tweening;
 using DG.Tweening.Plugins.Options;
 using JetBrains.Annotations;
-using NullGuard;
 using UnityEngine;
 using UnityEngine.Serialization;
 using Object = UnityEngine.Object;
@@ -65,6 +64,7 @@ namespace Assets.Code.Screens.LevelFinish {
                              // scale is restored before it goes back to the pool.
                              _coinsClicked.value++;
                              coin.transform.localScale = Vector3.one;
+                             coinObjects.Remove(coin);
                              clickedCoinPool.pool.release(coin);
                            });
           });
@@ -107,7 +107,7 @@ namespace Assets.Code.Screens.LevelFinish {
     }
 
     /// <summary>
-    /// Coins already tapped are still listed and are released again here.
+    /// Returns the coins left untapped; tapped ones went back to the pool when they shrank away.
     /// </summary>
     public void cleanUpUnclickedCoins() {
       tracker.Dispose();

@@ -1,4 +1,3 @@
-using Assets.Code.Extentions;
 using Assets.Code.Utils;
 using com.beltelor.LORVARELLib.Functional;
 using JetBrains.Annotations;

@@ -3,13 +3,14 @@ using com.beltelor.LORVARELLib.Components.Interfaces;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
 using DG.Tweening;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace Assets.Code.Screens.LevelFinish {
+  using com.beltelor.LORVARELLib.Reactive;
+
   public class WatchIncentivizedAdButton : MonoBehaviour, IMB_OnEnable {
     [SerializeField, NotNull] private GameObject active;
     [SerializeField, NotNull] private GameObject inactive;

@@ -1,10 +1,8 @@
-using Assets.Code.Exceptions;
 using com.beltelor.LORVARELLib.Concurrent;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using JetBrains.Annotations;
-using NullGuard;
 
 namespace Assets.Code.Screens.LevelFinish {
   public class WinningsBox: MonoBehaviour {

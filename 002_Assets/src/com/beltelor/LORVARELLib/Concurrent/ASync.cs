@@ -60,7 +60,9 @@ namespace com.beltelor.LORVARELLib.Concurrent {
     static readonly ConcurrentQueue<Action> mainThreadQueue = new ConcurrentQueue<Action>();
     /// <summary>The thread that runs the player loop, once it has run.</summary>
     static int mainThreadId = -1;
-    internal static readonly Subject<Unit> everyFrameSubject = new Subject<Unit>();
+    static readonly Subject<Unit> everyFrameSubject = new Subject<Unit>();
+    /// <summary>Pushes once every frame, from the helper's Update, which it makes sure exists.</summary>
+    internal static Subject<Unit> everyFrame { get { var _ = behaviour; return everyFrameSubject; } }
     static readonly Subject<bool> onAppPauseSubject = new Subject<bool>();
     static readonly Subject<Unit> onAppQuitSubject = new Subject<Unit>();
     public static Reactive.IObservable<bool> onAppPause => onAppPauseSubject;

@@ -86,6 +86,6 @@ namespace com.beltelor.LORVARELLib.Reactive {
     public static IObservable<A> empty<A>() => Observable<A>.empty;
 
     /// <summary>Pushes once every frame.</summary>
-    public static readonly IObservable<Unit> everyFrame = Concurrent.ASync.everyFrameSubject;
+    public static IObservable<Unit> everyFrame => Concurrent.ASync.everyFrame;
   }
 }

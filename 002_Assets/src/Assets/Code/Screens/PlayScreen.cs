@@ -49,6 +49,7 @@ namespace Assets.Code.Screens {
       Option<Tpl<LevelId, Option<CarSprites>>> pending;
       LevelFinishedScreenBase.Init finishScreen;
       WorldModel finishScreenWorld;
+      LevelInit lastFinished;
 
       public Init(ScreensInitPart screens, ScreensInitPartArgs args) : base(ScreensEnum.Play, null) {
         this.screens = screens;
@@ -110,9 +111,10 @@ namespace Assets.Code.Screens {
           var backing = prefab ? Object.Instantiate(prefab, args.canvas) : LevelFinishedScreen.create(args.canvas);
           finishScreen = backing.createScreen(screens.screenEvents, world, args.gameConfig, args.analytics, args.coins);
           finishScreenWorld = world;
-          finishScreen.restart.subscribe(_ => play(level.levelId, level.carSprites));
-          finishScreen.next.subscribe(_ => play(new LevelId(level.levelId.id + 1), level.carSprites));
+          finishScreen.restart.subscribe(_ => play(lastFinished.levelId, lastFinished.carSprites));
+          finishScreen.next.subscribe(_ => play(new LevelId(lastFinished.levelId.id + 1), lastFinished.carSprites));
         }
+        lastFinished = level;
         finishScreen.prepareForShowing(level.levelId, data, F.none<AdvancedLevelResult>(), data.finishedTimes.value == 1);
         screens.sc.changeScreen(finishScreen);
       }
