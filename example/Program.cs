@@ -6,7 +6,8 @@
 //   tap NAME            tap the active UI object of that name
 //   screen              print the active screen: its visible texts and buttons
 //   quit
-// With no input it boots, runs a few seconds of frames and exits.
+// With no input it boots, runs a few seconds of frames and exits. With --offline the config
+// stand-in isn't started, so the game falls back on its cached config, else its defaults.
 using System;
 using System.Linq;
 using System.Net;
@@ -19,10 +20,11 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 static class Program {
-  static int Main() {
+  static int Main(string[] args) {
     var server = new ConfigService.ConfigServer();
-    var url = server.start(freePort());
-    FirstScene.pointConfigsAt(url);
+    var port = freePort();
+    var online = !args.Contains("--offline");
+    FirstScene.pointConfigsAt(online ? server.start(port) : $"http://127.0.0.1:{port}/");
     EngineHost.reset();
     FirstScene.build();
 
@@ -40,7 +42,9 @@ static class Program {
           Console.WriteLine(go && UIHost.tap(go) ? $"tapped {go.name}" : $"nothing to tap named {words[1]}");
           break;
         case "screen": printScreen(); break;
-        case "quit": server.stop(); return 0;
+        case "quit":
+          if (online) server.stop();
+          return 0;
         default: Console.WriteLine($"unknown command: {line}"); break;
       }
     }
@@ -48,7 +52,7 @@ static class Program {
       frames(5 * 60);
       printScreen();
     }
-    server.stop();
+    if (online) server.stop();
     return 0;
   }
 

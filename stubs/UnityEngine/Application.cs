@@ -30,7 +30,8 @@ namespace UnityEngine {
     public static string persistentDataPath {
       get {
         if (_persistentDataPath == null) {
-          _persistentDataPath = Path.Combine(Path.GetTempPath(), "unity-standin-" + System.Environment.ProcessId);
+          // Kept between runs, as on a device: one folder per app.
+          _persistentDataPath = Path.Combine(Path.GetTempPath(), "unity-standin", identifier);
           Directory.CreateDirectory(_persistentDataPath);
         }
         return _persistentDataPath;
