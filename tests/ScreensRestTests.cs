@@ -1,8 +1,23 @@
+using System;
 using System.Collections.Generic;
+using System.Collections.Immutable;
+using Assets.Code;
+using Assets.Code.GameType;
+using Assets.Code.Init;
+using Assets.Code.Models;
 using Assets.Code.Pony;
+using Assets.Code.Screens;
+using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.ObroVia;
+using com.beltelor.ObroVia.AdNetworks;
+using com.beltelor.ObroVia.Analytics;
+using com.beltelor.ObroVia.Purchases;
 using Spine;
 using Spine.Unity;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 using static Assets.Code.Screens.PonyCustomizeScreen;
 
@@ -74,5 +89,31 @@ public class ScreensRestTests {
     Assert.Equal(1, sizer.trail.startWidth, 3);
     go.SetActive(false);
     Assert.Equal(0.1f, sizer.trail.startWidth, 3);
+  }
+
+  class Analytics : CyteRo {
+    public void report(IAnalyticsEvent data, bool skipWhitelist = false, Action onCrunchySuccess = null) {}
+  }
+
+  class Iab : IPrefStoredPurchaseProvider {
+    public IPrefStoredPurchase getPurchase(string sku) => new StubPrefStoredPurchase(sku);
+  }
+
+  [Fact]
+  public void ponyScreenPlayGoesToWorldSelect() {
+    EngineHost.reset();
+    var canvas = new GameObject("Canvas", typeof(RectTransform)).transform;
+    var binding = new GameObject("World").AddComponent<WorldBinding>();
+    binding.iapData = new IAP {androidSku = "world"};
+    var world = new WorldModel(new Iab(), binding, ImmutableArray<CarsSkinModel>.Empty, ImmutableArray<CarsSkinModel>.Empty, new Analytics());
+    var pony = new PonyCustomizeScreen.Init(PonyCustomizeScreen.create(canvas));
+    var part = new ScreensInitPartPony(new ScreensInitPartArgs(
+      new GameObject("Data").AddComponent<DataForGameType>(), ImmutableArray.Create(world), RxRef.a(world),
+      F.none<GameCoinsModel>(), F.none<AdvancedGameModel>(), null, new Analytics(), Future.unfulfilled<LORVARELAds>(),
+      null, GameFlavor.FKRs, canvas
+    ), pony);
+    part.sc.changeScreen(pony);
+    Assert.True(UIHost.tap(UIHost.find("Play")));
+    Assert.Same(part.screens.worldSelect, part.sc.active.value);
   }
 }

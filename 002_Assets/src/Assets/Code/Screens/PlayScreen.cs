@@ -111,6 +111,7 @@ namespace Assets.Code.Screens {
           var backing = prefab ? Object.Instantiate(prefab, args.canvas) : LevelFinishedScreen.create(args.canvas);
           finishScreen = backing.createScreen(screens.screenEvents, world, args.gameConfig, args.analytics, args.coins);
           finishScreenWorld = world;
+          if (finishScreen is LevelFinishedScreen.Init withAds) withAds.ads = args.ads;
           finishScreen.restart.subscribe(_ => play(lastFinished.levelId, lastFinished.carSprites));
           finishScreen.next.subscribe(_ => play(new LevelId(lastFinished.levelId.id + 1), lastFinished.carSprites));
         }

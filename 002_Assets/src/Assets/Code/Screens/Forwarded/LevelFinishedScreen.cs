@@ -32,7 +32,7 @@ namespace Assets.Code.Screens.Forwarded {
   }
 
   /// <summary>The plain level finished screen: won or failed, home, restart and next.</summary>
-  public class LevelFinishedScreen : LevelFinishedScreenBase {
+  public partial class LevelFinishedScreen : LevelFinishedScreenBase {
     [SerializeField] Text title;
     [SerializeField] UIClickForwarder home, _restart, _next;
 
@@ -52,7 +52,7 @@ namespace Assets.Code.Screens.Forwarded {
       Option<GameCoinsModel> coins
     ) => new Init(this, events, world.binding);
 
-    public new class Init : LevelFinishedScreenBase.Init {
+    public new partial class Init : LevelFinishedScreenBase.Init {
       readonly LevelFinishedScreen backing;
       readonly WorldBinding world;
 
