@@ -22,6 +22,7 @@ using com.beltelor.LORVARELLib.Utilities;
 using com.beltelor.ObroVia;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.Analytics;
+using com.beltelor.ObroVia.Android;
 using com.beltelor.ObroVia.Components.MouseCursor;
 using com.beltelor.ObroVia.Configuration;
 using com.beltelor.ObroVia.Data;
@@ -49,7 +50,7 @@ namespace Assets.Code.Init {
     public ChainBackgroundAudio chainBackgroundAudio;
     public ControllerMouseCursor mouseCursor;
 
-    static readonly Duration configFetchTimeout = 5.seconds();
+    static readonly Duration configFetchTimeout = 5.seconds(), licenceTimeout = 10.seconds();
     static readonly ILog log = Log.defaultLogger.withScope(nameof(GameLoader));
 
     readonly Stopwatch total = Stopwatch.StartNew(), stage = new Stopwatch();
@@ -168,6 +169,11 @@ namespace Assets.Code.Init {
       AudioPlayer.init(new AudioPlayer(audioTemplate));
       if (chainBackgroundPlayer) chainBackgroundPlayer.init(chainBackgroundAudio);
       RocqAnalytics.instance.initialize();
+      if (Application.platform == RuntimePlatform.Android)
+        F.doTry(() => LVLChecker.check(licenceTimeout, GeneratedBuildInfo.androidPublicKey)).voidFold(
+          check => check.onComplete(refused => { foreach (var reason in refused) log.warn($"Licence check refused: {reason}"); }),
+          e => log.warn($"Licence check refused: {e.Message}")
+        );
       reporting.finish(InitStageName.MiscInit);
 
       reporting.start(InitStageName.ModelsInit);
@@ -207,9 +213,15 @@ namespace Assets.Code.Init {
               : F.none<AdvancedGameModel>(),
             gameConfig, cyteRo, ads.ads, iab, GameFlavor.FKRs, canvas.transform
           );
-          return gameData is DataForGameTypePony pony
+          var part = gameData is DataForGameTypePony pony
             ? new ScreensInitPartPony(args, new PonyCustomizeScreen.Init(pony.ponyScreenPrefab.clone()))
             : new ScreensInitPart(args, ImmutableList<IScreen>.Empty);
+          // A banner shows on the screens the config lists, and hides on the others.
+          ads.ads.onComplete(a => part.sc.active.subscribe(screen => {
+            if (commonConfig.generalSettings.showBannerScreens.Contains(screen.screenType)) a.showBanner(screen.screenType.ToString());
+            else a.hideBanner();
+          }));
+          return part;
         },
         screens => new PurchasesInitPart(iab)
       );
