@@ -8,6 +8,8 @@ namespace Assets.Code {
   public class Level : MonoBehaviour {
     public Transform carStart, finish;
     public Camera levelCamera;
+    /// <summary>The depth of the terrain's bottom line, which level events may raise.</summary>
+    public float bottomLineZ;
 
     /// <summary>
     /// The least a level scene holds for the level init: the start at 0, the finish at
