@@ -43,9 +43,10 @@ public class StartTests {
       var audio = FirstScene.loader.backgroundAudio;
       Assert.Same(world.backgroundMusic.value.get, audio.clip);
       Assert.True(audio.isPlaying);
-      Settings.musicEnabled.value = false;
+      UIHost.tap(UIHost.find("Music"));
       Assert.False(audio.isPlaying);
-      Settings.musicEnabled.value = true;
+      UIHost.tap(UIHost.find("Music"));
+      Assert.True(audio.isPlaying);
     }
     finally {
       Application.logMessageReceived -= onLog;
