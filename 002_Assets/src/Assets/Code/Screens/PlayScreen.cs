@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using Assets.Code.Init;
 using Assets.Code.Models;
@@ -153,6 +154,8 @@ namespace Assets.Code.Screens {
 
           car = Object.Instantiate(binding.carPhysics, level.carStart.position, level.carStart.rotation);
           car.init(true, binding.playerStartingHp, carSprites.map(s => F.t(s, (AudioMixerGroup) null)), levelNumber);
+          // The level's own setup steps run once it is loaded.
+          foreach (var onLoad in Object.FindObjectsOfType<MonoBehaviour>().OfType<IOnLevelLoad>()) onLoad.run();
 
           var canvas = screen.args.canvas;
           var prefabs = screen.args.gameData.gamePrefabs;
