@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Immutable;
 using System.Reflection;
 using Assets.Code;
@@ -145,6 +146,8 @@ public class PlayTests : System.IDisposable {
     public Future<Option<ITLPSupportedIAB>> billingSupported => Future.successful(F.none<ITLPSupportedIAB>());
   }
 
+  static readonly GoogleAnalytics.RecordingGAClient ga = new GoogleAnalytics.RecordingGAClient();
+
   // The menus of one world with one car, clicked through to its first level.
   static ScreensInitPart playFirstLevel() {
     var kept = new GameObject("Kept");
@@ -174,7 +177,8 @@ public class PlayTests : System.IDisposable {
     worlds[0].unlockTemporary();
     var part = new ScreensInitPart(new ScreensInitPartArgs(
       data, worlds, RxRef.a(worlds[0]), F.none<GameCoinsModel>(), F.none<AdvancedGameModel>(),
-      null, new Analytics(), Future.unfulfilled<LORVARELAds>(), store, GameFlavor.FKRs, canvas.transform
+      null, com.beltelor.ObroVia.Analytics.CyteRoImpl.create(ga, new Flurry.FlurryAgentStandIn(), com.beltelor.LORVARELLib.Logger.Log.defaultLogger),
+      Future.unfulfilled<LORVARELAds>(), store, GameFlavor.FKRs, canvas.transform
     ), ImmutableList<IScreen>.Empty);
     part.init(null, null);
     part.sc.changeScreen(part.screens.start);
@@ -207,6 +211,8 @@ public class PlayTests : System.IDisposable {
     EngineHost.frame();
     Assert.Equal(ScreensEnum.LevelFinished, part.sc.active.value.screenType);
     Assert.Equal(1, PlayScreen.instance.get.world.levelsCompleted.value);
+    Assert.Equal(new[] { ("level_started", "Started"), ("level_finished", "Won") },
+      ga.hits.OfType<com.beltelor.GoogleAnalytics.GAEvent>().Select(e => (e.eventName, e.category)).Take(2));
 
     UIHost.tap(UIHost.find("Next"));
     EngineHost.frame();

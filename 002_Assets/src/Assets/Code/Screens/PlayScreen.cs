@@ -135,6 +135,9 @@ namespace Assets.Code.Screens {
         readonly IRxRef<int> _achievementStars = RxRef.a(0);
         public IRxVal<int> achievementStars => _achievementStars;
         public float levelPlayTime { get; private set; }
+        readonly string levelLabel;
+        readonly PrefVal<int> tries;
+        readonly int startFrame = Time.frameCount;
         public float customShakeSeconds, customShakeMagnitude;
         readonly CameraChaseController chase = new CameraChaseController();
         bool disposed;
@@ -156,6 +159,10 @@ namespace Assets.Code.Screens {
           car.init(true, binding.playerStartingHp, carSprites.map(s => F.t(s, (AudioMixerGroup) null)), levelNumber);
           // The level's own setup steps run once it is loaded.
           foreach (var onLoad in Object.FindObjectsOfType<MonoBehaviour>().OfType<IOnLevelLoad>()) onLoad.run();
+          levelLabel = binding.getLevelLabel(levelNumber);
+          tries = PrefVal.player.integer($"level-tries|{binding.prefix}|{levelId.id}", 0);
+          tries.value++;
+          screen.args.analytics.report(new AE_LevelStarted(levelLabel));
 
           var canvas = screen.args.canvas;
           var prefabs = screen.args.gameData.gamePrefabs;
@@ -259,6 +266,10 @@ namespace Assets.Code.Screens {
             if (world.levelsCompleted.value < levelId.id + 1) world.levelsCompleted.value = levelId.id + 1;
             playUI.completedLevel(levelPlayTime);
           }
+          screen.args.analytics.report(new AE_LevelFinished(
+            levelLabel, won, (Time.frameCount - startFrame) / Mathf.Max(levelPlayTime, Time.deltaTime),
+            won && finishedTimes.value == 1 ? F.some(tries.value) : F.none<int>()
+          ));
           screen.finished(this, new LevelCompletedData(
             won, place, F.none<float>(), car.body.position.x - level.carStart.position.x, maxSpeed,
             Ref.a(() => (uint) finishedTimes.value, v => finishedTimes.value = (int) v), false
