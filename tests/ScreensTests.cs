@@ -113,7 +113,7 @@ public class ScreensTests {
   }
 
   [Fact]
-  public void lockedLevelsAndCarsDoNotGoOn() {
+  public void lockedLevelStaysAndLockedCarOpensItsUnlockScreen() {
     var g = new Game();
     g.tap("Play");
     g.tap("World1");
@@ -122,6 +122,7 @@ public class ScreensTests {
     UIHost.tap(g.levels[0].gameObject);
     g.tap("Car2");
     Assert.Empty(g.played);
+    Assert.Equal(ScreensEnum.CarUnlock, g.active);
   }
 
   [Fact]

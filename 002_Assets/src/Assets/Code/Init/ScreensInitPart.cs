@@ -196,8 +196,19 @@ namespace Assets.Code.Init {
         selectedLevel.value = level;
         sc.changeScreen(screens.carSelect.value);
       });
+      var lockedCar = RxRef.a<CarsSkinModel>(null);
+      var carUnlock = new CarUnlockScreen.Init(
+        ItemUnlockScreenWithAds.create<CarUnlockScreen>(args.canvas, "CarUnlockScreen"), args.ads, args.analytics, lockedCar
+      );
+      carUnlock.setAllContentPrice(args.iab.getPurchase(args.gameData.gameIAPs.fullGame.skuForCurrentPlatform));
+      carUnlock.buyOneItem.onClick.subscribe(_ => buy(lockedCar.value.purchaseInfo.sku));
+      carUnlock.buyAllContent.onClick.subscribe(_ => buy(args.gameData.gameIAPs.fullGame.skuForCurrentPlatform));
       foreach (var s in carSelects) s.carClick.subscribe(car => {
-        if (!car.isUnlocked.value) return;
+        if (!car.isUnlocked.value) {
+          lockedCar.value = car;
+          sc.changeScreen(carUnlock);
+          return;
+        }
         selectedCar.value = F.some(car);
         _play.push(F.t(selectedLevel.value, selectedCarSprites));
       });
