@@ -14,6 +14,7 @@ using Assets.Code.Screens.Forwarded;
 using Assets.Code.Utils;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.ObroVia.Components.MouseCursor;
 using com.beltelor.ObroVia.Purchases;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -102,6 +103,15 @@ public static class FirstScene {
     return w;
   }
 
+  /// <summary>The cursor a controller's stick moves, on a canvas of its own.</summary>
+  static ControllerMouseCursor mouseCursor() {
+    var c = kept(new GameObject("Mouse Cursor", typeof(RectTransform)).AddComponent<ControllerMouseCursor>());
+    set(c, "canvas", c.gameObject.AddComponent<Canvas>());
+    set(c, "cursorSpeed", ScriptableObject.CreateInstance<MouseCursorSpeedVariables>());
+    set(c, "mouseCursorTransform", new GameObject("Cursor", typeof(RectTransform)).transform);
+    return c;
+  }
+
   public static void build() {
     // The menus stay while levels load; a level brings its own main camera.
     EngineHost.onLoadScene = name => Level.createMinimal();
@@ -138,6 +148,7 @@ public static class FirstScene {
     loader.canvasCamera = camera;
     loader.canvas = canvas;
     loader.audioTemplate = prefab<AudioBinding>("Audio Template");
+    loader.mouseCursor = mouseCursor();
     loaderGo.SetActive(true);
   }
 }

@@ -77,10 +77,12 @@ static class Program {
   /// <summary>The active panels of the canvas, with their active texts and buttons.</summary>
   static void printScreen() {
     foreach (Transform panel in FirstScene.canvas.transform) {
-      if (!panel.gameObject.activeSelf) continue;
+      var texts = panel.GetComponentsInChildren<Text>();
+      var buttons = panel.GetComponentsInChildren<UIClickForwarder>();
+      if (!panel.gameObject.activeSelf || texts.Length + buttons.Length == 0) continue;
       Console.WriteLine($"[{panel.name}]");
-      foreach (var t in panel.GetComponentsInChildren<Text>()) Console.WriteLine($"  text: {t.text}");
-      foreach (var b in panel.GetComponentsInChildren<UIClickForwarder>()) Console.WriteLine($"  button: {b.name}");
+      foreach (var t in texts) Console.WriteLine($"  text: {t.text}");
+      foreach (var b in buttons) Console.WriteLine($"  button: {b.name}");
     }
   }
 }
