@@ -149,7 +149,8 @@ public class PlayTests : System.IDisposable {
   static readonly GoogleAnalytics.RecordingGAClient ga = new GoogleAnalytics.RecordingGAClient();
 
   // The menus of one world with one car, clicked through to its first level.
-  static ScreensInitPart playFirstLevel() {
+  internal static ScreensInitPart playFirstLevel(System.Action inLevel = null) {
+    ga.hits.Clear();
     var kept = new GameObject("Kept");
     Object.DontDestroyOnLoad(kept);
     var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
@@ -182,7 +183,7 @@ public class PlayTests : System.IDisposable {
     ), ImmutableList<IScreen>.Empty);
     part.init(null, null);
     part.sc.changeScreen(part.screens.start);
-    EngineHost.onLoadScene = name => Level.createMinimal(finishX: 50);
+    EngineHost.onLoadScene = name => { Level.createMinimal(finishX: 50); inLevel?.Invoke(); };
     UIHost.tap(UIHost.find("Play"));
     UIHost.tap(UIHost.find("World1"));
     UIHost.tap(part.screens.levelSelect.value.gameObject.GetComponentInChildren<LevelButton>().gameObject);

@@ -159,6 +159,10 @@ namespace Assets.Code.Screens {
           car.init(true, binding.playerStartingHp, carSprites.map(s => F.t(s, (AudioMixerGroup) null)), levelNumber);
           // The level's own setup steps run once it is loaded.
           foreach (var onLoad in Object.FindObjectsOfType<MonoBehaviour>().OfType<IOnLevelLoad>()) onLoad.run();
+          // Each achievement star in the level counts once, when the car's body enters it.
+          foreach (var star in Object.FindObjectsOfType<Advanced.AchievementStar>())
+            star.gameObject.EnsureComponent<Utils.TriggerEnter2D>().triggerEnter
+              .filter(c => c.gameObject.layer == SRLayers.Body).subscribeForOneEvent(_ => _achievementStars.value++);
           levelLabel = binding.getLevelLabel(levelNumber);
           tries = PrefVal.player.integer($"level-tries|{binding.prefix}|{levelId.id}", 0);
           tries.value++;
