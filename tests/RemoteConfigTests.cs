@@ -30,7 +30,7 @@ public class RemoteConfigTests : System.IDisposable {
 
   public void Dispose() => server.stop();
 
-  static int freePort() {
+  internal static int freePort() {
     var l = new TcpListener(IPAddress.Loopback, 0);
     l.Start();
     var port = ((IPEndPoint) l.LocalEndpoint).Port;

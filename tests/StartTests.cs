@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Assets.Code;
 using Assets.Code.Init;
@@ -11,19 +9,11 @@ using UnityEngine.EventSystems;
 using Xunit;
 
 public class StartTests {
-  static int freePort() {
-    var l = new TcpListener(IPAddress.Loopback, 0);
-    l.Start();
-    var port = ((IPEndPoint) l.LocalEndpoint).Port;
-    l.Stop();
-    return port;
-  }
-
   [Fact]
   public void bootsThroughEveryStageToTheStartScreenWithTheFirstWorldsLook() {
     EngineHost.reset();
     var server = new ConfigService.ConfigServer();
-    FirstScene.pointConfigsAt(server.start(freePort()));
+    FirstScene.pointConfigsAt(server.start(RemoteConfigTests.freePort()));
     var stages = new List<string>();
     Application.LogCallback onLog = (msg, _, __) => {
       var i = msg.IndexOf("Stage ", StringComparison.Ordinal);

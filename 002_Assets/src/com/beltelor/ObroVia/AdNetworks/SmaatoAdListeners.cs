@@ -3,9 +3,12 @@ using com.beltelor.LORVARELLib.Android.Ads;
 using UnityEngine;
 
 namespace com.beltelor.ObroVia.AdNetworks {
-  /// <summary>Smaato interstitial callbacks turned into events.</summary>
-  public class SmaatoInterstitialAdListener : BaseAdListener {
-    public SmaatoInterstitialAdListener() : base("com.smaato.soma.interstitial.InterstitialAdListener") { }
+  /// <summary>
+  /// Smaato's ad callbacks turned into events; its interstitial and video listeners differ only in
+  /// their Java interface.
+  /// </summary>
+  public abstract class SmaatoAdEventsListener : BaseAdListener {
+    protected SmaatoAdEventsListener(string javaInterface) : base(javaInterface) { }
 
     public event Action failedToLoadAd, readyToShow, willOpenLandingPage, willClose, willShow;
 
@@ -14,6 +17,11 @@ namespace com.beltelor.ObroVia.AdNetworks {
     void onWillOpenLandingPage() => invoke(() => willOpenLandingPage);
     void onWillClose() => invoke(() => willClose);
     void onWillShow() => invoke(() => willShow);
+  }
+
+  /// <summary>Smaato interstitial callbacks turned into events.</summary>
+  public class SmaatoInterstitialAdListener : SmaatoAdEventsListener {
+    public SmaatoInterstitialAdListener() : base("com.smaato.soma.interstitial.InterstitialAdListener") { }
   }
 
   /// <summary>Smaato banner landing page callbacks turned into events.</summary>
@@ -39,17 +47,9 @@ namespace com.beltelor.ObroVia.AdNetworks {
   }
 
   /// <summary>Smaato video callbacks turned into events.</summary>
-  public class SmaatoVASTAdListener : BaseAdListener {
+  public class SmaatoVASTAdListener : SmaatoAdEventsListener {
     public SmaatoVASTAdListener() : this("com.smaato.soma.video.VASTAdListener") { }
     protected SmaatoVASTAdListener(string javaInterface) : base(javaInterface) { }
-
-    public event Action failedToLoadAd, readyToShow, willOpenLandingPage, willClose, willShow;
-
-    void onFailedToLoadAd() => invoke(() => failedToLoadAd);
-    void onReadyToShow() => invoke(() => readyToShow);
-    void onWillOpenLandingPage() => invoke(() => willOpenLandingPage);
-    void onWillClose() => invoke(() => willClose);
-    void onWillShow() => invoke(() => willShow);
   }
 
   /// <summary>Smaato rewarded video callbacks: the video ones and its progress.</summary>
