@@ -10,12 +10,15 @@ using Assets.Code.Currency;
 using Assets.Code.GameType;
 using Assets.Code.Init;
 using Assets.Code.Models;
+using Assets.Code.Screens;
 using Assets.Code.Screens.Forwarded;
+using Assets.Code.Screens.LevelFinish;
 using Assets.Code.Utils;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.ObroVia.Components.MouseCursor;
 using com.beltelor.ObroVia.Purchases;
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -73,6 +76,11 @@ public static class FirstScene {
     set(c, "_leftWheel", left);
     set(c, "_rightWheel", wheel("Wheel Right", 1));
     left.gameObject.AddComponent<WheelJoint2D>().useMotor = true;
+    // Active itself like a prefab asset, so its copies in a level run; an inactive holder keeps it out of play.
+    var holder = kept(new GameObject("Car Prefab").transform);
+    holder.gameObject.SetActive(false);
+    c.transform.SetParent(holder, false);
+    c.gameObject.SetActive(true);
     return c;
   }
 
@@ -100,7 +108,58 @@ public static class FirstScene {
     w.levelsFromBlocks = new WorldBinding.LevelsFromBlocksOpt();
     set(w, "_playerStartingHp", new com.beltelor.ObroVia.unity_serialization.UnityOptionInt());
     w.carPhysics = carPhysics();
+    w.finishScreenPrefab = coinsScreen();
     return w;
+  }
+
+  static T add<T>(Transform parent, string name) where T : Component => ScreenViews.panel(name, parent).AddComponent<T>();
+
+  /// <summary>The level finished screen with coins: the box to open, coins to tap, the rewarded ad's offer.</summary>
+  public static LevelFinishedScreenWithCoins coinsScreen() {
+    var go = ScreenViews.panel("LevelFinishedScreenWithCoins", null);
+    go.SetActive(false);
+    UnityEngine.Object.DontDestroyOnLoad(go);
+    var s = go.AddComponent<LevelFinishedScreenWithCoins>();
+    var t = go.transform;
+    set(s, "title", ScreenViews.text(t, "Title", ""));
+    foreach (var (n, label) in new[] {("home", "Home"), ("_restart", "Restart"), ("_next", "Next"), ("box", "Open")})
+      set(s, n, ScreenViews.button(t, n, label));
+    var box = add<WinningsBox>(t, "WinningsBox");
+    box.leftPileText = ScreenViews.text(box.transform, "Left", "");
+    box.rigthPileText = ScreenViews.text(box.transform, "Right", "");
+    box.carButton = add<CarButtonWon>(box.transform, "Car");
+    box.boxClosed = ScreenViews.panel("Closed", box.transform);
+    box.boxPopAnimation = add<DOTweenAnimation>(box.transform, "Pop");
+    box.openingFlash = add<ParticleSystem>(box.transform, "Flash");
+    box.openingFlashBang = add<ParticleSystem>(box.transform, "Bang");
+    box.glitter = add<ParticleSystem>(box.transform, "Glitter");
+    var clicker = box.coinsToClick = add<CoinClicker>(box.transform, "Coins");
+    var pool = add<CoinsToClickPool>(box.transform, "Pool");
+    var coin = kept(add<CoinToClick>(null, "Coin"));
+    coin.gameObject.SetActive(false);
+    coin.forMovingLocally = ScreenViews.panel("Moving", coin.transform).transform;
+    set(pool, "coinPrefab", coin);
+    set(clicker, "clickedCoinPool", pool);
+    set(clicker, "coinLayer", clicker.transform);
+    set(clicker, "spawnPoints", new List<Vector3> {Vector3.zero});
+    var path = add<DOTweenPath>(box.transform, "Path");
+    path.wps.Add(Vector3.one);
+    set(clicker, "path", path);
+    set(clicker, "_next", ScreenViews.button(clicker.transform, "NextCoins", ""));
+    box.freeCoinsPopup = add<FreeCoinsPopup>(box.transform, "Popup");
+    set(box.freeCoinsPopup, "_close", ScreenViews.button(box.freeCoinsPopup.transform, "Close", ""));
+    set(box.freeCoinsPopup, "_watchAd", ScreenViews.button(box.freeCoinsPopup.transform, "Watch", ""));
+    box.coinsToSpawn = 3;
+    set(s, "winningsBox", box);
+    set(s, "buttonDisable", add<UIEventsHack>(t, "Cover"));
+    var watch = add<WatchIncentivizedAdButton>(t, "WatchAd");
+    set(watch, "active", ScreenViews.panel("Ready", watch.transform));
+    set(watch, "inactive", ScreenViews.panel("Waiting", watch.transform));
+    set(watch, "countDown", ScreenViews.text(watch.transform, "CountDown", ""));
+    set(s, "watchIncentivizedAdButton", watch);
+    set(s, "coinPile", ScreenViews.panel("Pile", t));
+    set(s, "coinAmount", ScreenViews.text(t, "CoinAmount", ""));
+    return s;
   }
 
   /// <summary>The cursor a controller's stick moves, on a canvas of its own.</summary>
@@ -112,7 +171,7 @@ public static class FirstScene {
     return c;
   }
 
-  public static void build() {
+  public static void build(bool pony = false) {
     // The menus stay while levels load; a level brings its own main camera.
     EngineHost.onLoadScene = name => Level.createMinimal();
     var camera = kept(new GameObject("Canvas Camera").AddComponent<Camera>());
@@ -122,7 +181,11 @@ public static class FirstScene {
     rt.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
     rt.sizeDelta = new Vector2(Screen.width, Screen.height);
 
-    var data = kept(new GameObject("Game Data").AddComponent<DataForGameTypeFKR>());
+    // The FKR game's data, or with pony the pony game's, whose start leads to the pony screen.
+    var data = pony
+      ? kept(new GameObject("Game Data").AddComponent<DataForGameTypePony>())
+      : (DataForGameType) kept(new GameObject("Game Data").AddComponent<DataForGameTypeFKR>());
+    if (data is DataForGameTypePony p) p.ponyScreenPrefab = PonyCustomizeScreen.create(canvas.transform);
     data.worlds = new[] { world(1), world(2) };
     data.backgroundAudio = AudioClip.Create("music", 44100 * 60, 1, 44100, false);
     data.availableCarGroups = new[] { ScriptableObject.CreateInstance<CarsGroup>() };
@@ -131,7 +194,7 @@ public static class FirstScene {
     data.loadingStyle = new com.beltelor.LORVARELLib.Utilities.GraphicStyle();
     var currency = ScriptableObject.CreateInstance<CurrencyModule>();
     currency.buyCoins = new List<IAPWithAmountAndExtraAmount>();
-    set(data, "_currencyModule", currency);
+    if (data is DataForGameTypeFKR) set(data, "_currencyModule", currency);
 
     var background = kept(new GameObject("Background").AddComponent<SpriteRenderer>());
     var terrain = kept(new GameObject("Menu Terrain").AddComponent<Ferr2DT_PathTerrain>());

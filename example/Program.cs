@@ -7,7 +7,8 @@
 //   screen              print the active screen: its visible texts and buttons
 //   quit
 // With no input it boots, runs a few seconds of frames and exits. With --offline the config
-// stand-in isn't started, so the game falls back on its cached config, else its defaults.
+// stand-in isn't started, so the game falls back on its cached config, else its defaults. With
+// --pony the first scene holds the pony game's data instead of the FKR game's.
 using System;
 using System.Linq;
 using System.Net;
@@ -26,7 +27,7 @@ static class Program {
     var online = !args.Contains("--offline");
     FirstScene.pointConfigsAt(online ? server.start(port) : $"http://127.0.0.1:{port}/");
     EngineHost.reset();
-    FirstScene.build();
+    FirstScene.build(args.Contains("--pony"));
 
     var commands = 0;
     string line;

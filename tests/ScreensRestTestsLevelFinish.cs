@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Collections.Immutable;
-using System.Reflection;
 using Assets.Code;
 using Assets.Code.Configuration;
 using Assets.Code.Models;
@@ -17,7 +15,6 @@ using com.beltelor.ObroVia;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Purchases;
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -32,61 +29,7 @@ public class ScreensRestTestsLevelFinish {
     public IPrefStoredPurchase getPurchase(string sku) => new StubPrefStoredPurchase(sku);
   }
 
-  // What the designer fills in, as Unity would from the prefab.
-  static void set(object o, string name, object v) {
-    for (var t = o.GetType(); t != null; t = t.BaseType) {
-      var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-      if (f != null) { f.SetValue(o, v); return; }
-    }
-    throw new ArgumentException(name);
-  }
-
-  static T add<T>(Transform parent, string name) where T : Component => ScreenViews.panel(name, parent).AddComponent<T>();
   static void tap(string name) => Assert.True(UIHost.tap(UIHost.find(name)), name);
-
-  static LevelFinishedScreenWithCoins screen() {
-    var go = ScreenViews.panel("Finish", new GameObject("Canvas", typeof(RectTransform)).transform);
-    go.SetActive(false);
-    var s = go.AddComponent<LevelFinishedScreenWithCoins>();
-    var t = go.transform;
-    set(s, "title", ScreenViews.text(t, "Title", ""));
-    foreach (var n in new[] {"home", "_restart", "_next", "box"}) set(s, n, ScreenViews.button(t, n, n));
-    var box = add<WinningsBox>(t, "WinningsBox");
-    box.leftPileText = ScreenViews.text(box.transform, "Left", "");
-    box.rigthPileText = ScreenViews.text(box.transform, "Right", "");
-    box.carButton = add<CarButtonWon>(box.transform, "Car");
-    box.boxClosed = ScreenViews.panel("Closed", box.transform);
-    box.boxPopAnimation = add<DOTweenAnimation>(box.transform, "Pop");
-    box.openingFlash = add<ParticleSystem>(box.transform, "Flash");
-    box.openingFlashBang = add<ParticleSystem>(box.transform, "Bang");
-    box.glitter = add<ParticleSystem>(box.transform, "Glitter");
-    var clicker = box.coinsToClick = add<CoinClicker>(box.transform, "Coins");
-    var pool = add<CoinsToClickPool>(box.transform, "Pool");
-    var coin = add<CoinToClick>(null, "Coin");
-    coin.forMovingLocally = ScreenViews.panel("Moving", coin.transform).transform;
-    set(pool, "coinPrefab", coin);
-    set(clicker, "clickedCoinPool", pool);
-    set(clicker, "coinLayer", clicker.transform);
-    set(clicker, "spawnPoints", new List<Vector3> {Vector3.zero});
-    var path = add<DOTweenPath>(box.transform, "Path");
-    path.wps.Add(Vector3.one);
-    set(clicker, "path", path);
-    set(clicker, "_next", ScreenViews.button(clicker.transform, "NextCoins", ""));
-    box.freeCoinsPopup = add<FreeCoinsPopup>(box.transform, "Popup");
-    set(box.freeCoinsPopup, "_close", ScreenViews.button(box.freeCoinsPopup.transform, "Close", ""));
-    set(box.freeCoinsPopup, "_watchAd", ScreenViews.button(box.freeCoinsPopup.transform, "Watch", ""));
-    box.coinsToSpawn = 3;
-    set(s, "winningsBox", box);
-    set(s, "buttonDisable", add<UIEventsHack>(t, "Cover"));
-    var watch = add<WatchIncentivizedAdButton>(t, "WatchAd");
-    set(watch, "active", ScreenViews.panel("Ready", watch.transform));
-    set(watch, "inactive", ScreenViews.panel("Waiting", watch.transform));
-    set(watch, "countDown", ScreenViews.text(watch.transform, "CountDown", ""));
-    set(s, "watchIncentivizedAdButton", watch);
-    set(s, "coinPile", ScreenViews.panel("Pile", t));
-    set(s, "coinAmount", ScreenViews.text(t, "CoinAmount", ""));
-    return s;
-  }
 
   class Ads : LORVARELAds {
     public int shown;
@@ -116,7 +59,7 @@ public class ScreensRestTestsLevelFinish {
     var binding = new GameObject("World").AddComponent<WorldBinding>();
     binding.iapData = new IAP {androidSku = "world"};
     var world = new WorldModel(new Iab(), binding, ImmutableArray<CarsSkinModel>.Empty, ImmutableArray<CarsSkinModel>.Empty, new Analytics());
-    var init = (LevelFinishedScreenWithCoins.Init) screen().createScreen(
+    var init = (LevelFinishedScreenWithCoins.Init) FirstScene.coinsScreen().createScreen(
       new Subject<ScreenEvent>(), world, config, new Analytics(), F.some(coins)
     );
     foreach (var a in ads) init.ads = Future.successful(a);

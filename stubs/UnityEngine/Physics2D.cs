@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's 2D physics as data: bodies keep velocity and take forces, joints keep motors,
-// the host delivers collision and trigger messages and says which colliders touch; nothing is simulated.
+// Stand-in for the Unity engine's 2D physics as data: bodies keep velocity and take forces, and each fixed
+// step moves them by it; joints keep motors, the host delivers collision and trigger messages and says
+// which colliders touch; nothing else is simulated (no gravity, joints or contacts).
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -142,6 +143,14 @@ namespace UnityEngine {
       int layerMask = DefaultRaycastLayers) => default;
     public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers) =>
       new Collider2D[0];
+
+    // The physics step: each active body moves and turns by its velocity.
+    internal static void simulate(float dt) {
+      foreach (Rigidbody2D b in Object.FindObjectsOfType(typeof(Rigidbody2D))) {
+        if (b.velocity != Vector2.zero) b.position += b.velocity * dt;
+        if (b.angularVelocity != 0) b.rotation += b.angularVelocity * dt;
+      }
+    }
 
     internal static void setTouching(Collider2D a, Collider2D b, bool value) {
       touching.RemoveAll(p => (p.a == a && p.b == b) || (p.a == b && p.b == a));

@@ -167,6 +167,7 @@ namespace UnityEngine {
       Time.inFixedStep = true;
       try {
         pass("FixedUpdate");
+        Physics2D.simulate(Time.fixedDeltaTime);
         Time.extraRealtimeD += EngineHost.physicsStepRealtime;
         resume(c => c.wait is WaitForFixedUpdate, false);
       } finally { Time.inFixedStep = false; }

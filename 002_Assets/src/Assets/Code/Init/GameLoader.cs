@@ -214,7 +214,7 @@ namespace Assets.Code.Init {
             gameConfig, cyteRo, ads.ads, iab, GameFlavor.FKRs, canvas.transform
           );
           var part = gameData is DataForGameTypePony pony
-            ? new ScreensInitPartPony(args, new PonyCustomizeScreen.Init(pony.ponyScreenPrefab.clone()))
+            ? new ScreensInitPartPony(args, new PonyCustomizeScreen.Init(Instantiate(pony.ponyScreenPrefab, canvas.transform)))
             : new ScreensInitPart(args, ImmutableList<IScreen>.Empty);
           // A banner shows on the screens the config lists, and hides on the others.
           ads.ads.onComplete(a => part.sc.active.subscribe(screen => {
