@@ -11,16 +11,21 @@ using Assets.Code.GameType;
 using Assets.Code.Init;
 using Assets.Code.Models;
 using Assets.Code.Screens;
+using Assets.Code.Screens.Bindings;
 using Assets.Code.Screens.Forwarded;
 using Assets.Code.Screens.LevelFinish;
+using Assets.Code.Screens.PlayUI;
 using Assets.Code.Utils;
 using com.beltelor.LORVARELLib.Data;
+using com.beltelor.LORVARELLib.Components;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.ObroVia.Components.MouseCursor;
 using com.beltelor.ObroVia.Purchases;
+using com.beltelor.ObroVia.unity_serialization;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 public static class FirstScene {
   public static Canvas canvas { get; private set; }
@@ -76,12 +81,50 @@ public static class FirstScene {
     set(c, "_leftWheel", left);
     set(c, "_rightWheel", wheel("Wheel Right", 1));
     left.gameObject.AddComponent<WheelJoint2D>().useMotor = true;
-    // Active itself like a prefab asset, so its copies in a level run; an inactive holder keeps it out of play.
-    var holder = kept(new GameObject("Car Prefab").transform);
+    c.gameObject.SetActive(true);
+    return asset(c);
+  }
+
+  /// <summary>Keeps an active object as a prefab asset, so its copies run; an inactive holder keeps it out of play.</summary>
+  static T asset<T>(T c) where T : Component {
+    var holder = kept(new GameObject(c.name + " Prefab").transform);
     holder.gameObject.SetActive(false);
     c.transform.SetParent(holder, false);
-    c.gameObject.SetActive(true);
     return c;
+  }
+
+  static void some<A>(UnityOption<A> option, A value) {
+    set(option, "_isSome", true);
+    set(option, "_value", value);
+  }
+
+  /// <summary>The standard play UI with tilt buttons and the flip tricks it shows.</summary>
+  static StandardPlayUI playUI() {
+    var ui = asset(StandardPlayUI.create(null));
+    var tilt = add<DualButtonModule>(ui.transform, "Tilt");
+    foreach (var side in new[] {"left", "right"}) {
+      var button = ScreenViews.button(tilt.transform, side == "left" ? "TiltLeft" : "TiltRight", side);
+      set(tilt, side + "Button", button.gameObject.AddComponent<UIDownUp>());
+      set(tilt, side + "Image", button.GetComponent<Image>());
+    }
+    var tiltOption = new DualButtonOption();
+    some(tiltOption, tilt);
+    set(ui, "tiltButtons", tiltOption);
+    var tricks = new TricksBinding { container = ScreenViews.panel("Tricks", ui.transform) };
+    BackflipEffectBinding flip(string name) {
+      var b = add<BackflipEffectBinding>(tricks.container.transform, name);
+      b.iconAnim = add<DOTweenAnimation>(b.transform, "Icon");
+      b.textGraphic = ScreenViews.text(b.transform, "Text", name).gameObject.AddComponent<DOTweenAnimation>();
+      b.gameObject.SetActive(false);
+      return b;
+    }
+    tricks.backFlipAnim = flip("Backflip");
+    tricks.frontFlipAnim = flip("Frontflip");
+    tricks.wheelieAnim = add<DOTweenAnimation>(tricks.container.transform, "Wheelie");
+    var option = new TricksBindingOption();
+    some(option, tricks);
+    set(ui, "tricksBindingOpt", option);
+    return ui;
   }
 
   static T kept<T>(T c) where T : Component {
@@ -100,15 +143,16 @@ public static class FirstScene {
     w.carSelectScreenPrefab = CarSelectScreenFKR.create(4);
     w.backgroundEither = new WorldBackgroundBinding();
     set(w.backgroundEither, "_a", blankSprite());
-    w.backgroundMusic = new com.beltelor.ObroVia.unity_serialization.UnityOptionAudioClip();
+    w.backgroundMusic = new UnityOptionAudioClip();
     var music = AudioClip.Create($"music{index}", 44100 * 60, 1, 44100, false);
-    set(w.backgroundMusic, "_isSome", true);
-    set(w.backgroundMusic, "_value", music);
+    some(w.backgroundMusic, music);
     w.terrain = ScriptableObject.CreateInstance<Ferr2DT_TerrainMaterial>();
     w.levelsFromBlocks = new WorldBinding.LevelsFromBlocksOpt();
-    set(w, "_playerStartingHp", new com.beltelor.ObroVia.unity_serialization.UnityOptionInt());
+    set(w, "_playerStartingHp", new UnityOptionInt());
     w.carPhysics = carPhysics();
     w.finishScreenPrefab = coinsScreen();
+    w.playUIPrefab = playUI();
+    some(w.tricksGraphicStyleOpt, new com.beltelor.LORVARELLib.Utilities.GraphicStyle());
     return w;
   }
 
