@@ -41,11 +41,13 @@ public static class FirstScene {
 
   static Sprite blankSprite() => Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
 
-  /// <summary>An inactive object kept as a prefab: instantiated copies of it are the live ones.</summary>
+  /// <summary>A prefab: an object under a kept inactive holder, so it runs nothing; instantiated copies of it are the live ones.</summary>
   static T prefab<T>(string name) where T : Component {
+    var holder = new GameObject(name + " Prefab");
+    holder.SetActive(false);
+    UnityEngine.Object.DontDestroyOnLoad(holder);
     var go = new GameObject(name);
-    go.SetActive(false);
-    UnityEngine.Object.DontDestroyOnLoad(go);
+    go.transform.SetParent(holder.transform, false);
     return go.AddComponent<T>();
   }
 
@@ -108,7 +110,10 @@ public static class FirstScene {
     var c = kept(new GameObject("Mouse Cursor", typeof(RectTransform)).AddComponent<ControllerMouseCursor>());
     set(c, "canvas", c.gameObject.AddComponent<Canvas>());
     set(c, "cursorSpeed", ScriptableObject.CreateInstance<MouseCursorSpeedVariables>());
-    set(c, "mouseCursorTransform", new GameObject("Cursor", typeof(RectTransform)).transform);
+    var arrow = new GameObject("Cursor", typeof(RectTransform)).transform;
+    // Drawn where the cursor starts: the screen's bottom left corner, on the screen-sized canvas.
+    arrow.localPosition = new Vector3(-Screen.width / 2f, -Screen.height / 2f);
+    set(c, "mouseCursorTransform", arrow);
     return c;
   }
 
@@ -149,6 +154,8 @@ public static class FirstScene {
     loader.canvas = canvas;
     loader.audioTemplate = prefab<AudioBinding>("Audio Template");
     loader.mouseCursor = mouseCursor();
+    // The profiler's bar of the longest physics step (PerformanceTest is internal to the game's assembly).
+    new GameObject("Performance Test").AddComponent(typeof(GameLoader).Assembly.GetType("Assets.Code.Performance.PerformanceTest"));
     loaderGo.SetActive(true);
   }
 }

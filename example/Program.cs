@@ -2,9 +2,13 @@
 // builds the first scene in code, runs the player loop, and reads the player's taps and keys as
 // plain commands from standard input, one a line:
 //   frames N            run N frames (1/60 s each)
-//   key KEY down|up     press or release a key (a UnityEngine.KeyCode name, e.g. Space)
+//   key KEY down|up     press or release a key (a UnityEngine.KeyCode name, e.g. Space), or a control of
+//                       the device's pad (an InControl.InputControlType name, e.g. Action1, LeftStickRight;
+//                       the pad is attached at its first use)
 //   tap NAME            tap the active UI object of that name
-//   screen              print the active screen: its visible texts and buttons
+//   screen              print the active screen: its visible texts and buttons, the open debug console's
+//                       entries, the controller's cursor, the player's car and the boxes drawn by GUI
+//                       (the profiler's bar)
 //   quit
 // With no input it boots, runs a few seconds of frames and exits. With --offline the config
 // stand-in isn't started, so the game falls back on its cached config, else its defaults.
@@ -15,6 +19,7 @@ using System.Net.Sockets;
 using com.beltelor.LORVARELLib.Components;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Functional;
+using InControl;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -36,10 +41,11 @@ static class Program {
       commands++;
       switch (words[0]) {
         case "frames": frames(int.Parse(words[1])); break;
-        case "key": EngineHost.key(Enum.Parse<KeyCode>(words[1]), words[2] == "down"); break;
+        case "key": key(words[1], words[2] == "down"); break;
         case "tap":
-          var go = UIHost.find(string.Join(" ", words.Skip(1)));
-          Console.WriteLine(go && UIHost.tap(go) ? $"tapped {go.name}" : $"nothing to tap named {words[1]}");
+          var name = string.Join(" ", words.Skip(1));
+          var go = UIHost.find(name);
+          Console.WriteLine(go && UIHost.tap(go) ? $"tapped {go.name}" : $"nothing to tap named {name}");
           break;
         case "screen": printScreen(); break;
         case "quit":
@@ -54,6 +60,16 @@ static class Program {
     }
     if (online) server.stop();
     return 0;
+  }
+
+  static InputDevice pad;
+
+  static void key(string name, bool down) {
+    if (Enum.TryParse<KeyCode>(name, out var k)) EngineHost.key(k, down);
+    else {
+      if (pad == null) InputManager.AttachDevice(pad = new InputDevice());
+      pad.press(Enum.Parse<InputControlType>(name), down);
+    }
   }
 
   /// <summary>Frames at the device's pace, so servers and real-time clocks keep up.</summary>
@@ -84,5 +100,15 @@ static class Program {
       foreach (var t in texts) Console.WriteLine($"  text: {t.text}");
       foreach (var b in buttons) Console.WriteLine($"  button: {b.name}");
     }
+    var console = UIHost.find("DConsole/Commands");
+    if (console) {
+      Console.WriteLine("[DConsole]");
+      foreach (Transform g in console.transform) foreach (Transform c in g) Console.WriteLine($"  entry: {g.name}/{c.name}");
+    }
+    var cursor = FirstScene.canvas.transform.Find("Cursor");
+    if (cursor && cursor.gameObject.activeInHierarchy) Console.WriteLine($"cursor: {(Vector2) cursor.position}");
+    foreach (var car in UnityEngine.Object.FindObjectsOfType<Assets.Code.BaseCar>())
+      Console.WriteLine($"car: {car.name} {car.driveModeForSounds}, velocity {car.body.velocity}");
+    foreach (var b in UIHost.guiBoxes) Console.WriteLine($"gui box: {b.position} {b.color}");
   }
 }

@@ -102,7 +102,7 @@ public class InputTests {
 
   [Fact]
   public void consoleOpensWithItsKeyListsEntriesAndATapRunsOne() {
-    // ModelsInitPart ("Unlock stuff") isn't built yet; ReadLogLevel's entries stand for every part's.
+    // ReadLogLevel's entries stand for every part's.
     ReadLogLevel.level.value = F.none<Log.Level>();
     DConsole.instance.hide();
     EngineHost.key(KeyCode.BackQuote, true);
@@ -116,6 +116,32 @@ public class InputTests {
     EngineHost.frames(2);
     Assert.False(DConsole.instance.isShown);
     Assert.Null(UIHost.find("Commands"));
+  }
+
+  [Fact]
+  public void inTheFirstScenesLevelSpaceDrivesTheCarAndThePadsStartPausesAndBackResumes() {
+    FirstScene.pointConfigsAt($"http://127.0.0.1:{RemoteConfigTests.freePort()}/");
+    FirstScene.build();
+    for (var i = 0; i < 600 && !UIHost.find("StartScreen"); i++) {
+      EngineHost.frame();
+      System.Threading.Thread.Sleep(5);
+    }
+    foreach (var name in new[] { "Play", "World1", "LevelButtonTemplate(Clone)", "Car1" })
+      Assert.True(UIHost.tap(UIHost.find(name)), name);
+    EngineHost.frame();
+    var car = Assets.Code.Screens.PlayScreen.carInstance.get;
+    EngineHost.key(KeyCode.Space, true);
+    EngineHost.frames(3);
+    Assert.True(car.body.velocity.x > 0);
+    EngineHost.key(KeyCode.Space, false);
+    var p = pad();
+    foreach (var (button, timeScale) in new[] { (InputControlType.Start, 0f), (InputControlType.Back, 1f) }) {
+      p.press(button, true);
+      EngineHost.frame();
+      p.press(button, false);
+      EngineHost.frame();
+      Assert.Equal(timeScale, Time.timeScale);
+    }
   }
 
   [Fact]
