@@ -50,13 +50,13 @@ public static class FirstScene {
   static Sprite blankSprite() => Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
 
   /// <summary>A prefab: an object under a kept inactive holder, so it runs nothing; instantiated copies of it are the live ones.</summary>
-  static T prefab<T>(string name) where T : Component {
-    var holder = new GameObject(name + " Prefab");
-    holder.SetActive(false);
-    UnityEngine.Object.DontDestroyOnLoad(holder);
-    var go = new GameObject(name);
-    go.transform.SetParent(holder.transform, false);
-    return go.AddComponent<T>();
+  static T prefab<T>(string name) where T : Component => asset(new GameObject(name).AddComponent<T>());
+
+  static T asset<T>(T c) where T : Component {
+    var holder = kept(new GameObject(c.name + " Prefab").transform);
+    holder.gameObject.SetActive(false);
+    c.transform.SetParent(holder, false);
+    return c;
   }
 
   static IAP iap(string sku, string title) =>
@@ -83,15 +83,6 @@ public static class FirstScene {
     set(c, "_leftWheel", left);
     set(c, "_rightWheel", wheel("Wheel Right", 1));
     left.gameObject.AddComponent<WheelJoint2D>().useMotor = true;
-    c.gameObject.SetActive(true);
-    return asset(c);
-  }
-
-  /// <summary>Keeps an active object as a prefab asset, so its copies run; an inactive holder keeps it out of play.</summary>
-  static T asset<T>(T c) where T : Component {
-    var holder = kept(new GameObject(c.name + " Prefab").transform);
-    holder.gameObject.SetActive(false);
-    c.transform.SetParent(holder, false);
     return c;
   }
 
