@@ -1,5 +1,6 @@
 // Stand-in for the Firebase Analytics SDK on the Java side (com.google.firebase.analytics.
-// FirebaseAnalytics and the android.os.Bundle of its parameters): records every logged event.
+// FirebaseAnalytics and the android.os.Bundle of its parameters): records and logs every logged
+// event.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -37,6 +38,7 @@ namespace Firebase {
         ["logEvent"] = a => {
           var b = (JavaStandIn) a[1];
           logged.Add(new Logged((string) a[0], bundles[b]));
+          Debug.Log($"Firebase event: {logged[logged.Count - 1]}");
           bundles.Remove(b);
           return null;
         }

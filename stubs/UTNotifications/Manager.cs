@@ -1,9 +1,10 @@
 // Stand-in for the UTNotifications plug-in (local notifications of the device): the Manager
-// records what is posted, scheduled and cancelled; `open` plays the player tapping a notification
+// records and logs what is posted, scheduled and cancelled; `open` plays the player tapping a notification
 // that is pending, which the Manager reports as received.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 
 namespace UTNotifications {
   public class ReceivedNotification {
@@ -50,6 +51,10 @@ namespace UTNotifications {
     void add(Pending p) {
       history.Add(p);
       pending[p.id] = p;
+      Debug.Log(
+        $"Notification {p.id} scheduled in {p.seconds}s (at {DateTime.Now.AddSeconds(p.seconds)})" +
+        (p.repeatSeconds > 0 ? $", every {p.repeatSeconds}s" : "") + $": '{p.title}', '{p.text}'"
+      );
     }
 
     public void PostLocalNotification(string title, string text, int id, IDictionary<string, string> userData) =>
@@ -65,11 +70,13 @@ namespace UTNotifications {
     public void CancelAllNotifications() {
       cancelled.Add(-1);
       pending.Clear();
+      Debug.Log("Notifications all cancelled");
     }
 
     public void CancelNotification(int id) {
       cancelled.Add(id);
       pending.Remove(id);
+      Debug.Log($"Notification {id} cancelled");
     }
 
     /// <summary>The player taps the pending notification of that id; false when there is none.</summary>
