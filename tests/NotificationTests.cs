@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
 using Assets.Code.Daily;
 using Assets.Code.Init.LocalNotification;
 using com.beltelor.LORVARELLib.Components.DebugConsole;
@@ -9,6 +11,7 @@ using com.beltelor.LORVARELLib.Reactive;
 using com.beltelor.ObroVia.Analytics;
 using GoogleAnalytics;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UTNotifications;
 using Xunit;
 
@@ -51,6 +54,21 @@ public class NotificationTests {
     Assert.True(DConsole.instance.run("World Unlock Notifications", "Interval override = Duration(5000ms)"));
     LocalNotificationScheduler.scheduleUnlockWorldNotification(notifications, DateTime.Now, texts, Log.defaultLogger, analytics);
     Assert.InRange(manager.pending[LocalNotificationId.WORLD_UNLOCK.id].seconds, 3, 5);
+  }
+
+  [Fact]
+  public void aWorldUnlockedInTheGameSchedulesItsReminderAt9() {
+    FirstScene.pointConfigsAt($"http://127.0.0.1:{RemoteConfigTests.freePort()}/");
+    FirstScene.build();
+    for (var i = 0; i < 600 && !UIHost.find("StartScreen"); i++) { EngineHost.frame(); Thread.Sleep(5); }
+    var device = Manager.Instance;
+    device.pending.Clear();
+    DConsole.instance.show();
+    DConsole.instance.commands.Last(c => c.name == "Unlock all worlds").run();
+    var n = device.pending[LocalNotificationId.WORLD_UNLOCK.id];
+    Assert.Equal("New world unlocked!", n.title);
+    var start = LocalNotificationScheduler.localNotificationRangeStartTimeWorldUnlock(DateTime.Now, 9);
+    Assert.InRange(DateTime.Now.AddSeconds(n.seconds), start.AddSeconds(-2), start.AddHours(1).AddSeconds(2));
   }
 
   [Fact]

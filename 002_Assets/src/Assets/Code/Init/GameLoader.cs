@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.Linq;
 using Assets.Code.Configuration;
 using Assets.Code.GameType;
+using Assets.Code.Init.LocalNotification;
 using Assets.Code.Models;
 using Assets.Code.Screens;
 using Assets.Code.Sounds;
@@ -180,6 +181,11 @@ namespace Assets.Code.Init {
       yield return null;
       var batchUnlockedAll = RxRef.a(false);
       var models = new ModelsInitPart(gameData, iab, batchUnlockedAll, cyteRo, timing);
+      // A world locked now has its reminder scheduled when it unlocks.
+      var notifications = new LocalNotifications(UTNotifications.Manager.Instance);
+      foreach (var w in models.wModels.Where(w => !w.isUnlocked.value)) w.isUnlocked.filter(u => u).subscribeForOneEvent(_ =>
+        LocalNotificationScheduler.scheduleUnlockWorldNotification(notifications, DateTime.Now, w.binding.notificationTexts, log, cyteRo)
+      );
       reporting.finish(InitStageName.ModelsInit);
 
       reporting.start(InitStageName.BatchInit);
