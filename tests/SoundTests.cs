@@ -99,4 +99,38 @@ public class SoundTests {
     }
     Assert.Equal(new[] { "A", "B", "A", "B", "A" }, heard);
   }
+
+  [Fact]
+  public void aDriveLoopPlaysWhileTheCarIsDrivenOnItsSurfaceAndStopsWhenTheLevelEnds() {
+    EngineHost.reset();
+    var mud = Sprite.Create(null, default, default);
+    var info = ScriptableObject.CreateInstance<ContinuousSoundInfo>();
+    info.loop = clip("mud", 1);
+    info.curve = new AnimationCurve(new Keyframe(0, 1, -1, -1), new Keyframe(1, 0, -1, -1));
+    var part = ScriptableObject.CreateInstance<WorldBindingLevelPart>();
+    part.driveSoundData.Add(new WorldBindingLevelPart.DriveSoundData { sprite = mud, sound = info });
+    PlayTests.playFirstLevel(() => Object.FindObjectOfType<Level>().levelPart = part);
+    var car = (BaseCarWithWheels) Assets.Code.Screens.PlayScreen.carInstance.get;
+    var ground = new GameObject("ground").AddComponent<Rigidbody2D>();
+    ground.gameObject.AddComponent<SpriteRenderer>().sprite = mud;
+    void touchFor(int steps) {
+      for (var i = 0; i < steps; i++) {
+        EngineHost.sendMessage(car.leftWheel.gameObject, "OnCollisionStay2D", new Collision2D { rigidbody = ground });
+        EngineHost.fixedStep();
+        EngineHost.frame();
+      }
+    }
+
+    touchFor(2);
+    Assert.Null(Object.FindObjectOfType<ContinuousSoundHelper>());
+    EngineHost.key(KeyCode.Space, true);
+    touchFor(2);
+    var loop = Object.FindObjectOfType<ContinuousSoundHelper>().GetComponent<AudioSource>();
+    // The level camera stands 7 units ahead of the car: 7 / 50 down the curve.
+    Assert.Equal(("mud", true, 0.86f), (loop.clip.name, loop.isPlaying, (float) System.Math.Round(loop.volume, 2)));
+
+    car.body.position = new Vector2(60, 0);
+    touchFor(2);
+    Assert.Null(Object.FindObjectOfType<ContinuousSoundHelper>());
+  }
 }

@@ -10,6 +10,8 @@ namespace Assets.Code {
     public Camera levelCamera;
     /// <summary>The depth of the terrain's bottom line, which level events may raise.</summary>
     public float bottomLineZ;
+    /// <summary>The theme of this part of the world: its car audio group and surface sounds.</summary>
+    public WorldBindingLevelPart levelPart;
 
     /// <summary>
     /// The least a level scene holds for the level init: the start at 0, the finish at

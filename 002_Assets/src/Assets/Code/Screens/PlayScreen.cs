@@ -7,6 +7,7 @@ using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Events;
 using Assets.Code.Screens.Forwarded;
 using Assets.Code.Screens.PlayUI;
+using Assets.Code.Sounds;
 using Assets.MiniScripts.CodeEvents;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Data;
@@ -15,7 +16,6 @@ using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;
 using DG.Tweening;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
@@ -144,6 +144,8 @@ namespace Assets.Code.Screens {
         readonly PausePanelBinding pausePanel;
         Vector3 cameraOffset, offsetFrom, offsetTo;
         float offsetStart, offsetDuration, maxSpeed;
+        readonly ContinuousSoundPlayer driveSound;
+        ContinuousSoundInfo driveSoundInfo;
 
         public LevelInit(Init screen, Level level, WorldModel world, LevelId levelId, Option<CarSprites> carSprites) {
           this.screen = screen;
@@ -156,7 +158,9 @@ namespace Assets.Code.Screens {
           cameraOffset = offsetTo = binding.cameraOffset;
 
           car = Object.Instantiate(binding.carPhysics, level.carStart.position, level.carStart.rotation);
-          car.init(true, binding.playerStartingHp, carSprites.map(s => F.t(s, (AudioMixerGroup) null)), levelNumber);
+          var part = level.levelPart;
+          car.init(true, binding.playerStartingHp, carSprites.map(s => F.t(s, part ? part.carAudioGroup : null)), levelNumber);
+          driveSound = car.body.gameObject.AddComponent<ContinuousSoundPlayer>();
           // The level's own setup steps run once it is loaded.
           foreach (var onLoad in Object.FindObjectsOfType<MonoBehaviour>().OfType<IOnLevelLoad>()) onLoad.run();
           // Each achievement star in the level counts once, when the car's body enters it.
@@ -217,7 +221,26 @@ namespace Assets.Code.Screens {
             if (car.lost) lose();
             else if (car.body.position.x >= level.finish.position.x) finish(true, F.none<FinishPlace>());
           }
+          updateDriveSound();
           updateCamera();
+        }
+
+        /// <summary>
+        /// While the car is driven, the level part's loop for the sprite its wheels touch plays from
+        /// the car's body; another sprite changes the loop, none stops it.
+        /// </summary>
+        void updateDriveSound() {
+          var part = level.levelPart;
+          var sound = part && car is BaseCarWithWheels wheeled && car.driveModeForSounds != BaseCar.DriveMode.Nothing
+            ? wheeled.wheelTouch.value.flatMap(s => part.driveSoundData.find(d => d.sprite == s)).map(d => d.sound).getOrNull()
+            : null;
+          if (sound == driveSoundInfo) return;
+          driveSoundInfo = sound;
+          driveSound.stop();
+          if (sound) {
+            driveSound.init(sound);
+            driveSound.play();
+          }
         }
 
         void updateCamera() {
