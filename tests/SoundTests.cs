@@ -128,6 +128,10 @@ public class SoundTests {
     var loop = Object.FindObjectOfType<ContinuousSoundHelper>().GetComponent<AudioSource>();
     // The level camera stands 7 units ahead of the car: 7 / 50 down the curve.
     Assert.Equal(("mud", true, 0.86f), (loop.clip.name, loop.isPlaying, (float) System.Math.Round(loop.volume, 2)));
+    // One-shot effects of the level follow the level part's curve once its distance is on.
+    Assert.Equal(1, Assets.Code.Screens.PlayScreen.instance.get.soundEffectVolume(car.body.position));
+    (part.useSoundEffectPlayerDistance, part.soundDistanceCurve) = (true, info.curve);
+    Assert.Equal(0.86f, Assets.Code.Screens.PlayScreen.instance.get.soundEffectVolume(car.body.position), 2);
 
     car.body.position = new Vector2(60, 0);
     touchFor(2);

@@ -276,9 +276,12 @@ namespace Assets.Code.Screens {
           if (level.levelCamera) level.levelCamera.transform.DORotate(rotation, duration).SetEase(ease);
         }
 
-        /// <summary>Full volume on the camera's x, none from 50 units away.</summary>
-        public float soundEffectVolume(Vector3 pos) =>
-          level.levelCamera ? Mathf.Clamp01(1 - Mathf.Abs(pos.x - level.levelCamera.transform.position.x) / 50) : 1;
+        /// <summary>With the level part's distance on, its curve of the distance to the camera; else full volume.</summary>
+        public float soundEffectVolume(Vector3 pos) {
+          var part = level.levelPart;
+          return part && part.useSoundEffectPlayerDistance
+            ? ContinuousSoundInfo.calculateVolume(pos, part.soundDistanceCurve, part.soundMaxDistance) : 1;
+        }
 
         public void lose() => finish(false, F.none<FinishPlace>());
 
