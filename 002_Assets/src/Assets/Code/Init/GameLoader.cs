@@ -117,6 +117,8 @@ namespace Assets.Code.Init {
     IEnumerator Start() {
       var reporting = stageReporting;
       var timing = new Timing(log);
+      // Before any frame, so the chain player's Update never runs without its chain.
+      if (chainBackgroundPlayer) chainBackgroundPlayer.init(chainBackgroundAudio);
 
       reporting.start(InitStageName.StartFetchConfigs);
       var isAdvanced = gameData is DataForGameTypeAdvanced;
@@ -167,7 +169,6 @@ namespace Assets.Code.Init {
       reporting.start(InitStageName.MiscInit);
       yield return null;
       AudioPlayer.init(new AudioPlayer(audioTemplate));
-      if (chainBackgroundPlayer) chainBackgroundPlayer.init(chainBackgroundAudio);
       RocqAnalytics.instance.initialize();
       if (Application.platform == RuntimePlatform.Android)
         F.doTry(() => LVLChecker.check(licenceTimeout, GeneratedBuildInfo.androidPublicKey)).voidFold(
