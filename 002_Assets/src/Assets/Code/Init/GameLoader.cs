@@ -117,7 +117,7 @@ namespace Assets.Code.Init {
     IEnumerator Start() {
       var reporting = stageReporting;
       var timing = new Timing(log);
-      // Before any frame, so the chain player's Update never runs without its chain.
+      // Before the first Update, so the chain player never runs without its chain.
       if (chainBackgroundPlayer) chainBackgroundPlayer.init(chainBackgroundAudio);
 
       reporting.start(InitStageName.StartFetchConfigs);
