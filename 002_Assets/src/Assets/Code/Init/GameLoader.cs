@@ -118,6 +118,8 @@ namespace Assets.Code.Init {
     IEnumerator Start() {
       var reporting = stageReporting;
       var timing = new Timing(log);
+      // Before the first Update, so the chain player never runs without its chain.
+      if (chainBackgroundPlayer) chainBackgroundPlayer.init(chainBackgroundAudio);
 
       reporting.start(InitStageName.StartFetchConfigs);
       var isAdvanced = gameData is DataForGameTypeAdvanced;
@@ -168,7 +170,6 @@ namespace Assets.Code.Init {
       reporting.start(InitStageName.MiscInit);
       yield return null;
       AudioPlayer.init(new AudioPlayer(audioTemplate));
-      if (chainBackgroundPlayer) chainBackgroundPlayer.init(chainBackgroundAudio);
       RocqAnalytics.instance.initialize();
       if (Application.platform == RuntimePlatform.Android)
         F.doTry(() => LVLChecker.check(licenceTimeout, GeneratedBuildInfo.androidPublicKey)).voidFold(
