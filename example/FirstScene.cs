@@ -39,7 +39,7 @@ public static class FirstScene {
   }
 
   /// <summary>Sets a serialized field, private ones too, as the scene file would.</summary>
-  static void set(object obj, string field, object value) {
+  public static void set(object obj, string field, object value) {
     for (var t = obj.GetType(); t != null; t = t.BaseType) {
       var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
       if (f != null) { f.SetValue(obj, value); return; }

@@ -180,4 +180,25 @@ public class ScreensTests {
     g.worlds[0].levelsCompleted.value = 5;
     Assert.Equal((false, true, 200f), (gos[0].activeSelf, gos[1].activeSelf, content.sizeDelta.x));
   }
+
+  [Fact]
+  public void levelGridPageButtonsTurnTheCarouselAndThePaginationFollows() {
+    EngineHost.reset();
+    var go = new GameObject("Grid", typeof(RectTransform));
+    go.SetActive(false);
+    var grid = go.AddComponent<LevelSelectPanelGrid>();
+    var carousel = go.AddComponent<Assets.Code.UI.Carousel>();
+    carousel.elements = Enumerable.Range(0, 3).Select(i => new GameObject($"Page{i}")).ToList();
+    var next = new GameObject("Next");
+    var bar = Assets.Code.Screens.ScreenViews.panel("Pagination", go.transform).AddComponent<game_general.Utils.Behaviours.BlockBar>();
+    var block = new GameObject("Block").AddComponent<game_general.Utils.Behaviours.BlockBarElement>();
+    block.bar = block.gameObject.AddComponent<UnityEngine.UI.Image>();
+    FirstScene.set(bar, "_firstBlock", block);
+    foreach (var (f, v) in new (string, object)[] {("carousel", carousel), ("nextPage", next), ("pagination", bar)}) FirstScene.set(grid, f, v);
+    go.SetActive(true);
+    UIHost.tap(next);
+    Assert.Equal((1, 2f), (carousel.page.value, bar.activeActions));
+    UIHost.tap(block.gameObject);
+    Assert.Equal((0, 1f), (carousel.page.value, bar.activeActions));
+  }
 }

@@ -6,7 +6,7 @@ namespace UnityEngine.EventSystems {
     protected virtual void Start() { }
     protected virtual void OnDisable() { }
     protected virtual void OnDestroy() { }
-    // Unity calls it when the RectTransform's size changes; this stand-in's RectTransform does not (yet) send it.
+    // Unity calls it when the RectTransform's size changes.
     protected virtual void OnRectTransformDimensionsChange() { }
 
     public virtual bool IsActive() => isActiveAndEnabled;

@@ -1,5 +1,7 @@
 using Assets.Code.UI;
+using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.Reactive;
 using game_general.Utils.Behaviours;
 using UnityEngine;
 
@@ -18,6 +20,15 @@ public class LevelSelectPanelGrid : LevelSelectPanelBase, IWorldBoundedScreenEle
   private int totalPages { get { return carousel.elements.Count; } }
 
   protected override LevelButton createButton(int index) => Instantiate(button, grid.transform);
+
+  /// <summary>The optional page buttons and pagination turn the carousel; the pagination follows its page.</summary>
+  protected override void Awake() {
+    if (prevPage) prevPage.uiClick().subscribe(onPrevPageClick);
+    if (nextPage) nextPage.uiClick().subscribe(onNextPageClick);
+    if (!pagination) return;
+    pagination.click.subscribe(onPaginationClick);
+    carousel.page.subscribe(onPageChanged);
+  }
 
   /// <summary>
   /// Page spacing is half the panel width plus the offset, never below the minimum distance; for
