@@ -251,6 +251,7 @@ public static class FirstScene {
     loader.canvasCamera = camera;
     loader.canvas = canvas;
     loader.audioTemplate = prefab<AudioBinding>("Audio Template");
+    loader.audioTemplate.audioSource = loader.audioTemplate.gameObject.AddComponent<AudioSource>();
     loader.mouseCursor = mouseCursor();
     // The profiler's bar of the longest physics step (PerformanceTest is internal to the game's assembly).
     new GameObject("Performance Test").AddComponent(typeof(GameLoader).Assembly.GetType("Assets.Code.Performance.PerformanceTest"));
