@@ -14,12 +14,8 @@ using GreedyGame.Runtime;
 using Xunit;
 
 public class AdsTests {
-  class Reporter : CyteRo {
-    public readonly List<IAnalyticsEvent> events = new List<IAnalyticsEvent>();
-    public void report(IAnalyticsEvent data, bool skipWhitelist = false, System.Action onCrunchySuccess = null) => events.Add(data);
-  }
 
-  readonly Reporter analytics = new Reporter();
+  readonly RecordingAnalytics analytics = new RecordingAnalytics();
 
   public AdsTests() { EngineHost.reset(); }
 

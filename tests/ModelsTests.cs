@@ -17,10 +17,6 @@ using UnityEngine;
 using Xunit;
 
 public class ModelsTests {
-  class NoAnalytics : CyteRo {
-    public void report(IAnalyticsEvent data, bool skipWhitelist = false, Action onCrunchySuccess = null) { }
-  }
-
   static DataForGameTypeFKR data(int carsInFirstWorld, int unlockedCars) {
     EngineHost.reset();
     var d = new GameObject("data").AddComponent<DataForGameTypeFKR>();
@@ -45,8 +41,8 @@ public class ModelsTests {
   [Fact]
   public void firstWorldAndItsFirstCarsStartUnlocked() {
     var d = data(carsInFirstWorld: 5, unlockedCars: 2);
-    var iab = TLPIAB.create(new NoAnalytics(), TLPIAB.EditorInitData.instance, ImmutableArray<string>.Empty);
-    var models = new ModelsInitPart(d, iab, RxVal.a(false), new NoAnalytics(), new Timing(Log.defaultLogger));
+    var iab = TLPIAB.create(new RecordingAnalytics(), TLPIAB.EditorInitData.instance, ImmutableArray<string>.Empty);
+    var models = new ModelsInitPart(d, iab, RxVal.a(false), new RecordingAnalytics(), new Timing(Log.defaultLogger));
     Assert.Equal(new[] { true, true, false, false, false }, d.worlds[0].cars.Select(c => CarsSkinModel.a(iab, c).isUnlocked.value));
     Assert.Equal(new[] { true, false }, models.wModels.Select(w => w.isUnlocked.value));
     Assert.False(models.somethingEverPurchased.value);

@@ -130,10 +130,6 @@ public class PlayTests : System.IDisposable {
     Assert.Equal(5, model.currentFuel.value);
   }
 
-  class Analytics : CyteRo {
-    public void report(IAnalyticsEvent data, bool skipWhitelist = false, System.Action onCrunchySuccess = null) {}
-  }
-
   class Purchase : IPrefStoredPurchase {
     public string sku { get; set; }
     public IRxVal<bool> everBeenPurchased => RxVal.a(false);
@@ -173,7 +169,7 @@ public class PlayTests : System.IDisposable {
     var carModel = CarsSkinModel.a(store, sprites);
     carModel.unlockTemporary();
     var worlds = ImmutableArray.Create(
-      new WorldModel(store, world, ImmutableArray.Create(carModel), ImmutableArray<CarsSkinModel>.Empty, new Analytics())
+      new WorldModel(store, world, ImmutableArray.Create(carModel), ImmutableArray<CarsSkinModel>.Empty, new RecordingAnalytics())
     );
     worlds[0].unlockTemporary();
     var part = new ScreensInitPart(new ScreensInitPartArgs(

@@ -17,10 +17,6 @@ using UnityEngine;
 using Xunit;
 
 public class PurchasesTests {
-  class RecordingAnalytics : CyteRo {
-    public readonly List<IAnalyticsEvent> events = new List<IAnalyticsEvent>();
-    public void report(IAnalyticsEvent data, bool skipWhitelist = false, Action onCrunchySuccess = null) => events.Add(data);
-  }
 
   static (ITLPIAB, ITLPSupportedIAB, RecordingAnalytics) billing(bool keepPrefs = false) {
     EngineHost.reset(keepPrefs);

@@ -91,25 +91,17 @@ public class ScreensRestTests {
     Assert.Equal(0.1f, sizer.trail.startWidth, 3);
   }
 
-  class Analytics : CyteRo {
-    public void report(IAnalyticsEvent data, bool skipWhitelist = false, Action onCrunchySuccess = null) {}
-  }
-
-  class Iab : IPrefStoredPurchaseProvider {
-    public IPrefStoredPurchase getPurchase(string sku) => new StubPrefStoredPurchase(sku);
-  }
-
   [Fact]
   public void ponyScreenPlayGoesToWorldSelect() {
     EngineHost.reset();
     var canvas = new GameObject("Canvas", typeof(RectTransform)).transform;
     var binding = new GameObject("World").AddComponent<WorldBinding>();
     binding.iapData = new IAP {androidSku = "world"};
-    var world = new WorldModel(new Iab(), binding, ImmutableArray<CarsSkinModel>.Empty, ImmutableArray<CarsSkinModel>.Empty, new Analytics());
+    var world = new WorldModel(new StubPurchases(), binding, ImmutableArray<CarsSkinModel>.Empty, ImmutableArray<CarsSkinModel>.Empty, new RecordingAnalytics());
     var pony = new PonyCustomizeScreen.Init(PonyCustomizeScreen.create(canvas));
     var part = new ScreensInitPartPony(new ScreensInitPartArgs(
       new GameObject("Data").AddComponent<DataForGameType>(), ImmutableArray.Create(world), RxRef.a(world),
-      F.none<GameCoinsModel>(), F.none<AdvancedGameModel>(), null, new Analytics(), Future.unfulfilled<LORVARELAds>(),
+      F.none<GameCoinsModel>(), F.none<AdvancedGameModel>(), null, new RecordingAnalytics(), Future.unfulfilled<LORVARELAds>(),
       null, GameFlavor.FKRs, canvas
     ), pony);
     part.sc.changeScreen(pony);

@@ -21,14 +21,6 @@ using UnityEngine.UI;
 using Xunit;
 
 public class ScreensRestTestsLevelFinish {
-  class Analytics : CyteRo {
-    public void report(IAnalyticsEvent data, bool skipWhitelist = false, Action onCrunchySuccess = null) {}
-  }
-
-  class Iab : IPrefStoredPurchaseProvider {
-    public IPrefStoredPurchase getPurchase(string sku) => new StubPrefStoredPurchase(sku);
-  }
-
   static void tap(string name) => Assert.True(UIHost.tap(UIHost.find(name)), name);
 
   class Ads : LORVARELAds {
@@ -58,9 +50,9 @@ public class ScreensRestTestsLevelFinish {
     )));
     var binding = new GameObject("World").AddComponent<WorldBinding>();
     binding.iapData = new IAP {androidSku = "world"};
-    var world = new WorldModel(new Iab(), binding, ImmutableArray<CarsSkinModel>.Empty, ImmutableArray<CarsSkinModel>.Empty, new Analytics());
+    var world = new WorldModel(new StubPurchases(), binding, ImmutableArray<CarsSkinModel>.Empty, ImmutableArray<CarsSkinModel>.Empty, new RecordingAnalytics());
     var init = (LevelFinishedScreenWithCoins.Init) FirstScene.coinsScreen().createScreen(
-      new Subject<ScreenEvent>(), world, config, new Analytics(), F.some(coins)
+      new Subject<ScreenEvent>(), world, config, new RecordingAnalytics(), F.some(coins)
     );
     foreach (var a in ads) init.ads = Future.successful(a);
     return init;

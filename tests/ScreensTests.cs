@@ -21,10 +21,6 @@ using UnityEngine.EventSystems;
 using Xunit;
 
 public class ScreensTests {
-  class Analytics : CyteRo {
-    public readonly List<IAnalyticsEvent> events = new List<IAnalyticsEvent>();
-    public void report(IAnalyticsEvent data, bool skipWhitelist = false, Action onCrunchySuccess = null) => events.Add(data);
-  }
 
   class Purchase : IPrefStoredPurchase {
     public string sku { get; set; }
@@ -51,7 +47,7 @@ public class ScreensTests {
   }
 
   class Game {
-    public readonly Analytics analytics = new Analytics();
+    public readonly RecordingAnalytics analytics = new RecordingAnalytics();
     public readonly Store store = new Store();
     public readonly ImmutableArray<WorldModel> worlds;
     public readonly ScreensInitPart part;
