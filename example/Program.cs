@@ -7,8 +7,8 @@
 //                       the pad is attached at its first use)
 //   tap NAME            tap the active UI object of that name
 //   screen              print the active screen: its visible texts and buttons, the open debug console's
-//                       entries, the controller's cursor, the player's car and the boxes drawn by GUI
-//                       (the profiler's bar)
+//                       entries, the controller's cursor, the player's car, the boxes drawn by GUI
+//                       (the profiler's bar) and the playing audio
 //   quit
 // With no input it boots, runs a few seconds of frames and exits. With --offline the config
 // stand-in isn't started, so the game falls back on its cached config, else its defaults. With
@@ -111,5 +111,7 @@ static class Program {
     foreach (var car in UnityEngine.Object.FindObjectsOfType<Assets.Code.BaseCar>())
       Console.WriteLine($"car: {car.name} {car.driveModeForSounds}, velocity {car.body.velocity}");
     foreach (var b in UIHost.guiBoxes) Console.WriteLine($"gui box: {b.position} {b.color}");
+    foreach (var a in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+      if (a.isPlaying) Console.WriteLine($"audio: {a.clip.name}, volume {a.volume:0.##}");
   }
 }
