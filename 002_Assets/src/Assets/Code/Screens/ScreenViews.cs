@@ -19,9 +19,12 @@ namespace Assets.Code.Screens {
       return t;
     }
 
-    /// <summary>An image that forwards clicks, with its label in a child text.</summary>
+    /// <summary>An image that forwards clicks, with its label in a child text, below the buttons before it.</summary>
     public static UIClickForwarder button(Transform parent, string name, string label) {
+      var before = 0;
+      if (parent) foreach (Transform sibling in parent) if (sibling.GetComponent<UIClickForwarder>()) before++;
       var go = panel(name, parent);
+      go.transform.localPosition = new Vector3(0, -120 * before, 0);
       go.AddComponent<Image>();
       text(go.transform, "Label", label).raycastTarget = false;
       return go.AddComponent<UIClickForwarder>();
