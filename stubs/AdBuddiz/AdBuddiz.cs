@@ -17,6 +17,7 @@ public static class AdBuddizBinding {
   public static void CacheAds() => ASync.AfterXFrames(1, () => {
     if (!hasPublisherKey) return;
     adCached = true;
+    AdStandIns.log("AdBuddiz", "ad cached");
     AdBuddizManager.didCacheAd?.Invoke();
   });
 
@@ -25,8 +26,12 @@ public static class AdBuddizBinding {
   public static void ShowAd() {
     if (!adCached) { AdBuddizManager.didFailToShowAd?.Invoke("NO_MORE_AVAILABLE_ADS"); return; }
     adCached = false;
+    AdStandIns.log("AdBuddiz", "ad shown");
     AdBuddizManager.didShowAd?.Invoke();
-    ASync.AfterXFrames(1, () => AdBuddizManager.didHideAd?.Invoke());
+    ASync.AfterXFrames(1, () => {
+      AdStandIns.log("AdBuddiz", "ad hidden");
+      AdBuddizManager.didHideAd?.Invoke();
+    });
   }
 
   public static class RewardedVideo {
@@ -35,6 +40,7 @@ public static class AdBuddizBinding {
     public static void Fetch() => ASync.AfterXFrames(1, () => {
       if (!hasPublisherKey) { AdBuddizRewardedVideoManager.didFail?.Invoke("UNSUPPORTED_DEVICE"); return; }
       fetched = true;
+      AdStandIns.log("AdBuddiz", "rewarded video fetched");
       AdBuddizRewardedVideoManager.didFetch?.Invoke();
     });
 
@@ -43,7 +49,11 @@ public static class AdBuddizBinding {
     public static void Show() {
       if (!fetched) { AdBuddizRewardedVideoManager.didFail?.Invoke("NO_MORE_AVAILABLE_ADS"); return; }
       fetched = false;
-      ASync.AfterXFrames(1, () => AdBuddizRewardedVideoManager.didComplete?.Invoke());
+      AdStandIns.log("AdBuddiz", "rewarded video shown");
+      ASync.AfterXFrames(1, () => {
+        AdStandIns.log("AdBuddiz", "rewarded video completed");
+        AdBuddizRewardedVideoManager.didComplete?.Invoke();
+      });
     }
   }
 }

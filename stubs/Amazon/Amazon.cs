@@ -11,7 +11,10 @@ static class AmazonAdsStandIn {
   static string appKey;
 
   static void later(System.Action a) => ASync.AfterXFrames(1, a);
-  static void call(object listener, string method, params object[] args) => ((AndroidJavaProxy) listener).Invoke(method, args);
+  static void call(object listener, string method, params object[] args) {
+    AdStandIns.log("Amazon", method);
+    ((AndroidJavaProxy) listener).Invoke(method, args);
+  }
 
   static readonly JavaStandIn errorCodes = new JavaStandIn("com.amazon.device.ads.AdError$ErrorCode");
 
@@ -50,7 +53,7 @@ static class AmazonAdsStandIn {
         var visible = false;
         var b = new JavaStandIn("com.beltelor.amazon_wrapper.AmazonBanner");
         b.methods["load"] = a => { loadInto(args[2], () => { }); return null; };
-        b.methods["setVisibility"] = a => visible = (bool) a[0];
+        b.methods["setVisibility"] = a => { AdStandIns.log("Amazon", (bool) a[0] ? "banner shown" : "banner hidden"); return visible = (bool) a[0]; };
         b.methods["destroy"] = a => visible = false;
         return b;
       }
@@ -65,6 +68,7 @@ static class AmazonAdsStandIn {
         i.methods["show"] = a => {
           if (!ready) return false;
           ready = false;
+          AdStandIns.log("Amazon", "interstitial shown");
           later(() => call(args[1], "onAdDismissed"));
           return true;
         };

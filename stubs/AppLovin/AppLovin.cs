@@ -16,6 +16,7 @@ public class AppLovin {
   public void initializeSdk() => initialized = !string.IsNullOrEmpty(sdkKey);
 
   void send(string evt) {
+    AdStandIns.log("AppLovin", evt);
     var go = GameObject.Find(listener);
     if (go) go.SendMessage("onAppLovinEventReceived", evt);
   }

@@ -16,6 +16,7 @@ static class AppNextStandIn {
   static JavaStandIn ad(string className, object[] args) {
     var callbacks = new Dictionary<string, object>();
     void on(string setter, string method, params object[] a) {
+      log("Appnext", $"{className} {args[1]} {method}");
       if (callbacks.TryGetValue(setter, out var l)) call(l, method, a);
     }
     var placementId = (string) args[1];

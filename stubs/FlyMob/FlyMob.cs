@@ -32,7 +32,10 @@ public static class FlyMob {
         var zoneId = (int) args[1];
         var listeners = new Dictionary<string, AndroidJavaRunnable>();
         var loaded = false;
-        void run(string l) { if (listeners.TryGetValue(l, out var r)) r(); }
+        void run(string l) {
+          AdStandIns.log("FlyMob", $"rewarded video {zoneId} {l}");
+          if (listeners.TryGetValue(l, out var r)) r();
+        }
         var o = new JavaStandIn(name);
         foreach (var l in new[] { "Loaded", "Failed", "Shown", "Closed", "Started", "Completed", "Expired" }) {
           var key = l;
@@ -146,6 +149,7 @@ public class FlyMobInterstitial {
   public void Load() => ASync.AfterXFrames(1, () => {
     if (destroyed) return;
     loaded = zoneId > 0;
+    AdStandIns.log("FlyMob", $"interstitial {zoneId} {(loaded ? "loaded" : "failed")}");
     if (loaded) each(l => l.FlyMobInterstitialLoaded()); else each(l => l.FlyMobInterstitialFailed());
   });
 
@@ -154,8 +158,12 @@ public class FlyMobInterstitial {
   public void Show() {
     if (!loaded) return;
     loaded = false;
+    AdStandIns.log("FlyMob", $"interstitial {zoneId} shown");
     each(l => l.FlyMobInterstitialShown());
-    ASync.AfterXFrames(1, () => each(l => l.FlyMobInterstitialClosed()));
+    ASync.AfterXFrames(1, () => {
+      AdStandIns.log("FlyMob", $"interstitial {zoneId} closed");
+      each(l => l.FlyMobInterstitialClosed());
+    });
   }
 
   public void OnDestroy() { destroyed = true; loaded = false; }

@@ -37,7 +37,7 @@ namespace GoogleMobileAds.Api {
   public abstract class AdBase {
     public event EventHandler<EventArgs> OnAdLoaded, OnAdOpening, OnAdClosed, OnAdLeavingApplication;
     public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-    readonly string adUnitId;
+    protected readonly string adUnitId;
     protected bool loaded, destroyed;
 
     protected AdBase(string adUnitId) { this.adUnitId = adUnitId; }
@@ -46,12 +46,20 @@ namespace GoogleMobileAds.Api {
       if (destroyed) return;
       if (string.IsNullOrEmpty(adUnitId))
         OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "Invalid ad unit id" });
-      else { loaded = true; OnAdLoaded?.Invoke(this, EventArgs.Empty); }
+      else {
+        loaded = true;
+        AdStandIns.log("GoogleMobileAds", $"{GetType().Name} {adUnitId} loaded");
+        OnAdLoaded?.Invoke(this, EventArgs.Empty);
+      }
     });
 
     protected void opened() {
+      AdStandIns.log("GoogleMobileAds", $"{GetType().Name} {adUnitId} shown");
       OnAdOpening?.Invoke(this, EventArgs.Empty);
-      ASync.AfterXFrames(1, () => OnAdClosed?.Invoke(this, EventArgs.Empty));
+      ASync.AfterXFrames(1, () => {
+        AdStandIns.log("GoogleMobileAds", $"{GetType().Name} {adUnitId} closed");
+        OnAdClosed?.Invoke(this, EventArgs.Empty);
+      });
     }
 
     public void Destroy() { destroyed = true; loaded = false; }
@@ -68,8 +76,16 @@ namespace GoogleMobileAds.Api {
       visible = true;
     }
 
-    public void Show() { if (!destroyed) visible = true; }
-    public void Hide() => visible = false;
+    public void Show() {
+      if (destroyed) return;
+      visible = true;
+      AdStandIns.log("GoogleMobileAds", $"BannerView {adUnitId} shown");
+    }
+
+    public void Hide() {
+      visible = false;
+      AdStandIns.log("GoogleMobileAds", $"BannerView {adUnitId} hidden");
+    }
   }
 
   public class InterstitialAd : AdBase {

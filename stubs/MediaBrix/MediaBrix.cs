@@ -16,6 +16,10 @@ static class MediaBrixStandIn {
     string appId = null;
     var ready = new HashSet<string>();
     var o = new JavaStandIn(api);
+    void on(string method, string zone) {
+      log("MediaBrix", $"{method} {zone}");
+      call(listener, method, zone);
+    }
     o.methods["onPause"] = a => null;
     o.methods["onResume"] = a => null;
     o.methods["onDestroy"] = a => null;
@@ -33,9 +37,9 @@ static class MediaBrixStandIn {
         if (listener == null) return;
         if (!string.IsNullOrEmpty(appId) && !string.IsNullOrEmpty(zone)) {
           ready.Add(zone);
-          call(listener, "onAdReady", zone);
+          on("onAdReady", zone);
         }
-        else call(listener, "onAdUnavailable", zone);
+        else on("onAdUnavailable", zone);
       });
       return null;
     };
@@ -43,10 +47,10 @@ static class MediaBrixStandIn {
     o.methods["show"] = a => {
       var zone = (string) a[1];
       if (!ready.Remove(zone)) return null;
-      call(listener, "onAdShown", zone);
+      on("onAdShown", zone);
       later(() => {
-        call(listener, "onAdRewardConfirmation", zone);
-        call(listener, "onAdClosed", zone);
+        on("onAdRewardConfirmation", zone);
+        on("onAdClosed", zone);
       });
       return null;
     };

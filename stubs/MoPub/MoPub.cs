@@ -21,12 +21,17 @@ public static class MoPub {
     bannersVisible[adUnitId] = true;
     later(() => {
       if (string.IsNullOrEmpty(adUnitId) || !bannerPlugins.Contains(adUnitId)) MoPubManager.onAdFailedEvent?.Invoke(adUnitId);
-      else MoPubManager.onAdLoadedEvent?.Invoke(50f);
+      else {
+        AdStandIns.log("MoPub", $"banner {adUnitId} loaded");
+        MoPubManager.onAdLoadedEvent?.Invoke(50f);
+      }
     });
   }
 
   public static void showBanner(string adUnitId, bool shouldShow) {
-    if (bannersVisible.ContainsKey(adUnitId)) bannersVisible[adUnitId] = shouldShow;
+    if (!bannersVisible.ContainsKey(adUnitId)) return;
+    bannersVisible[adUnitId] = shouldShow;
+    AdStandIns.log("MoPub", $"banner {adUnitId} {(shouldShow ? "shown" : "hidden")}");
   }
 
   public static void requestInterstitialAd(string adUnitId) => later(() => {
@@ -35,13 +40,18 @@ public static class MoPub {
       return;
     }
     readyInterstitials.Add(adUnitId);
+    AdStandIns.log("MoPub", $"interstitial {adUnitId} loaded");
     MoPubManager.onInterstitialLoadedEvent?.Invoke(adUnitId);
   });
 
   public static void showInterstitialAd(string adUnitId) {
     if (!readyInterstitials.Remove(adUnitId)) return;
+    AdStandIns.log("MoPub", $"interstitial {adUnitId} shown");
     MoPubManager.onInterstitialShownEvent?.Invoke(adUnitId);
-    later(() => MoPubManager.onInterstitialDismissedEvent?.Invoke(adUnitId));
+    later(() => {
+      AdStandIns.log("MoPub", $"interstitial {adUnitId} dismissed");
+      MoPubManager.onInterstitialDismissedEvent?.Invoke(adUnitId);
+    });
   }
 }
 

@@ -40,6 +40,7 @@ public class RevMob {
   internal void send(string method, string arg = null) => ASync.AfterXFrames(1, () => {
     var go = GameObject.Find(listener);
     if (go == null) return;
+    AdStandIns.log("RevMob", arg == null ? method : $"{method} {arg}");
     if (arg == null) go.SendMessage(method);
     else go.SendMessage(method, arg);
   });
@@ -73,8 +74,8 @@ public class RevMob {
 
 public class RevMobBanner {
   public bool visible { get; private set; }
-  public void Show() => visible = true;
-  public void Hide() => visible = false;
+  public void Show() { visible = true; AdStandIns.log("RevMob", "banner shown"); }
+  public void Hide() { visible = false; AdStandIns.log("RevMob", "banner hidden"); }
   public void Release() => visible = false;
 }
 

@@ -18,6 +18,11 @@ namespace SuperAwesome {
   public abstract class SAAd {
     public readonly bool parentalGate, testMode;
     public Action<int, SAEvent> callback = (id, e) => { };
+
+    protected void report(SAEvent e) {
+      AdStandIns.log("SuperAwesome", $"{GetType().Name} {placementId} {e}");
+      callback(placementId, e);
+    }
     protected int placementId;
     bool available;
 
@@ -27,16 +32,16 @@ namespace SuperAwesome {
       this.placementId = placementId;
       ASync.AfterXFrames(1, () => {
         available = placementId > 0;
-        callback(placementId, available ? SAEvent.AdLoaded : SAEvent.AdFailedToLoad);
+        report(available ? SAEvent.AdLoaded : SAEvent.AdFailedToLoad);
       });
     }
 
     public bool hasAdAvailable() => available;
 
     public void play() {
-      if (!available) { callback(placementId, SAEvent.AdFailedToShow); return; }
+      if (!available) { report(SAEvent.AdFailedToShow); return; }
       available = false;
-      callback(placementId, SAEvent.AdShown);
+      report(SAEvent.AdShown);
       onShown();
     }
 
@@ -62,13 +67,13 @@ namespace SuperAwesome {
     public void close() {
       if (!visible) return;
       visible = false;
-      callback(placementId, SAEvent.AdClosed);
+      report(SAEvent.AdClosed);
     }
   }
 
   public class SAInterstitialAd : SAAd {
     public SAInterstitialAd(bool parentalGate, bool testMode) : base(parentalGate, testMode) { }
-    protected override void onShown() => ASync.AfterXFrames(1, () => callback(placementId, SAEvent.AdClosed));
+    protected override void onShown() => ASync.AfterXFrames(1, () => report(SAEvent.AdClosed));
   }
 
   public class SAVideoAd : SAInterstitialAd {

@@ -42,11 +42,13 @@ public class Supersonic {
 
   void setVideoAvailable(bool available) {
     videoAvailable = available;
+    AdStandIns.log("Supersonic", $"rewarded video {(available ? "available" : "unavailable")}");
     SupersonicEvents.onVideoAvailabilityChangedEvent?.Invoke(available);
   }
 
   public void loadInterstitial() => later(() => {
     interstitialReady = true;
+    AdStandIns.log("Supersonic", "interstitial ready");
     SupersonicEvents.raise(SupersonicEvents.onInterstitialReadyEvent);
   });
 
@@ -58,8 +60,12 @@ public class Supersonic {
       return;
     }
     interstitialReady = false;
+    AdStandIns.log("Supersonic", "interstitial shown");
     SupersonicEvents.raise(SupersonicEvents.onInterstitialShowSuccessEvent);
-    later(() => SupersonicEvents.raise(SupersonicEvents.onInterstitialCloseEvent));
+    later(() => {
+      AdStandIns.log("Supersonic", "interstitial closed");
+      SupersonicEvents.raise(SupersonicEvents.onInterstitialCloseEvent);
+    });
   }
 
   public bool isRewardedVideoAvailable() => videoAvailable;
@@ -71,8 +77,10 @@ public class Supersonic {
       return;
     }
     setVideoAvailable(false);
+    AdStandIns.log("Supersonic", $"rewarded video {placementName} opened");
     SupersonicEvents.raise(SupersonicEvents.onRewardedVideoAdOpenedEvent);
     later(() => {
+      AdStandIns.log("Supersonic", $"rewarded video {placementName} rewarded and closed");
       SupersonicEvents.onRewardedVideoAdRewardedEvent?.Invoke(new SupersonicPlacement(placementName));
       SupersonicEvents.raise(SupersonicEvents.onRewardedVideoAdClosedEvent);
       later(() => setVideoAvailable(true));
