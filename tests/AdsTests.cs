@@ -50,6 +50,7 @@ public class AdsTests {
     Assert.Equal(AdNetwork.Supersonic, result.network);
     EngineHost.frames(3);
     Assert.Equal(F.some(true), result.videoWatched.value);
+    Assert.DoesNotContain(analytics.events.OfType<AE_LORVARELAds_AdFetch>(), e => e.kind == AdFetchReportState.IllegalStateSwitch);
     var view = analytics.events.OfType<AE_LORVARELAds_IncentivizedView>().Single();
     Assert.True(view.fullView);
     Assert.Equal("LevelEnd", view.screen);

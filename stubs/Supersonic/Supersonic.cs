@@ -1,6 +1,7 @@
 // Stand-in for the Supersonic (ironSource) Unity plug-in: the agent and its static events. Init
 // succeeds and a video or interstitial is ready a frame later; a shown interstitial closes, a shown
-// rewarded video rewards and closes, and the next video is ready a frame after that.
+// rewarded video rewards and closes, and the next video is already cached (availability stays on,
+// as a change to unavailable tells the adapter the cached video expired).
 using System;
 using System.Collections.Generic;
 using com.beltelor.LORVARELLib.Concurrent;
@@ -76,14 +77,12 @@ public class Supersonic {
       SupersonicEvents.onRewardedVideoShowFailEvent?.Invoke(new SupersonicError(509, "No ads to show"));
       return;
     }
-    setVideoAvailable(false);
     AdStandIns.log("Supersonic", $"rewarded video {placementName} opened");
     SupersonicEvents.raise(SupersonicEvents.onRewardedVideoAdOpenedEvent);
     later(() => {
       AdStandIns.log("Supersonic", $"rewarded video {placementName} rewarded and closed");
       SupersonicEvents.onRewardedVideoAdRewardedEvent?.Invoke(new SupersonicPlacement(placementName));
       SupersonicEvents.raise(SupersonicEvents.onRewardedVideoAdClosedEvent);
-      later(() => setVideoAvailable(true));
     });
   }
 }
