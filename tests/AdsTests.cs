@@ -10,6 +10,7 @@ using com.beltelor.ObroVia.AdNetworks.waterfall_controller;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Configuration;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using GreedyGame.Runtime;
 using Xunit;
 
@@ -152,5 +153,32 @@ public class AdsTests {
     Assert.True(kept.gameObject.activeSelf);
     Assert.False(hidden.gameObject.activeSelf);
     Assert.False(coin.gameObject.activeSelf);
+  }
+
+  [Fact]
+  public void bannerLoadingWhileItsScreenShowsIsShownThere() {
+    var server = new ConfigService.ConfigServer();
+    FirstScene.pointConfigsAt(server.start(RemoteConfigTests.freePort()));
+    var shown = new List<string>();
+    Application.LogCallback onLog = (msg, _, __) => { if (msg.Contains("BannerView") && msg.EndsWith("shown")) shown.Add(msg); };
+    Application.logMessageReceived += onLog;
+    try {
+      FirstScene.build();
+      for (var i = 0; i < 600 && !UIHost.find("Play"); i++) {
+        EngineHost.frame();
+        System.Threading.Thread.Sleep(5);
+      }
+      // The served config starts the ads at the second level load, on the play screen, which lists banners.
+      foreach (var name in new[] { "Play", "World1", "LevelButtonTemplate(Clone)", "Car1", "Pause", "Restart" }) {
+        Assert.True(UIHost.tap(UIHost.find(name)), name);
+        EngineHost.frames(5);
+      }
+      EngineHost.frames(90);
+      Assert.Single(shown);
+    }
+    finally {
+      Application.logMessageReceived -= onLog;
+      server.stop();
+    }
   }
 }

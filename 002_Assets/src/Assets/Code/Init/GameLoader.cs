@@ -221,6 +221,13 @@ namespace Assets.Code.Init {
             if (commonConfig.generalSettings.showBannerScreens.Contains(screen.screenType)) a.showBanner(screen.screenType.ToString());
             else a.hideBanner();
           }));
+          // One that loads while such a screen shows none is shown then.
+          ads.ads.onComplete(a => ASync.EveryXSeconds(1, () => {
+            var screen = part.sc.active.value;
+            if (commonConfig.generalSettings.showBannerScreens.Contains(screen.screenType) && a.bannerShowing.value.isEmpty && a.bannerLoaded)
+              a.showBanner(screen.screenType.ToString());
+            return true;
+          }));
           return part;
         },
         screens => new PurchasesInitPart(iab)
