@@ -57,7 +57,7 @@ public class NotificationTests {
   }
 
   [Fact]
-  public void aWorldUnlockedInTheGameSchedulesItsReminderAt9() {
+  public void aWorldUnlockedInTheGameSchedulesItsReminderAt9AndItsOpeningIsReported() {
     FirstScene.pointConfigsAt($"http://127.0.0.1:{RemoteConfigTests.freePort()}/");
     FirstScene.build();
     for (var i = 0; i < 600 && !UIHost.find("StartScreen"); i++) { EngineHost.frame(); Thread.Sleep(5); }
@@ -69,6 +69,8 @@ public class NotificationTests {
     Assert.Equal("New world unlocked!", n.title);
     var start = LocalNotificationScheduler.localNotificationRangeStartTimeWorldUnlock(DateTime.Now, 9);
     Assert.InRange(DateTime.Now.AddSeconds(n.seconds), start.AddSeconds(-2), start.AddHours(1).AddSeconds(2));
+    Assert.True(device.open(n.id));
+    Assert.Contains(Firebase.FirebaseAnalyticsStandIn.logged, e => e.name == "local_notification_opened");
   }
 
   [Fact]

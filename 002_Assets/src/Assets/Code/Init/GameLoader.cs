@@ -187,6 +187,9 @@ namespace Assets.Code.Init {
       foreach (var w in models.wModels.Where(w => !w.isUnlocked.value)) w.isUnlocked.filter(u => u).subscribeForOneEvent(_ =>
         LocalNotificationScheduler.scheduleUnlockWorldNotification(notifications, DateTime.Now, w.binding.notificationTexts, log, cyteRo)
       );
+      // A reminder the player opens is reported.
+      notifications.receivedNotifications.filter(n => LocalNotificationScheduler.checkUserDataIsLocalNotification(n.userData))
+        .subscribe(n => cyteRo.report(new AE_LocalNotificationOpened(new LocalNotificationId(n.id), DateTime.Now, n.userData)));
       reporting.finish(InitStageName.ModelsInit);
 
       reporting.start(InitStageName.BatchInit);
