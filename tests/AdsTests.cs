@@ -151,8 +151,9 @@ public class AdsTests {
     Assert.False(coin.gameObject.activeSelf);
   }
 
-  [Fact]
-  public void bannerLoadingWhileItsScreenShowsIsShownThere() {
+  [Theory, InlineData(false), InlineData(true)]
+  public void bannerLoadingWhileItsScreenShowsIsShownThereUnlessSomethingWasBought(bool bought) {
+    if (bought) PlayerPrefs.SetString("purchase|no_ads", "1");
     var server = new ConfigService.ConfigServer();
     FirstScene.pointConfigsAt(server.start(RemoteConfigTests.freePort()));
     var shown = new List<string>();
@@ -170,7 +171,7 @@ public class AdsTests {
         EngineHost.frames(5);
       }
       EngineHost.frames(90);
-      Assert.Single(shown);
+      Assert.Equal(bought ? 0 : 1, shown.Count);
     }
     finally {
       Application.logMessageReceived -= onLog;

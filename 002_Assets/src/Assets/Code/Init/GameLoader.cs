@@ -204,6 +204,8 @@ namespace Assets.Code.Init {
         obroViaConfig.map(cfg => (Fn<LORVARELAds>) (() => new LorvarelAdsImpl(cfg, cyteRo, iab, F.some<ITiming>(timing)))),
         commonConfig.initSettings.initLORVARELAdsAtNthLevelLoad
       );
+      // Anything ever bought (no-ads, a world, a car, the batch unlock) turns banners and interstitials off.
+      adsPart.ads.onComplete(a => models.somethingEverPurchased.subscribe(bought => { if (bought) a.suicide(); }));
       reporting.finish(InitStageName.LORVARELAdsInit);
 
       var cursor = mouseCursor ? new ControllerMouseCursor.Init(mouseCursor, RxVal.a(canvas)) : null;
