@@ -39,7 +39,8 @@ public class RemoteConfigTests : System.IDisposable {
   }
 
   class NoTiming : ITiming {
-    public void openScope(string name) { }
+    public readonly System.Collections.Generic.List<string> scopes = new System.Collections.Generic.List<string>();
+    public void openScope(string name) => scopes.Add(name);
     public void closeScope() { }
     public void scopeIteration() { }
   }
@@ -67,8 +68,10 @@ public class RemoteConfigTests : System.IDisposable {
   public void deadUrlLosesToTheServerWhoseConfigParses() {
     var fetched = fetch(deadUrl, baseUrl + "obrovia.json").rightValue.get;
     Assert.Equal(LORVARELConfig.cfgVer, fetched.version);
-    var cfg = LORVARELConfigCreator.apply(fetched.configJson, LORVARELConfig.parser, new NoTiming()).rightValue.get;
+    var timing = new NoTiming();
+    var cfg = LORVARELConfigCreator.apply(fetched.configJson, LORVARELConfig.parser, timing).rightValue.get;
     Assert.Equal(90, cfg.interstitials.get.cooldownBetweenInterstitials);
+    Assert.Equal(new[] { "json_to_IConfig", "IConfig_to_LORVARELConfig" }, timing.scopes);
   }
 
   [Fact]

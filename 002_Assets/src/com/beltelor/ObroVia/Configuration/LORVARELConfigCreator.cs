@@ -22,7 +22,7 @@ namespace com.beltelor.ObroVia.Configuration {
         either
         .mapLeft<ApplyError>(err => new ConfigApplyError(err, cfgJson.urls))
         .flatMapRight(cfg => {
-          timing.openScope($"{nameof(IConfig)}_to_{nameof(A)}");
+          timing.openScope($"{nameof(IConfig)}_to_{typeof(A).Name}");
           var result = cfg.eitherAs(parser);
           timing.closeScope();
           // Failures from either stage carry the source URLs, so logs show which server sent bad
