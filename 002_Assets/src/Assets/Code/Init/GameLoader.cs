@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Diagnostics;
 using System.Linq;
+using Assets.Code.Ads.GreedyGame;
 using Assets.Code.Configuration;
 using Assets.Code.GameType;
 using Assets.Code.Init.LocalNotification;
@@ -29,6 +30,7 @@ using com.beltelor.ObroVia.Configuration;
 using com.beltelor.ObroVia.Data;
 using com.beltelor.ObroVia.Init;
 using com.beltelor.ObroVia.Services;
+using GreedyGame.Runtime;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 
@@ -206,6 +208,9 @@ namespace Assets.Code.Init {
       );
       // Anything ever bought (no-ads, a world, a car, the batch unlock) turns banners and interstitials off.
       adsPart.ads.onComplete(a => models.somethingEverPurchased.subscribe(bought => { if (bought) a.suicide(); }));
+      // GreedyGame's native ads are fetched where the data names its game.
+      if (!string.IsNullOrEmpty(gameData.greedyGame?.gameId))
+        new GreedyGameLORVARELManager(new GreedyGameInstance(new RealGreedyGameAgent(new GreedyGameAgent()), log), gameData.greedyGame);
       reporting.finish(InitStageName.LORVARELAdsInit);
 
       var cursor = mouseCursor ? new ControllerMouseCursor.Init(mouseCursor, RxVal.a(canvas)) : null;
