@@ -209,7 +209,7 @@ public class PlayTests : System.IDisposable {
     Assert.Equal(ScreensEnum.LevelFinished, part.sc.active.value.screenType);
     Assert.Equal(1, PlayScreen.instance.get.world.levelsCompleted.value);
     Assert.Equal(new[] { ("level_started", "Started"), ("level_finished", "Won") },
-      ga.hits.OfType<com.beltelor.GoogleAnalytics.GAEvent>().Select(e => (e.eventName, e.category)).Take(2));
+      ga.hits.OfType<com.beltelor.GoogleAnalytics.GAEvent>().Where(e => e.eventName.StartsWith("level_")).Select(e => (e.eventName, e.category)).Take(2));
 
     UIHost.tap(UIHost.find("Next"));
     EngineHost.frame();

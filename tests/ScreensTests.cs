@@ -122,6 +122,22 @@ public class ScreensTests {
   }
 
   [Fact]
+  public void carClickAndAnUnpaidCarBuyAreReported() {
+    var g = new Game();
+    g.store.getPurchase("desertcar1");
+    g.store.purchases["desertcar1"].sku_.value = F.some(new LORVARELSku("desertcar1", "0,49 €"));
+    g.tap("Play");
+    g.tap("World1");
+    UIHost.tap(g.levels[0].gameObject);
+    g.tap("Car2");
+    g.tap("Buy");
+    var selected = g.analytics.events.OfType<AE_CarSelected>().Single();
+    Assert.Equal(("DESERTCar1", true), (selected.car, selected.locked));
+    var bought = g.analytics.events.OfType<AE_IAPPurchase>().Single();
+    Assert.Equal(("desertcar1", false), (bought.analyticsId, bought.success));
+  }
+
+  [Fact]
   public void rightTriggerTurnsToTheNextCarPage() {
     var g = new Game(carsPerWorld: 5, carsPerPage: 2);
     g.tap("Play");

@@ -13,6 +13,7 @@ using com.beltelor.ObroVia;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Components.MouseCursor;
+using com.beltelor.ObroVia.Purchases;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Extensions;
@@ -184,8 +185,8 @@ namespace Assets.Code.Init {
         args.ads, args.analytics, args.selectedWorld
       );
       worldUnlock.setAllContentPrice(args.iab.getPurchase(args.gameData.gameIAPs.fullGame.skuForCurrentPlatform));
-      worldUnlock.buyOneItem.onClick.subscribe(_ => buy(args.selectedWorld.value.purchaseInfo.sku));
-      worldUnlock.buyAllContent.onClick.subscribe(_ => buy(args.gameData.gameIAPs.fullGame.skuForCurrentPlatform));
+      worldUnlock.buyOneItem.onClick.subscribe(_ => buy(args.selectedWorld.value.binding.iapData));
+      worldUnlock.buyAllContent.onClick.subscribe(_ => buy(args.gameData.gameIAPs.fullGame));
 
       screens.start.play.subscribe(_ => sc.changeScreen(onStartClickChangeScreen));
       screens.worldSelect.worldClick.subscribe(w => {
@@ -201,9 +202,10 @@ namespace Assets.Code.Init {
         ItemUnlockScreenWithAds.create<CarUnlockScreen>(args.canvas, "CarUnlockScreen"), args.ads, args.analytics, lockedCar
       );
       carUnlock.setAllContentPrice(args.iab.getPurchase(args.gameData.gameIAPs.fullGame.skuForCurrentPlatform));
-      carUnlock.buyOneItem.onClick.subscribe(_ => buy(lockedCar.value.purchaseInfo.sku));
-      carUnlock.buyAllContent.onClick.subscribe(_ => buy(args.gameData.gameIAPs.fullGame.skuForCurrentPlatform));
+      carUnlock.buyOneItem.onClick.subscribe(_ => buy(lockedCar.value.iapData));
+      carUnlock.buyAllContent.onClick.subscribe(_ => buy(args.gameData.gameIAPs.fullGame));
       foreach (var s in carSelects) s.carClick.subscribe(car => {
+        args.analytics.report(new AE_CarSelected(car.prefab.name, !car.isUnlocked.value));
         if (!car.isUnlocked.value) {
           lockedCar.value = car;
           sc.changeScreen(carUnlock);
@@ -222,9 +224,12 @@ namespace Assets.Code.Init {
       new PlayScreen.Init(this, args);
     }
 
-    /// <summary>Asks the store for the purchase; the models follow what it answers.</summary>
-    void buy(string sku) =>
-      args.iab.billingSupported.onComplete(supported => { foreach (var iab in supported) iab.purchaseProduct(sku); });
+    /// <summary>Asks the store for the purchase and reports its outcome; the models follow what it answers.</summary>
+    void buy(IAP iap) =>
+      args.iab.billingSupported.onComplete(supported => {
+        foreach (var iab in supported) iab.purchaseProduct(iap.skuForCurrentPlatform)
+          .onComplete(p => args.analytics.report(new AE_IAPPurchase(iap.analyticsId, p.isSome)));
+      });
 
     void initBackButton() {
       var wasDown = false;
