@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
+using System.Reflection;
 using Assets.Code;
 using Assets.Code.GameType;
 using Assets.Code.Init;
@@ -9,6 +10,7 @@ using Assets.Code.Models;
 using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Forwarded;
 using Assets.Code.Screens.ScreenElements;
+using Assets.Code.Screens.Unlock;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Reactive;
@@ -135,6 +137,20 @@ public class ScreensTests {
     Assert.Equal(("DESERTCar1", true), (selected.car, selected.locked));
     var bought = g.analytics.events.OfType<AE_IAPPurchase>().Single();
     Assert.Equal(("desertcar1", false), (bought.analyticsId, bought.success));
+  }
+
+  [Fact]
+  public void boughtNoAdsSwapsTheUnlockScreensNoAdsObjects() {
+    var g = new Game();
+    var on = new GameObject("NoAdsOn");
+    on.SetActive(false);
+    var off = new GameObject("NoAdsOff");
+    foreach (var s in g.part.screens.worldUnlock.gameObject.transform.parent.GetComponentsInChildren<ItemUnlockScreen>(true))
+      foreach (var (field, go) in new[] { ("noAdsObjectsToEnable", on), ("noAdsObjectsToDisable", off) })
+        typeof(ItemUnlockScreen).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(s, new[] { go });
+    g.store.getPurchase("no_ads");
+    g.store.purchases["no_ads"].bought.value = true;
+    Assert.Equal((true, false), (on.activeSelf, off.activeSelf));
   }
 
   [Fact]

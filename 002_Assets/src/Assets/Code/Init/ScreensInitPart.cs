@@ -204,6 +204,9 @@ namespace Assets.Code.Init {
       carUnlock.setAllContentPrice(args.iab.getPurchase(args.gameData.gameIAPs.fullGame.skuForCurrentPlatform));
       carUnlock.buyOneItem.onClick.subscribe(_ => buy(lockedCar.value.iapData));
       carUnlock.buyAllContent.onClick.subscribe(_ => buy(args.gameData.gameIAPs.fullGame));
+      // With ads bought off, the unlock screens show their no-ads objects instead.
+      args.iab.getPurchase(args.gameData.gameIAPs.noAds.skuForCurrentPlatform).everBeenPurchased.filter(b => b)
+        .subscribe(_ => { worldUnlock.disableNoAds(); carUnlock.disableNoAds(); });
       foreach (var s in carSelects) s.carClick.subscribe(car => {
         args.analytics.report(new AE_CarSelected(car.prefab.name, !car.isUnlocked.value));
         if (!car.isUnlocked.value) {
