@@ -35,7 +35,7 @@ public class PlayTests : System.IDisposable {
   static void set(object o, System.Type t, string field, object value) => t.GetField(field, all).SetValue(o, value);
 
   // A car with a body and two wheels, each wheel on a motor joint.
-  static Car car(out WheelJoint2D joint) {
+  internal static Car car(out WheelJoint2D joint) {
     var c = new GameObject("car").AddComponent<Car>();
     c.body = c.gameObject.AddComponent<Rigidbody2D>();
     Rigidbody2D wheel(string name, float x) {

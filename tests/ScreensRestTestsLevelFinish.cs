@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Immutable;
+using System.Linq;
 using Assets.Code;
 using Assets.Code.Configuration;
 using Assets.Code.Models;
@@ -101,5 +102,70 @@ public class ScreensRestTestsLevelFinish {
     tap("WatchAd");
     EngineHost.frames(30);
     Assert.Equal((180, 1), (coins.coins, ads.shown));
+  }
+
+  // The first finish of level 1 wins the world's locked car; "play" on it makes it the car of the next level.
+  [Fact]
+  public void aWonCarPickedToPlayDrivesTheNextLevel() {
+    EngineHost.reset();
+    var kept = new GameObject("Kept");
+    UnityEngine.Object.DontDestroyOnLoad(kept);
+    var iab = TLPIAB.create(new RecordingAnalytics(), TLPIAB.EditorInitData.instance, ImmutableArray<string>.Empty);
+    var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+    canvas.transform.SetParent(kept.transform);
+    var data = kept.AddComponent<Assets.Code.GameType.DataForGameType>();
+    data.gameIAPs = new Assets.Code.GameType.GameIAPs();
+    var binding = new GameObject("DESERT").AddComponent<WorldBinding>();
+    binding.transform.SetParent(kept.transform);
+    binding.iapData = new IAP { androidSku = "desert" };
+    binding.levelsFromBlocks = new WorldBinding.LevelsFromBlocksOpt();
+    FirstScene.set(binding, "_playerStartingHp", new com.beltelor.ObroVia.unity_serialization.UnityOptionInt());
+    binding.carSelectScreenPrefab = CarSelectScreenFKR.create(4);
+    binding.carPhysics = PlayTests.car(out _);
+    binding.carPhysics.transform.SetParent(kept.transform);
+    var screen = binding.finishScreenPrefab = FirstScene.coinsScreen();
+    var won = screen.GetComponentInChildren<WinningsBox>(true).carButton;
+    won.label = ScreenViews.text(won.transform, "CarName", "");
+    won.image = ScreenViews.panel("CarImage", won.transform).AddComponent<Image>();
+    won.close = ScreenViews.button(won.transform, "CloseCar", "");
+    won.play = ScreenViews.button(won.transform, "PlayCar", "");
+    data.worlds = new[] { binding };
+    var cars = new[] { "Mine", "Prize" }.Select(n => {
+      var sprites = new GameObject(n).AddComponent<CarSprites>();
+      sprites.iapData = new IAP { androidSku = n.ToLower() };
+      sprites.transform.SetParent(kept.transform);
+      return CarsSkinModel.a(iab, sprites);
+    }).ToImmutableArray();
+    cars[0].unlockTemporary();
+    var worlds = ImmutableArray.Create(new WorldModel(iab, binding, cars, ImmutableArray<CarsSkinModel>.Empty, new RecordingAnalytics()));
+    worlds[0].unlockTemporary();
+    var d = DefaultGameConfigs.fkrs.data;
+    var config = new FKRsGameConfig(new FKRsGameCfgData(d.carSelectCfg, d.generalKids, d.coins, new LevelFinishRewards(
+      0, ImmutableArray.Create(1u), 0.1f, new FRange(0.2f, 0.2f), 5.minutes()
+    )));
+    var part = new Assets.Code.Init.ScreensInitPart(new Assets.Code.Init.ScreensInitPartArgs(
+      data, worlds, RxRef.a(worlds[0]), F.some(new GameCoinsModel(RxVal.a(false))), F.none<AdvancedGameModel>(),
+      config, new RecordingAnalytics(), Future.unfulfilled<LORVARELAds>(), iab, GameFlavor.FKRs, canvas.transform
+    ), ImmutableList<IScreen>.Empty);
+    part.init(null, null);
+    part.sc.changeScreen(part.screens.start);
+    EngineHost.onLoadScene = name => Level.createMinimal(finishX: 50);
+    try {
+      tap("Play");
+      tap("World1");
+      UIHost.tap(part.screens.levelSelect.value.gameObject.GetComponentInChildren<Assets.Code.Screens.ScreenElements.LevelButton>().gameObject);
+      tap("Car1");
+      EngineHost.frame();
+      PlayScreen.carInstance.get.body.position = new Vector2(60, 0);
+      EngineHost.frame();
+      tap("box");
+      EngineHost.frames(30);
+      tap("PlayCar");
+      EngineHost.frames(30);
+      tap("_next");
+      EngineHost.frame();
+      Assert.Equal((1, "Prize"), (PlayScreen.instance.get.levelId.id, PlayScreen.instance.get.carSprites.get.name));
+    }
+    finally { EngineHost.onLoadScene = null; }
   }
 }

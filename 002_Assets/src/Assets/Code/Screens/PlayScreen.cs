@@ -51,6 +51,8 @@ namespace Assets.Code.Screens {
       LevelFinishedScreenBase.Init finishScreen;
       WorldModel finishScreenWorld;
       LevelInit lastFinished;
+      /// <summary>The car of the next play from the finish screen: the last level's, or a won car picked to play.</summary>
+      Option<CarSprites> nextCarSprites;
 
       public Init(ScreensInitPart screens, ScreensInitPartArgs args) : base(ScreensEnum.Play, null) {
         this.screens = screens;
@@ -112,11 +114,15 @@ namespace Assets.Code.Screens {
           var backing = prefab ? Object.Instantiate(prefab, args.canvas) : LevelFinishedScreen.create(args.canvas);
           finishScreen = backing.createScreen(screens.screenEvents, world, args.gameConfig, args.analytics, args.coins);
           finishScreenWorld = world;
-          if (finishScreen is LevelFinishedScreen.Init withAds) withAds.ads = args.ads;
-          finishScreen.restart.subscribe(_ => play(lastFinished.levelId, lastFinished.carSprites));
-          finishScreen.next.subscribe(_ => play(new LevelId(lastFinished.levelId.id + 1), lastFinished.carSprites));
+          if (finishScreen is LevelFinishedScreen.Init withAds) {
+            withAds.ads = args.ads;
+            withAds.selectNewCar.subscribe(car => nextCarSprites = F.some(car.prefab));
+          }
+          finishScreen.restart.subscribe(_ => play(lastFinished.levelId, nextCarSprites));
+          finishScreen.next.subscribe(_ => play(new LevelId(lastFinished.levelId.id + 1), nextCarSprites));
         }
         lastFinished = level;
+        nextCarSprites = level.carSprites;
         finishScreen.prepareForShowing(level.levelId, data, F.none<AdvancedLevelResult>(), data.finishedTimes.value == 1);
         screens.sc.changeScreen(finishScreen);
       }
