@@ -62,7 +62,8 @@ public class ModelsTests {
   public void advancedWorldFindsTheAchievementsOfItsLevels() {
     var d = data(carsInFirstWorld: 1, unlockedCars: 1);
     d.worlds[0].advancedMode = true;
-    var level2 = new WorldBinding.LevelAchievments { sceneRef = new RuntimeSceneRef { sceneName = "W0 Level 2" } };
+    typeof(WorldBinding).GetField("levelIndexOffset", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(d.worlds[0], 12);
+    var level2 = new WorldBinding.LevelAchievments { sceneRef = new RuntimeSceneRef { sceneName = d.worlds[0].getLevelLabel(new LevelNumber(2)) } };
     typeof(WorldBinding).GetField("achievements", BindingFlags.Instance | BindingFlags.NonPublic)
       .SetValue(d.worlds[0], new System.Collections.Generic.List<WorldBinding.LevelAchievments> { level2 });
     new ModelsInitPart(d, new StubPurchases(), RxVal.a(false), new RecordingAnalytics(), new Timing(Log.defaultLogger));

@@ -316,7 +316,8 @@ namespace Assets.Code {
     public LevelAchievments getAchievements(LevelId levelId) {
       // A level with no matching entry logs a warning and gets a fresh LevelAchievments with
       // default achievements. Callers never receive null from here.
-      return achievements.find(a => a.levelNumber == (LevelNumber) levelId).getOrElse(() => {
+      // Scene names carry levelIndexOffset (getLevelLabel), so the parsed numbers do too.
+      return achievements.find(a => a.levelNumber.value == ((LevelNumber) levelId).value + levelIndexOffset).getOrElse(() => {
         if (Log.isWarn) Log.warn(string.Format("No achievements for {0}!", levelId));
         return new LevelAchievments();
       });
