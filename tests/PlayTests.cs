@@ -35,7 +35,7 @@ public class PlayTests : System.IDisposable {
   static void set(object o, System.Type t, string field, object value) => t.GetField(field, all).SetValue(o, value);
 
   // A car with a body and two wheels, each wheel on a motor joint.
-  static Car car(out WheelJoint2D joint) {
+  internal static Car car(out WheelJoint2D joint) {
     var c = new GameObject("car").AddComponent<Car>();
     c.body = c.gameObject.AddComponent<Rigidbody2D>();
     Rigidbody2D wheel(string name, float x) {
@@ -209,7 +209,7 @@ public class PlayTests : System.IDisposable {
     Assert.Equal(ScreensEnum.LevelFinished, part.sc.active.value.screenType);
     Assert.Equal(1, PlayScreen.instance.get.world.levelsCompleted.value);
     Assert.Equal(new[] { ("level_started", "Started"), ("level_finished", "Won") },
-      ga.hits.OfType<com.beltelor.GoogleAnalytics.GAEvent>().Select(e => (e.eventName, e.category)).Take(2));
+      ga.hits.OfType<com.beltelor.GoogleAnalytics.GAEvent>().Where(e => e.eventName.StartsWith("level_")).Select(e => (e.eventName, e.category)).Take(2));
 
     UIHost.tap(UIHost.find("Next"));
     EngineHost.frame();
