@@ -15,6 +15,7 @@ using Assets.Code.Screens.Bindings;
 using Assets.Code.Screens.Forwarded;
 using Assets.Code.Screens.LevelFinish;
 using Assets.Code.Screens.PlayUI;
+using Assets.Code.Sounds;
 using Assets.Code.Utils;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Components;
@@ -114,6 +115,8 @@ public static class FirstScene {
     tricks.backFlipAnim = flip("Backflip");
     tricks.frontFlipAnim = flip("Frontflip");
     tricks.wheelieAnim = add<DOTweenAnimation>(tricks.container.transform, "Wheelie");
+    tricks.backFlipSound = tricks.frontFlipSound = ScriptableObject.CreateInstance<SoundInfo>();
+    tricks.backFlipSound.clip = AudioClip.Create("flip", 44100, 1, 44100, false);
     var option = new TricksBindingOption();
     some(option, tricks);
     set(ui, "tricksBindingOpt", option);

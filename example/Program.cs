@@ -112,6 +112,6 @@ static class Program {
       Console.WriteLine($"car: {car.name} {car.driveModeForSounds}, velocity {car.body.velocity}");
     foreach (var b in UIHost.guiBoxes) Console.WriteLine($"gui box: {b.position} {b.color}");
     foreach (var a in UnityEngine.Object.FindObjectsOfType<AudioSource>())
-      if (a.isPlaying) Console.WriteLine($"audio: {a.clip.name}, volume {a.volume:0.##}");
+      if (a.isPlaying) Console.WriteLine($"audio: {a.clip.name}, volume {a.volume:0.##}{(a.mute ? ", muted" : "")}");
   }
 }
