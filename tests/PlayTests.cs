@@ -88,6 +88,24 @@ public class PlayTests : System.IDisposable {
   }
 
   [Fact]
+  public void theStandardBackButtonDrivesBackwardWhileHeld() {
+    var ui = StandardPlayUI.create(null);
+    var back = new GameObject("Back").AddComponent<BackButton>();
+    back.button = back.gameObject.AddComponent<com.beltelor.LORVARELLib.Components.UIDownUp>();
+    var opt = new BackButtonBindingOption { isSome = true };
+    set(opt, typeof(UnityOption<BackButtonBinding>), "_value", new BackButtonBinding { backButton = back });
+    set(ui, typeof(StandardPlayUI), "backButtonOpt", opt);
+    var panel = new GameObject("PausePanel").AddComponent<PausePanelBinding>();
+    panel.restart = panel.home = panel.resume = panel.gameObject.AddComponent<com.beltelor.LORVARELLib.Components.UIClickForwarder>();
+    var init = new StandardPlayUI.Init(ui, new StandardPlayUI.StandardPlayUIConstructorParams(
+      null, RxVal.a(false), F.none<IRxVal<uint>>(), car(out _), new UnityOptionGraphicStyle(), panel));
+    back.button.OnPointerDown(null);
+    Assert.Equal(BaseCar.DriveMode.AccelerateBackward, init.carInput.driveMode);
+    back.button.OnPointerUp(null);
+    Assert.Equal(BaseCar.DriveMode.Nothing, init.carInput.driveMode);
+  }
+
+  [Fact]
   public void aCarLyingOnItsRoofLosesAfterTheDelay() {
     var c = car(out _);
     c.body.transform.eulerAngles = new Vector3(0, 0, 180);

@@ -1,5 +1,6 @@
 using System;
 using Code;
+using Code.events;
 using InControl;
 using JetBrains.Annotations;
 using com.beltelor.LORVARELLib;
@@ -70,10 +71,16 @@ namespace Assets.Code.Screens.PlayUI {
                     module, new[] { InputController.playerActions.left }, new[] { InputController.playerActions.right },
                     notPaused
                 ));
-                // Go drives forward; the standard UI has no reverse.
+                // Go drives forward; the back button, where set, drives backward while held.
                 var goDown = go.onDown.map(_ => true).join(go.onUp.map(_ => false)).toRxVal(false);
+                var backDown = backing.backButtonOpt.value.fold(RxVal.a(false), b => {
+                    var button = b.backButton.button;
+                    button.onDown.subscribe(_ => b.backButton.buttonPressed.invoke());
+                    button.onUp.subscribe(_ => b.backButton.buttonReleased.invoke());
+                    return button.onDown.map(_ => true).join(button.onUp.map(_ => false)).toRxVal(false);
+                });
                 var tilt = tiltInitOpt.map(i => i.outputRx).getOrElse(RxVal.a(0f));
-                goDown.zip(RxVal.a(false)).zip(tilt).subscribeWhileAlive(backing, setCarInput);
+                goDown.zip(backDown).zip(tilt).subscribeWhileAlive(backing, setCarInput);
 
                 foreach (var healthBar in backing.healthBar.value) {
                     if (parameters.hpOpt.isDefined) healthBar.init(parameters.hpOpt.get);
