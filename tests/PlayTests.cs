@@ -88,17 +88,30 @@ public class PlayTests : System.IDisposable {
   }
 
   [Fact]
-  public void theStandardBackButtonDrivesBackwardWhileHeld() {
+  public void theStandardBackButtonDrivesBackwardWhileHeldAndTheWorldTintsTheTiltButtons() {
     var ui = StandardPlayUI.create(null);
     var back = new GameObject("Back").AddComponent<BackButton>();
     back.button = back.gameObject.AddComponent<com.beltelor.LORVARELLib.Components.UIDownUp>();
     var opt = new BackButtonBindingOption { isSome = true };
     set(opt, typeof(UnityOption<BackButtonBinding>), "_value", new BackButtonBinding { backButton = back });
     set(ui, typeof(StandardPlayUI), "backButtonOpt", opt);
+    var tilt = new GameObject("Tilt").AddComponent<DualButtonModule>();
+    foreach (var side in new[] { "left", "right" }) {
+      var b = new GameObject(side).AddComponent<UnityEngine.UI.Image>();
+      set(tilt, typeof(DualButtonModule), side + "Button", b.gameObject.AddComponent<com.beltelor.LORVARELLib.Components.UIDownUp>());
+      set(tilt, typeof(DualButtonModule), side + "Image", b);
+    }
+    var tiltOpt = new DualButtonOption { isSome = true };
+    set(tiltOpt, typeof(UnityOption<DualButtonModule>), "_value", tilt);
+    set(ui, typeof(StandardPlayUI), "tiltButtons", tiltOpt);
+    var world = new GameObject("World").AddComponent<WorldBinding>();
+    world.tiltControlsColor = Color.red;
     var panel = new GameObject("PausePanel").AddComponent<PausePanelBinding>();
     panel.restart = panel.home = panel.resume = panel.gameObject.AddComponent<com.beltelor.LORVARELLib.Components.UIClickForwarder>();
     var init = new StandardPlayUI.Init(ui, new StandardPlayUI.StandardPlayUIConstructorParams(
-      null, RxVal.a(false), F.none<IRxVal<uint>>(), car(out _), new UnityOptionGraphicStyle(), panel));
+      world, RxVal.a(false), F.none<IRxVal<uint>>(), car(out _), new UnityOptionGraphicStyle(), panel));
+    Assert.Equal(Color.red, tilt.leftImage.color);
+    Assert.Equal(Color.red, tilt.rightImage.color);
     back.button.OnPointerDown(null);
     Assert.Equal(BaseCar.DriveMode.AccelerateBackward, init.carInput.driveMode);
     back.button.OnPointerUp(null);

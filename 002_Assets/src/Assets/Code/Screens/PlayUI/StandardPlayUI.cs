@@ -71,6 +71,9 @@ namespace Assets.Code.Screens.PlayUI {
                     module, new[] { InputController.playerActions.left }, new[] { InputController.playerActions.right },
                     notPaused
                 ));
+                // The world's tilt controls colour, where used, tints the tilt buttons.
+                foreach (var tiltInit in tiltInitOpt) if (parameters.selectedWorld.tiltControlsColorsBeingUsed)
+                    tiltInit.backing.leftImage.color = tiltInit.backing.rightImage.color = parameters.selectedWorld.tiltControlsColor;
                 // Go drives forward; the back button, where set, drives backward while held.
                 var goDown = go.onDown.map(_ => true).join(go.onUp.map(_ => false)).toRxVal(false);
                 var backDown = backing.backButtonOpt.value.fold(RxVal.a(false), b => {
