@@ -176,7 +176,7 @@ public class PlayTests : System.IDisposable {
   static readonly GoogleAnalytics.RecordingGAClient ga = new GoogleAnalytics.RecordingGAClient();
 
   // The menus of one world with one car, clicked through to its first level.
-  internal static ScreensInitPart playFirstLevel(System.Action inLevel = null) {
+  internal static ScreensInitPart playFirstLevel(System.Action inLevel = null, LORVARELAds ads = null) {
     ga.hits.Clear();
     var kept = new GameObject("Kept");
     Object.DontDestroyOnLoad(kept);
@@ -206,7 +206,7 @@ public class PlayTests : System.IDisposable {
     var part = new ScreensInitPart(new ScreensInitPartArgs(
       data, worlds, RxRef.a(worlds[0]), F.none<GameCoinsModel>(), F.none<AdvancedGameModel>(),
       null, com.beltelor.ObroVia.Analytics.CyteRoImpl.create(ga, new Flurry.FlurryAgentStandIn(), com.beltelor.LORVARELLib.Logger.Log.defaultLogger),
-      Future.unfulfilled<LORVARELAds>(), store, GameFlavor.FKRs, canvas.transform
+      ads == null ? Future.unfulfilled<LORVARELAds>() : Future.successful(ads), store, GameFlavor.FKRs, canvas.transform
     ), ImmutableList<IScreen>.Empty);
     part.init(null, null);
     part.sc.changeScreen(part.screens.start);
@@ -246,5 +246,15 @@ public class PlayTests : System.IDisposable {
     EngineHost.frame();
     Assert.Equal(1, PlayScreen.instance.get.levelId.id);
     Assert.Equal(ScreensEnum.Play, part.sc.active.value.screenType);
+  }
+
+  [Fact]
+  public void thePlayControlsMoveUpWhileABannerShows() {
+    var ads = new ScreensRestTestsLevelFinish.Ads();
+    playFirstLevel(ads: ads);
+    var controls = PlayScreen.instance.get.playUI.backing.transform;
+    var y = controls.localPosition.y;
+    ads.banner.value = F.some(AdNetwork.AdMob);
+    Assert.Equal(y + 75, controls.localPosition.y);
   }
 }

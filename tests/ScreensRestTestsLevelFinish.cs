@@ -23,8 +23,9 @@ using Xunit;
 public class ScreensRestTestsLevelFinish {
   static void tap(string name) => Assert.True(UIHost.tap(UIHost.find(name)), name);
 
-  class Ads : LORVARELAds {
+  internal class Ads : LORVARELAds {
     public int shown;
+    public readonly IRxRef<Option<AdNetwork>> banner = RxRef.a(F.none<AdNetwork>());
     public Option<AdNetwork> showInterstitial(string screen) => F.none<AdNetwork>();
     public IRxVal<bool> incentivizedAdAvailable => RxVal.a(true);
     public Option<IncentivizedAdResult> showIncentivized(string screen) {
@@ -32,7 +33,7 @@ public class ScreensRestTestsLevelFinish {
       return F.some(new IncentivizedAdResult(AdNetwork.AdMob, Future.successful(true)));
     }
     public bool bannerLoaded => false;
-    public IRxVal<Option<AdNetwork>> bannerShowing => RxVal.a(F.none<AdNetwork>());
+    public IRxVal<Option<AdNetwork>> bannerShowing => banner;
     public Option<AdNetwork> showBanner(string screen) => F.none<AdNetwork>();
     public void hideBanner() {}
     public bool networkInitialized(AdNetwork network) => true;

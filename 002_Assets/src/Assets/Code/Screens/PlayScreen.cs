@@ -178,8 +178,11 @@ namespace Assets.Code.Screens {
             ? Object.Instantiate(prefabs.pausePrefab, canvas) : createPausePanel(canvas);
           this.pausePanel = pausePanel;
           var ui = binding.playUIPrefab ? Object.Instantiate(binding.playUIPrefab, canvas) : StandardPlayUI.create(canvas);
+          // The play controls move up while a banner shows.
+          var bannerShown = RxRef.a(false);
+          screen.args.ads.onComplete(ads => ads.bannerShowing.subscribeWhileAlive(ui, b => bannerShown.value = b.isSome));
           var parameters = new StandardPlayUI.StandardPlayUIConstructorParams(
-            binding, RxVal.a(false), car.hp.map(h => (IRxVal<uint>) h), car, binding.tricksGraphicStyleOpt, pausePanel
+            binding, bannerShown, car.hp.map(h => (IRxVal<uint>) h), car, binding.tricksGraphicStyleOpt, pausePanel
           );
           switch (ui) {
             case AdvancedPlayUI a when car is AdvancedCar advancedCar:
