@@ -10,6 +10,7 @@ using Assets.Code.Screens.PlayUI;
 using com.beltelor.ObroVia.unity_serialization;
 using DG.Tweening;
 using Assets.Code.Screens.enums;
+using Assets.Code.Screens.Events;
 using Assets.Code.Screens.Forwarded;
 using Assets.Code.Screens.ScreenElements;
 using com.beltelor.LORVARELLib.Concurrent;
@@ -256,5 +257,32 @@ public class PlayTests : System.IDisposable {
     var y = controls.localPosition.y;
     ads.banner.value = F.some(AdNetwork.AdMob);
     Assert.Equal(y + 75, controls.localPosition.y);
+  }
+
+  class SpyFinishScreen : LevelFinishedScreenBase {
+    public static LevelCompletedData data;
+    public override Init createScreen(
+      IObserver<ScreenEvent> e, WorldModel w, IGameSpecificConfig c, CyteRo a, Option<GameCoinsModel> coins
+    ) => new Spy { go = gameObject };
+    class Spy : Init {
+      public GameObject go;
+      public override GameObject gameObject => go;
+      public override IObservable<Unit> restart => Observable<Unit>.empty;
+      public override IObservable<Unit> next => Observable<Unit>.empty;
+      public override void prepareForShowing(LevelId l, LevelCompletedData d, Option<AdvancedLevelResult> r, bool f) => data = d;
+    }
+  }
+
+  [Fact]
+  public void aCargoCheckerThatLostItsCargoScalesTheCoinsOfTheFinish() {
+    playFirstLevel(() => {
+      var checker = new GameObject("Cargo").AddComponent<CargoDeliveryChecker>();
+      set(checker, typeof(CargoDeliveryChecker), "checkCenter", checker.transform);
+    });
+    var level = PlayScreen.instance.get;
+    level.world.binding.finishScreenPrefab = new GameObject("Spy").AddComponent<SpyFinishScreen>();
+    level.car.body.position = new Vector2(60, 0);
+    EngineHost.frame();
+    Assert.Equal(0.1f, SpyFinishScreen.data.coinMultiplier.getOrElse(1f));
   }
 }

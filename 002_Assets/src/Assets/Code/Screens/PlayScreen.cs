@@ -303,8 +303,11 @@ namespace Assets.Code.Screens {
             levelLabel, won, (Time.frameCount - startFrame) / Mathf.Max(levelPlayTime, Time.deltaTime),
             won && finishedTimes.value == 1 ? F.some(tries.value) : F.none<int>()
           ));
+          // A cargo checker whose cargo is gone scales the coins down.
+          var cargo = Object.FindObjectOfType<CargoDeliveryChecker>();
           screen.finished(this, new LevelCompletedData(
-            won, place, F.none<float>(), car.body.position.x - level.carStart.position.x, maxSpeed,
+            won, place, cargo && !cargo.hasCargo ? F.some(cargo.coinMultiplierOnFailure) : F.none<float>(),
+            car.body.position.x - level.carStart.position.x, maxSpeed,
             Ref.a(() => (uint) finishedTimes.value, v => finishedTimes.value = (int) v), false
           ));
         }
