@@ -154,6 +154,19 @@ public class PlayTests : System.IDisposable {
   }
 
   [Fact]
+  public void anAdvancedWorldsLevelGetsTheGoalsSetForIt() {
+    var world = new GameObject("World").AddComponent<WorldBinding>();
+    world.advancedMode = true;
+    set(world, typeof(WorldBinding), "levelIndexOffset", 12);
+    world.iapData = new IAP { androidSku = "w" };
+    var goals = new WorldBinding.LevelAchievments { sceneRef = new com.beltelor.LORVARELLib.Utilities.RuntimeSceneRef { sceneName = "W Level 14" } };
+    goals.achievement1.value = 3;
+    set(world, typeof(WorldBinding), "achievements", new System.Collections.Generic.List<WorldBinding.LevelAchievments> { goals });
+    new WorldModel(new Store(), world, ImmutableArray<CarsSkinModel>.Empty, ImmutableArray<CarsSkinModel>.Empty, new RecordingAnalytics());
+    Assert.Equal(3, world.getAchievements(new LevelId(1)).achievement1.value);
+  }
+
+  [Fact]
   public void fuelRefillsOneUnitPerWaitSinceTheLastRefill() {
     PrefVal.player.integer("advanced|fuel", 5).value = 3;
     PrefVal.player.dateTime("advanced|lastRefill", System.DateTime.Now).value = System.DateTime.Now.AddSeconds(-150);

@@ -316,7 +316,9 @@ namespace Assets.Code {
     public LevelAchievments getAchievements(LevelId levelId) {
       // A level with no matching entry logs a warning and gets a fresh LevelAchievments with
       // default achievements. Callers never receive null from here.
-      return achievements.find(a => a.levelNumber == (LevelNumber) levelId).getOrElse(() => {
+      // Entries are numbered by their scene names, which carry levelIndexOffset like the labels.
+      var number = new LevelNumber(((LevelNumber) levelId).value + levelIndexOffset);
+      return achievements.find(a => a.levelNumber == number).getOrElse(() => {
         if (Log.isWarn) Log.warn(string.Format("No achievements for {0}!", levelId));
         return new LevelAchievments();
       });

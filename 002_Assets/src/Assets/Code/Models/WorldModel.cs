@@ -26,6 +26,8 @@ namespace Assets.Code.Models {
       ImmutableArray<CarsSkinModel> cModels, CyteRo analytics
     ) {
       this.binding = binding;
+      // The world's level data (its advanced achievements by level) is read once, here.
+      binding.init();
       carsSkinModels = unlockedCars.Concat(cModels).Distinct().ToImmutableArray();
       levelsCompleted = PrefVal.player.integer($"world-levels|{binding.prefix}", 0).toRxRef();
       totalStars = PrefVal.player.integer($"world-stars|{binding.prefix}", 0).toRxRef();
