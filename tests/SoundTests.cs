@@ -36,6 +36,17 @@ public class SoundTests {
   }
 
   [Fact]
+  public void aFadedInPooledSoundReachesItsVolume() {
+    EngineHost.reset();
+    var binding = new GameObject("binding").AddComponent<AudioBinding>();
+    binding.audioSource = binding.gameObject.AddComponent<AudioSource>();
+    binding.release = _ => {};
+    binding.play(new AudioWithFade { clip = clip("wind", 5), volume = 0.8f, fadeInDuration = 1 }, 5);
+    EngineHost.frames(90);
+    Assert.Equal(0.8f, binding.audioSource.volume, 3);
+  }
+
+  [Fact]
   public void oneShotSoundIsMutedWhenSoundsOffAndGoneAfterItsClip() {
     EngineHost.reset();
     var info = ScriptableObject.CreateInstance<SoundInfo>();

@@ -67,13 +67,10 @@ public class AudioBinding : MonoBehaviour {
 				volume = Mathf.Min(volume, (endTime - Time.unscaledTime) / fadeOutDuration);
 			if (fadeInDuration != 0)
 				volume = Mathf.Min(volume, (Time.unscaledTime - startTime) / fadeInDuration);
-			volume *= maxVolume;
-			if (volume < maxVolume) {
-				// Example: fadeOutDuration 2 with 1 second left and maxVolume 0.8 gives min(1,
-				// 0.5) = 0.5, times 0.8 = 0.4, which is below 0.8, so the volume becomes 0.4
-				// raised to setExponent.
-				audioSource.volume = Mathf.Pow(Mathf.Clamp01(volume), setExponent);
-			}
+			// The fade's share, raised to setExponent, of maxVolume: 0 to maxVolume and back. Example:
+			// fadeOutDuration 2 with 1 second left and maxVolume 0.8 gives 0.5 raised to setExponent,
+			// times 0.8.
+			audioSource.volume = maxVolume * Mathf.Pow(Mathf.Clamp01(volume), setExponent);
 		}
 	}
 
