@@ -120,6 +120,38 @@ public class PlayTests : System.IDisposable {
   }
 
   [Fact]
+  public void theRCTurboRunsTheCarsTurboParticlesForItsDuration() {
+    var c = car(out _);
+    var go = new GameObject("Turbo");
+    go.SetActive(false);
+    var turbo = go.AddComponent<RCTurboParticles>();
+    var ps = go.AddComponent<ParticleSystem>();
+    set(turbo, typeof(RCTurboParticles), "particles", new[] { ps });
+    go.transform.SetParent(c.transform);
+    go.SetActive(true);
+    var std = StandardPlayUI.create(null);
+    var ui = std.gameObject.AddComponent<RCPlayUI>();
+    foreach (var t in new[] { typeof(PlayUI), typeof(StandardPlayUI) })
+      foreach (var f in t.GetFields(all | BindingFlags.DeclaredOnly)) f.SetValue(ui, f.GetValue(std));
+    var button = ui.gameObject.AddComponent<com.beltelor.LORVARELLib.Components.UIClickForwarder>();
+    set(ui, typeof(RCPlayUI), "turbo", button);
+    set(ui, typeof(RCPlayUI), "turboDuration", 1f);
+    set(ui, typeof(RCPlayUI), "turboParameters", new RCPlayUI.CarSpeedParameters(c));
+    set(ui, typeof(RCPlayUI), "turboImage", ui.gameObject.AddComponent<UnityEngine.UI.Image>());
+    var counter = typeof(RCPlayUI).GetField("finishCounter", all);
+    counter.SetValue(ui, ui.gameObject.AddComponent(counter.FieldType));
+    var panel = new GameObject("PausePanel").AddComponent<PausePanelBinding>();
+    panel.restart = panel.home = panel.resume = panel.gameObject.AddComponent<com.beltelor.LORVARELLib.Components.UIClickForwarder>();
+    new RCPlayUI.Init(ui, new StandardPlayUI.StandardPlayUIConstructorParams(
+      null, RxVal.a(false), F.none<IRxVal<uint>>(), c, new UnityOptionGraphicStyle(), panel));
+    Assert.False(ps.emission.enabled);
+    button.OnPointerClick(null);
+    Assert.True(ps.emission.enabled);
+    EngineHost.frames(70);
+    Assert.False(ps.emission.enabled);
+  }
+
+  [Fact]
   public void aCarLyingOnItsRoofLosesAfterTheDelay() {
     var c = car(out _);
     c.body.transform.eulerAngles = new Vector3(0, 0, 180);

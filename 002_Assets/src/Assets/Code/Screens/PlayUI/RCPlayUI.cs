@@ -78,15 +78,21 @@ namespace Assets.Code.Screens.PlayUI {
         backing.onUpdate += onUpdate;
         tracker.track(new Subscription(() => backing.onUpdate -= onUpdate));
         backing.finishCounter.init(onRCFinished);
-        // Turbo puts the turbo values on the car for turboDuration, then its own values back.
+        // Turbo puts the turbo values on the car and its turbo particles on for turboDuration, then
+        // its own values back.
         foreach (var car in F.opt(parameters.car as Car)) {
           var normal = new CarSpeedParameters(car);
+          var particles = car.GetComponentsInChildren<RCTurboParticles>();
           backing.turbo.onClick.subscribe(_ => {
             if (cooldownLeft > 0) return;
             cooldownLeft = backing.turboCooldown;
             backing.turboParameters.apply(car);
             backing.turboSound.playIfSet();
-            ASync.WithDelay(backing.turboDuration, () => normal.apply(car), backing);
+            foreach (var p in particles) p.setEmission(true);
+            ASync.WithDelay(backing.turboDuration, () => {
+              normal.apply(car);
+              foreach (var p in particles) p.setEmission(false);
+            }, backing);
           });
         }
       }
