@@ -295,6 +295,17 @@ public class PlayTests : System.IDisposable {
   }
 
   [Fact]
+  public void aLevelTakesItsWorldsGravityAndCarDepth() {
+    playFirstLevel(() => {
+      var world = Object.FindObjectOfType<WorldBinding>();
+      world.gravity = -5;
+      world.carZ = 2;
+    });
+    Assert.Equal(new Vector2(0, -5), Physics2D.gravity);
+    Assert.Equal(2, PlayScreen.carInstance.get.transform.position.z);
+  }
+
+  [Fact]
   public void thePlayControlsMoveUpWhileABannerShows() {
     var ads = new ScreensRestTestsLevelFinish.Ads();
     playFirstLevel(ads: ads);

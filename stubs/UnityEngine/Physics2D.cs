@@ -135,6 +135,8 @@ namespace UnityEngine {
   public static class Physics2D {
     public const int AllLayers = -1;
     public const int DefaultRaycastLayers = -5;
+    // Kept as data; the step does not apply it.
+    public static Vector2 gravity = new Vector2(0, -9.81f);
     // Pairs of colliders in contact, set by the host (EngineHost.touching).
     internal static readonly List<(Collider2D a, Collider2D b)> touching = new List<(Collider2D, Collider2D)>();
 

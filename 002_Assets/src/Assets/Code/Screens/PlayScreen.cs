@@ -157,7 +157,10 @@ namespace Assets.Code.Screens {
           var levelNumber = (LevelNumber) levelId;
           cameraOffset = offsetTo = binding.cameraOffset;
 
-          car = Object.Instantiate(binding.carPhysics, level.carStart.position, level.carStart.rotation);
+          // The world's gravity and car depth hold in its levels.
+          Physics2D.gravity = new Vector2(0, binding.gravity);
+          var start = level.carStart.position;
+          car = Object.Instantiate(binding.carPhysics, new Vector3(start.x, start.y, binding.carZ), level.carStart.rotation);
           var part = level.levelPart;
           car.init(true, binding.playerStartingHp, carSprites.map(s => F.t(s, part ? part.carAudioGroup : null)), levelNumber);
           driveSound = car.body.gameObject.AddComponent<ContinuousSoundPlayer>();
