@@ -112,6 +112,18 @@ public class SoundTests {
   }
 
   [Fact]
+  public void aWonLevelPlaysItsLevelPartsFinishSound() {
+    EngineHost.reset();
+    var part = ScriptableObject.CreateInstance<WorldBindingLevelPart>();
+    part.finishSound = ScriptableObject.CreateInstance<SoundInfo>();
+    part.finishSound.clip = clip("finish", 1);
+    PlayTests.playFirstLevel(() => Object.FindObjectOfType<Level>().levelPart = part);
+    Assets.Code.Screens.PlayScreen.carInstance.get.body.position = new Vector2(60, 0);
+    EngineHost.frame();
+    Assert.Contains(playing(), s => s.clip == part.finishSound.clip);
+  }
+
+  [Fact]
   public void aDriveLoopPlaysWhileTheCarIsDrivenOnItsSurfaceAndStopsWhenTheLevelEnds() {
     EngineHost.reset();
     var mud = Sprite.Create(null, default, default);

@@ -298,6 +298,7 @@ namespace Assets.Code.Screens {
           playUI.setCarControlsActive(false);
           var finishedTimes = PrefVal.player.integer($"level-finished|{world.binding.prefix}|{levelId.id}", 0);
           if (won) {
+            if (level.levelPart) level.levelPart.finishSound.playIfSet();
             finishedTimes.value++;
             if (world.levelsCompleted.value < levelId.id + 1) world.levelsCompleted.value = levelId.id + 1;
             playUI.completedLevel(levelPlayTime);
