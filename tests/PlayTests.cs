@@ -10,6 +10,7 @@ using Assets.Code.Screens.PlayUI;
 using com.beltelor.ObroVia.unity_serialization;
 using DG.Tweening;
 using Assets.Code.Screens.enums;
+using Assets.Code.Screens.Events;
 using Assets.Code.Screens.Forwarded;
 using Assets.Code.Screens.ScreenElements;
 using com.beltelor.LORVARELLib.Concurrent;
@@ -88,6 +89,69 @@ public class PlayTests : System.IDisposable {
   }
 
   [Fact]
+  public void theStandardBackButtonDrivesBackwardWhileHeldAndTheWorldTintsTheTiltButtons() {
+    var ui = StandardPlayUI.create(null);
+    var back = new GameObject("Back").AddComponent<BackButton>();
+    back.button = back.gameObject.AddComponent<com.beltelor.LORVARELLib.Components.UIDownUp>();
+    var opt = new BackButtonBindingOption { isSome = true };
+    set(opt, typeof(UnityOption<BackButtonBinding>), "_value", new BackButtonBinding { backButton = back });
+    set(ui, typeof(StandardPlayUI), "backButtonOpt", opt);
+    var tilt = new GameObject("Tilt").AddComponent<DualButtonModule>();
+    foreach (var side in new[] { "left", "right" }) {
+      var b = new GameObject(side).AddComponent<UnityEngine.UI.Image>();
+      set(tilt, typeof(DualButtonModule), side + "Button", b.gameObject.AddComponent<com.beltelor.LORVARELLib.Components.UIDownUp>());
+      set(tilt, typeof(DualButtonModule), side + "Image", b);
+    }
+    var tiltOpt = new DualButtonOption { isSome = true };
+    set(tiltOpt, typeof(UnityOption<DualButtonModule>), "_value", tilt);
+    set(ui, typeof(StandardPlayUI), "tiltButtons", tiltOpt);
+    var world = new GameObject("World").AddComponent<WorldBinding>();
+    world.tiltControlsColor = Color.red;
+    var panel = new GameObject("PausePanel").AddComponent<PausePanelBinding>();
+    panel.restart = panel.home = panel.resume = panel.gameObject.AddComponent<com.beltelor.LORVARELLib.Components.UIClickForwarder>();
+    var init = new StandardPlayUI.Init(ui, new StandardPlayUI.StandardPlayUIConstructorParams(
+      world, RxVal.a(false), F.none<IRxVal<uint>>(), car(out _), new UnityOptionGraphicStyle(), panel));
+    Assert.Equal(Color.red, tilt.leftImage.color);
+    Assert.Equal(Color.red, tilt.rightImage.color);
+    back.button.OnPointerDown(null);
+    Assert.Equal(BaseCar.DriveMode.AccelerateBackward, init.carInput.driveMode);
+    back.button.OnPointerUp(null);
+    Assert.Equal(BaseCar.DriveMode.Nothing, init.carInput.driveMode);
+  }
+
+  [Fact]
+  public void theRCTurboRunsTheCarsTurboParticlesForItsDuration() {
+    var c = car(out _);
+    var go = new GameObject("Turbo");
+    go.SetActive(false);
+    var turbo = go.AddComponent<RCTurboParticles>();
+    var ps = go.AddComponent<ParticleSystem>();
+    set(turbo, typeof(RCTurboParticles), "particles", new[] { ps });
+    go.transform.SetParent(c.transform);
+    go.SetActive(true);
+    var std = StandardPlayUI.create(null);
+    var ui = std.gameObject.AddComponent<RCPlayUI>();
+    foreach (var t in new[] { typeof(PlayUI), typeof(StandardPlayUI) })
+      foreach (var f in t.GetFields(all | BindingFlags.DeclaredOnly)) f.SetValue(ui, f.GetValue(std));
+    var button = ui.gameObject.AddComponent<com.beltelor.LORVARELLib.Components.UIClickForwarder>();
+    set(ui, typeof(RCPlayUI), "turbo", button);
+    set(ui, typeof(RCPlayUI), "turboDuration", 1f);
+    set(ui, typeof(RCPlayUI), "turboParameters", new RCPlayUI.CarSpeedParameters(c));
+    set(ui, typeof(RCPlayUI), "turboImage", ui.gameObject.AddComponent<UnityEngine.UI.Image>());
+    var counter = typeof(RCPlayUI).GetField("finishCounter", all);
+    counter.SetValue(ui, ui.gameObject.AddComponent(counter.FieldType));
+    var panel = new GameObject("PausePanel").AddComponent<PausePanelBinding>();
+    panel.restart = panel.home = panel.resume = panel.gameObject.AddComponent<com.beltelor.LORVARELLib.Components.UIClickForwarder>();
+    new RCPlayUI.Init(ui, new StandardPlayUI.StandardPlayUIConstructorParams(
+      null, RxVal.a(false), F.none<IRxVal<uint>>(), c, new UnityOptionGraphicStyle(), panel));
+    Assert.False(ps.emission.enabled);
+    button.OnPointerClick(null);
+    Assert.True(ps.emission.enabled);
+    EngineHost.frames(70);
+    Assert.False(ps.emission.enabled);
+  }
+
+  [Fact]
   public void aCarLyingOnItsRoofLosesAfterTheDelay() {
     var c = car(out _);
     c.body.transform.eulerAngles = new Vector3(0, 0, 180);
@@ -145,7 +209,7 @@ public class PlayTests : System.IDisposable {
   static readonly GoogleAnalytics.RecordingGAClient ga = new GoogleAnalytics.RecordingGAClient();
 
   // The menus of one world with one car, clicked through to its first level.
-  internal static ScreensInitPart playFirstLevel(System.Action inLevel = null) {
+  internal static ScreensInitPart playFirstLevel(System.Action inLevel = null, LORVARELAds ads = null) {
     ga.hits.Clear();
     var kept = new GameObject("Kept");
     Object.DontDestroyOnLoad(kept);
@@ -175,7 +239,7 @@ public class PlayTests : System.IDisposable {
     var part = new ScreensInitPart(new ScreensInitPartArgs(
       data, worlds, RxRef.a(worlds[0]), F.none<GameCoinsModel>(), F.none<AdvancedGameModel>(),
       null, com.beltelor.ObroVia.Analytics.CyteRoImpl.create(ga, new Flurry.FlurryAgentStandIn(), com.beltelor.LORVARELLib.Logger.Log.defaultLogger),
-      Future.unfulfilled<LORVARELAds>(), store, GameFlavor.FKRs, canvas.transform
+      ads == null ? Future.unfulfilled<LORVARELAds>() : Future.successful(ads), store, GameFlavor.FKRs, canvas.transform
     ), ImmutableList<IScreen>.Empty);
     part.init(null, null);
     part.sc.changeScreen(part.screens.start);
@@ -215,5 +279,53 @@ public class PlayTests : System.IDisposable {
     EngineHost.frame();
     Assert.Equal(1, PlayScreen.instance.get.levelId.id);
     Assert.Equal(ScreensEnum.Play, part.sc.active.value.screenType);
+  }
+
+  [Fact]
+  public void aLevelTakesItsWorldsGravityAndCarDepth() {
+    playFirstLevel(() => {
+      var world = Object.FindObjectOfType<WorldBinding>();
+      world.gravity = -5;
+      world.carZ = 2;
+    });
+    Assert.Equal(new Vector2(0, -5), Physics2D.gravity);
+    Assert.Equal(2, PlayScreen.carInstance.get.transform.position.z);
+  }
+
+  [Fact]
+  public void thePlayControlsMoveUpWhileABannerShows() {
+    var ads = new ScreensRestTestsLevelFinish.Ads();
+    playFirstLevel(ads: ads);
+    var controls = PlayScreen.instance.get.playUI.backing.transform;
+    var y = controls.localPosition.y;
+    ads.banner.value = F.some(AdNetwork.AdMob);
+    Assert.Equal(y + 75, controls.localPosition.y);
+  }
+
+  class SpyFinishScreen : LevelFinishedScreenBase {
+    public static LevelCompletedData data;
+    public override Init createScreen(
+      IObserver<ScreenEvent> e, WorldModel w, IGameSpecificConfig c, CyteRo a, Option<GameCoinsModel> coins
+    ) => new Spy { go = gameObject };
+    class Spy : Init {
+      public GameObject go;
+      public override GameObject gameObject => go;
+      public override IObservable<Unit> restart => Observable<Unit>.empty;
+      public override IObservable<Unit> next => Observable<Unit>.empty;
+      public override void prepareForShowing(LevelId l, LevelCompletedData d, Option<AdvancedLevelResult> r, bool f) => data = d;
+    }
+  }
+
+  [Fact]
+  public void aCargoCheckerThatLostItsCargoScalesTheCoinsOfTheFinish() {
+    playFirstLevel(() => {
+      var checker = new GameObject("Cargo").AddComponent<CargoDeliveryChecker>();
+      set(checker, typeof(CargoDeliveryChecker), "checkCenter", checker.transform);
+    });
+    var level = PlayScreen.instance.get;
+    level.world.binding.finishScreenPrefab = new GameObject("Spy").AddComponent<SpyFinishScreen>();
+    level.car.body.position = new Vector2(60, 0);
+    EngineHost.frame();
+    Assert.Equal(0.1f, SpyFinishScreen.data.coinMultiplier.getOrElse(1f));
   }
 }

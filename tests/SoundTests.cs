@@ -36,6 +36,17 @@ public class SoundTests {
   }
 
   [Fact]
+  public void aFadedInPooledSoundReachesItsVolume() {
+    EngineHost.reset();
+    var binding = new GameObject("binding").AddComponent<AudioBinding>();
+    binding.audioSource = binding.gameObject.AddComponent<AudioSource>();
+    binding.release = _ => {};
+    binding.play(new AudioWithFade { clip = clip("wind", 5), volume = 0.8f, fadeInDuration = 1 }, 5);
+    EngineHost.frames(90);
+    Assert.Equal(0.8f, binding.audioSource.volume, 3);
+  }
+
+  [Fact]
   public void oneShotSoundIsMutedWhenSoundsOffAndGoneAfterItsClip() {
     EngineHost.reset();
     var info = ScriptableObject.CreateInstance<SoundInfo>();
@@ -98,6 +109,18 @@ public class SoundTests {
       if (heard.LastOrDefault() != now[0]) heard.Add(now[0]);
     }
     Assert.Equal(new[] { "A", "B", "A", "B", "A" }, heard);
+  }
+
+  [Fact]
+  public void aWonLevelPlaysItsLevelPartsFinishSound() {
+    EngineHost.reset();
+    var part = ScriptableObject.CreateInstance<WorldBindingLevelPart>();
+    part.finishSound = ScriptableObject.CreateInstance<SoundInfo>();
+    part.finishSound.clip = clip("finish", 1);
+    PlayTests.playFirstLevel(() => Object.FindObjectOfType<Level>().levelPart = part);
+    Assets.Code.Screens.PlayScreen.carInstance.get.body.position = new Vector2(60, 0);
+    EngineHost.frame();
+    Assert.Contains(playing(), s => s.clip == part.finishSound.clip);
   }
 
   [Fact]

@@ -163,7 +163,10 @@ namespace Assets.Code.Screens {
           var levelNumber = (LevelNumber) levelId;
           cameraOffset = offsetTo = binding.cameraOffset;
 
-          car = Object.Instantiate(binding.carPhysics, level.carStart.position, level.carStart.rotation);
+          // The world's gravity and car depth hold in its levels.
+          Physics2D.gravity = new Vector2(0, binding.gravity);
+          var start = level.carStart.position;
+          car = Object.Instantiate(binding.carPhysics, new Vector3(start.x, start.y, binding.carZ), level.carStart.rotation);
           var part = level.levelPart;
           car.init(true, binding.playerStartingHp, carSprites.map(s => F.t(s, part ? part.carAudioGroup : null)), levelNumber);
           driveSound = car.body.gameObject.AddComponent<ContinuousSoundPlayer>();
@@ -184,8 +187,11 @@ namespace Assets.Code.Screens {
             ? Object.Instantiate(prefabs.pausePrefab, canvas) : createPausePanel(canvas);
           this.pausePanel = pausePanel;
           var ui = binding.playUIPrefab ? Object.Instantiate(binding.playUIPrefab, canvas) : StandardPlayUI.create(canvas);
+          // The play controls move up while a banner shows.
+          var bannerShown = RxRef.a(false);
+          screen.args.ads.onComplete(ads => ads.bannerShowing.subscribeWhileAlive(ui, b => bannerShown.value = b.isSome));
           var parameters = new StandardPlayUI.StandardPlayUIConstructorParams(
-            binding, RxVal.a(false), car.hp.map(h => (IRxVal<uint>) h), car, binding.tricksGraphicStyleOpt, pausePanel
+            binding, bannerShown, car.hp.map(h => (IRxVal<uint>) h), car, binding.tricksGraphicStyleOpt, pausePanel
           );
           switch (ui) {
             case AdvancedPlayUI a when car is AdvancedCar advancedCar:
@@ -298,6 +304,7 @@ namespace Assets.Code.Screens {
           playUI.setCarControlsActive(false);
           var finishedTimes = PrefVal.player.integer($"level-finished|{world.binding.prefix}|{levelId.id}", 0);
           if (won) {
+            if (level.levelPart) level.levelPart.finishSound.playIfSet();
             finishedTimes.value++;
             if (world.levelsCompleted.value < levelId.id + 1) world.levelsCompleted.value = levelId.id + 1;
             playUI.completedLevel(levelPlayTime);
@@ -306,8 +313,11 @@ namespace Assets.Code.Screens {
             levelLabel, won, (Time.frameCount - startFrame) / Mathf.Max(levelPlayTime, Time.deltaTime),
             won && finishedTimes.value == 1 ? F.some(tries.value) : F.none<int>()
           ));
+          // A cargo checker whose cargo is gone scales the coins down.
+          var cargo = Object.FindObjectOfType<CargoDeliveryChecker>();
           screen.finished(this, new LevelCompletedData(
-            won, place, F.none<float>(), car.body.position.x - level.carStart.position.x, maxSpeed,
+            won, place, cargo && !cargo.hasCargo ? F.some(cargo.coinMultiplierOnFailure) : F.none<float>(),
+            car.body.position.x - level.carStart.position.x, maxSpeed,
             Ref.a(() => (uint) finishedTimes.value, v => finishedTimes.value = (int) v), false
           ));
         }
