@@ -149,6 +149,6 @@ public class InputTests {
     new GameObject("profiler").AddComponent(typeof(ReadLogLevel).Assembly.GetType("Assets.Code.Performance.PerformanceTest"));
     EngineHost.physicsStepRealtime = 0.0015f;
     EngineHost.frames(3);
-    Assert.Equal(150, UIHost.guiBoxes.Single().position.height, 1);
+    Assert.InRange(UIHost.guiBoxes.Single().position.height, 150, 155);
   }
 }

@@ -49,7 +49,7 @@ namespace UnityEngine {
 
     // One fixed step alone: FixedUpdate of every running behaviour, then the WaitForFixedUpdate coroutines.
     public static void fixedStep() => PlayerLoop.fixedStep();
-    // How long the physics of each fixed step takes in real time (Time.realtimeSinceStartup); no physics runs here.
+    // How much longer than measured each fixed step's physics takes in real time (Time.realtimeSinceStartup).
     public static float physicsStepRealtime;
 
     public static RuntimePlatform platform { set => Application.platform = value; }

@@ -166,9 +166,10 @@ namespace UnityEngine {
       Time.fixedTimeD += Time.fixedDeltaTime;
       Time.inFixedStep = true;
       try {
+        var watch = System.Diagnostics.Stopwatch.StartNew();
         pass("FixedUpdate");
         Physics2D.simulate(Time.fixedDeltaTime);
-        Time.extraRealtimeD += EngineHost.physicsStepRealtime;
+        Time.extraRealtimeD += watch.Elapsed.TotalSeconds + EngineHost.physicsStepRealtime;
         resume(c => c.wait is WaitForFixedUpdate, false);
       } finally { Time.inFixedStep = false; }
     }

@@ -2,7 +2,7 @@
 namespace UnityEngine {
   public static class Time {
     internal static double timeD, fixedTimeD, unscaledTimeD;
-    // Real time spent beyond the frames' own: the physics steps' (EngineHost.physicsStepRealtime).
+    // Real time spent beyond the frames' own: the physics steps', as measured (plus EngineHost.physicsStepRealtime).
     internal static double extraRealtimeD;
     internal static bool inFixedStep;
     static float _deltaTime, _unscaledDeltaTime;
