@@ -90,4 +90,51 @@ public class CarsTests : System.IDisposable {
     EngineHost.sendMessage(star, "OnTriggerEnter2D", body);
     Assert.Equal(1, stars.value);
   }
+
+  [Fact]
+  public void aCarPlacedRotatedKeepsItsWheelSpritesOnTheWheels() {
+    WheelSprite sprite = null;
+    car<Car>(c => {
+      c.transform.rotation = Quaternion.Euler(0, 0, 30);
+      c.leftWheel.transform.localPosition = new Vector3(-1, 0, 0);
+      c.rightWheel.transform.localPosition = new Vector3(1, 0, 0);
+      var sprites = new GameObject("sprites").AddComponent<CarSprites>();
+      sprites.transform.SetParent(c.transform, false);
+      sprite = new GameObject("wheel sprite").AddComponent<WheelSprite>();
+      sprite.transform.SetParent(sprites.transform, false);
+      sprite.transform.localPosition = new Vector3(-1, 0, 0);
+    });
+    EngineHost.frame();
+    Assert.True((sprite.transform.localPosition - new Vector3(-1, 0, 0)).magnitude < 1e-4f);
+  }
+
+  [Fact]
+  public void aCargoCheckerHasItsCargoWhileATaggedColliderIsInItsCircle() {
+    var checker = new GameObject("checker").AddComponent<CargoDeliveryChecker>();
+    set(checker, typeof(CargoDeliveryChecker), "checkCenter", checker.transform);
+    set(checker, typeof(CargoDeliveryChecker), "checkRadius", 2f);
+    set(checker, typeof(CargoDeliveryChecker), "cargoTag", "cargo");
+    var cargo = new GameObject("box") { tag = "cargo" }.AddComponent<Collider2D>();
+    cargo.transform.position = new Vector3(1, 1, 0);
+    Assert.True(checker.hasCargo);
+    cargo.transform.position = new Vector3(5, 0, 0);
+    Assert.False(checker.hasCargo);
+  }
+
+  [Fact]
+  public void aSpineSkeletonAnimatesOnlyWhileACameraSeesIt() {
+    new GameObject("camera").AddComponent<Camera>().transform.position = new Vector3(0, 0, -10);
+    var go = new GameObject("skeleton");
+    go.AddComponent<MeshRenderer>();
+    go.AddComponent<Assets.Code.Spine.SpineAnimateOnlyVisible>();
+    var animation = go.GetComponent<Spine.Unity.SkeletonAnimation>();
+    EngineHost.frames(2);
+    Assert.True(animation.enabled);
+    go.transform.position = new Vector3(100, 0, 0);
+    EngineHost.frames(2);
+    Assert.False(animation.enabled);
+    go.transform.position = Vector3.zero;
+    EngineHost.frames(2);
+    Assert.True(animation.enabled);
+  }
 }

@@ -2,6 +2,7 @@
 // step moves them by it; joints keep motors, the host delivers collision and trigger messages and says
 // which colliders touch; nothing else is simulated (no gravity, joints or contacts).
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine {
   public enum ForceMode2D { Force = 0, Impulse = 1 }
@@ -140,11 +141,13 @@ namespace UnityEngine {
     // Pairs of colliders in contact, set by the host (EngineHost.touching).
     internal static readonly List<(Collider2D a, Collider2D b)> touching = new List<(Collider2D, Collider2D)>();
 
-    // Nothing is simulated, so rays hit nothing and circles overlap nothing.
+    // Colliders have no shapes here, so rays hit nothing, and a collider overlaps a circle when its
+    // object's position lies inside it.
     public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity,
       int layerMask = DefaultRaycastLayers) => default;
     public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers) =>
-      new Collider2D[0];
+      Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0
+        && ((Vector2) c.transform.position - point).magnitude <= radius).ToArray();
 
     // The physics step: each active body moves and turns by its velocity.
     internal static void simulate(float dt) {

@@ -21,9 +21,11 @@ namespace Assets.Code {
             this.carWheel = carWheel;
             this.car = car;
             this.initialPos = transform.localPosition;
-            this.initialPhysicsPos = currentWheelRelativePos();
+            // Taken in the body's frame, as onLateUpdate reads it, so a car placed rotated keeps
+            // its sprites on the wheels.
+            this.initialPhysicsPos = car.body.transform.worldToLocalMatrix.MultiplyVector(currentWheelRelativePos());
 
-            spriteToRealDiff = transform.localPosition - this.currentWheelRelativePos();
+            spriteToRealDiff = transform.localPosition - this.initialPhysicsPos;
         }
 
         public virtual void rotateWheelsInMenu(float ammount) {
