@@ -43,6 +43,27 @@ public class LevelComponentsTests {
   }
 
   [Fact]
+  public void textBubbleBrakesTheCarToAStop() {
+    Component bubble = null;
+    PlayTests.playFirstLevel(() => {
+      var go = new GameObject("tutorial");
+      go.SetActive(false);
+      go.AddComponent<Collider2D>();
+      bubble = go.AddComponent(game("Assets.Code.Triggers.TextBubbleOnTrigger"));
+      var binding = new GameObject("bubble").AddComponent<Code.Utils.TextBubbleBinding>();
+      binding.text = binding.gameObject.AddComponent<UnityEngine.UI.Text>();
+      binding.popupAnim = binding.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>();
+      set(bubble, "textBubble", binding);
+      go.SetActive(true);
+    });
+    var car = Assets.Code.Screens.PlayScreen.carInstance.get;
+    car.body.velocity = new Vector2(10, 0);
+    EngineHost.sendMessage(bubble.gameObject, "OnTriggerEnter2D", collider("body", 8));
+    EngineHost.frames(20);
+    Assert.Equal(0, car.body.velocity.x);
+  }
+
+  [Fact]
   public void body2DMoveMovesEachFixedStep() {
     var go = new GameObject("mover");
     var body = go.AddComponent<Rigidbody2D>();

@@ -9,7 +9,7 @@ public class RigidBody2DUtils {
 
     /// <summary>
     /// Caps horizontal speed to fall linearly to zero over breakingDuration, keeping the direction
-    /// and the vertical velocity. A duration of zero or less ends at once.
+    /// and the vertical velocity. A duration of zero or less stops it at once.
     /// </summary>
     public static IEnumerator breakRoutineV2(Rigidbody2D body, float breakingDuration) {
         var waitFixed = new WaitForFixedUpdate();
@@ -32,5 +32,6 @@ public class RigidBody2DUtils {
 
             yield return waitFixed;
         }
+        body.velocity = new Vector2(0, body.velocity.y);
     }
 }
