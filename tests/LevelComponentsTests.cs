@@ -64,6 +64,30 @@ public class LevelComponentsTests {
   }
 
   [Fact]
+  public void aTankShotPlaysItsParticles() {
+    PlayTests.playFirstLevel(() => {
+      var std = Assets.Code.Screens.PlayUI.StandardPlayUI.create(null);
+      var ui = new GameObject("TankPlayUI").AddComponent<Assets.Code.Screens.PlayUI.TankPlayUI>();
+      foreach (var t in new[] { typeof(Assets.Code.Screens.PlayUI.PlayUI), typeof(Assets.Code.Screens.PlayUI.StandardPlayUI) })
+        foreach (var f in t.GetFields(all | BindingFlags.DeclaredOnly)) f.SetValue(ui, f.GetValue(std));
+      set(ui, "fireClick", Assets.Code.Screens.ScreenViews.button(ui.transform, "Fire", "Fire"));
+      set(ui, "fireImage", ui.gameObject.AddComponent<UnityEngine.UI.Image>());
+      var world = Object.FindObjectOfType<Assets.Code.WorldBinding>();
+      world.playUIPrefab = ui;
+      var gun = new GameObject("gun").AddComponent<Assets.Code.CarProjectileBinding>();
+      gun.transform.SetParent(world.carPhysics.transform);
+      gun.shotPosition = gun.transform;
+      gun.particles = gun.gameObject.AddComponent<ParticleSystem>();
+      gun.projectilePrefab = new GameObject("shell").AddComponent<Assets.Code.ProjectileMovement>();
+      gun.projectilePrefab.body = gun.projectilePrefab.gameObject.AddComponent<Rigidbody2D>();
+      set(gun.projectilePrefab, "projectileImage", gun.projectilePrefab.transform);
+    });
+    var particles = Assets.Code.Screens.PlayScreen.carInstance.get.GetComponentInChildren<ParticleSystem>();
+    UnityEngine.EventSystems.UIHost.tap(UnityEngine.EventSystems.UIHost.find("Fire"));
+    Assert.True(particles.isPlaying);
+  }
+
+  [Fact]
   public void body2DMoveMovesEachFixedStep() {
     var go = new GameObject("mover");
     var body = go.AddComponent<Rigidbody2D>();

@@ -57,6 +57,7 @@ namespace Assets.Code.Screens.PlayUI {
           foreach (var binding in projectileBindingOpt) {
             if (currentCooldown > 0) return;
             currentCooldown = binding.fireCooldown;
+            binding.particles.Play();
             backing.StartCoroutine(fireCannon(binding, car));
           }
         });
