@@ -71,7 +71,7 @@ public static class FirstScene {
   }
 
   /// <summary>A car body with two wheels, the left one on a motor joint.</summary>
-  static Car carPhysics() {
+  public static Car carPhysics() {
     var c = prefab<Car>("Car Physics");
     c.body = c.gameObject.AddComponent<Rigidbody2D>();
     Rigidbody2D wheel(string name, float x) {

@@ -35,21 +35,10 @@ public class PlayTests : System.IDisposable {
   const BindingFlags all = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
   static void set(object o, System.Type t, string field, object value) => t.GetField(field, all).SetValue(o, value);
 
-  // A car with a body and two wheels, each wheel on a motor joint.
+  // A copy of the first scene's car (a body with two wheels, the left one on a motor joint), started.
   internal static Car car(out WheelJoint2D joint) {
-    var c = new GameObject("car").AddComponent<Car>();
-    c.body = c.gameObject.AddComponent<Rigidbody2D>();
-    Rigidbody2D wheel(string name, float x) {
-      var w = new GameObject(name).AddComponent<Rigidbody2D>();
-      w.transform.SetParent(c.transform, false);
-      w.transform.localPosition = new Vector3(x, -1, 0);
-      return w;
-    }
-    var left = wheel("wheel left", -1);
-    set(c, typeof(BaseCarWithWheels), "_leftWheel", left);
-    set(c, typeof(BaseCarWithWheels), "_rightWheel", wheel("wheel right", 1));
-    joint = left.gameObject.AddComponent<WheelJoint2D>();
-    joint.useMotor = true;
+    var c = Object.Instantiate(FirstScene.carPhysics());
+    joint = c.GetComponentInChildren<WheelJoint2D>();
     c.init(true, F.none<uint>(), F.none<System.Tpl<CarSprites, AudioMixerGroup>>(), new LevelNumber(1));
     return c;
   }

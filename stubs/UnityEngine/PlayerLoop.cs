@@ -159,10 +159,11 @@ namespace UnityEngine {
     // Rendering: each enabled camera that sees an object with an enabled renderer (the object's
     // position inside the camera's view) sends OnWillRenderObject to the object's scripts.
     static void render() {
-      var cameras = GameObject.allActive().SelectMany(o => o.GetComponents<Camera>()).Where(c => c.enabled).ToArray();
+      Camera[] cameras = null;
       foreach (var mb in behaviours.ToArray()) {
         if (!runnable(mb) || methods(mb.GetType(), "OnWillRenderObject").Length == 0) continue;
         if (!mb.GetComponents<Renderer>().Any(r => r.enabled)) continue;
+        cameras ??= GameObject.allActive().SelectMany(o => o.GetComponents<Camera>()).Where(c => c.enabled).ToArray();
         foreach (var cam in cameras) {
           var v = cam.WorldToViewportPoint(mb.transform.position);
           if (v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1 && runnable(mb)) message(mb, "OnWillRenderObject", null);

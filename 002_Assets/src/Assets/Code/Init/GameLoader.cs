@@ -233,18 +233,20 @@ namespace Assets.Code.Init {
           var part = gameData is DataForGameTypePony pony
             ? new ScreensInitPartPony(args, new PonyCustomizeScreen.Init(Instantiate(pony.ponyScreenPrefab, canvas.transform)))
             : new ScreensInitPart(args, ImmutableList<IScreen>.Empty);
-          // A banner shows on the screens the config lists, and hides on the others.
-          ads.ads.onComplete(a => part.sc.active.subscribe(screen => {
-            if (commonConfig.generalSettings.showBannerScreens.Contains(screen.screenType)) a.showBanner(screen.screenType.ToString());
-            else a.hideBanner();
-          }));
-          // One that loads while such a screen shows none is shown then.
-          ads.ads.onComplete(a => ASync.EveryXSeconds(1, () => {
-            var screen = part.sc.active.value;
-            if (commonConfig.generalSettings.showBannerScreens.Contains(screen.screenType) && a.bannerShowing.value.isEmpty && a.bannerLoaded)
-              a.showBanner(screen.screenType.ToString());
-            return true;
-          }));
+          // A banner shows on the screens the config lists, and hides on the others; one that loads
+          // while such a screen shows none is shown then.
+          ads.ads.onComplete(a => {
+            bool listsBanner(IScreen screen) => commonConfig.generalSettings.showBannerScreens.Contains(screen.screenType);
+            part.sc.active.subscribe(screen => {
+              if (listsBanner(screen)) a.showBanner(screen.screenType.ToString());
+              else a.hideBanner();
+            });
+            ASync.EveryXSeconds(1, () => {
+              var screen = part.sc.active.value;
+              if (listsBanner(screen) && a.bannerShowing.value.isEmpty && a.bannerLoaded) a.showBanner(screen.screenType.ToString());
+              return true;
+            });
+          });
           return part;
         },
         screens => new PurchasesInitPart(iab)

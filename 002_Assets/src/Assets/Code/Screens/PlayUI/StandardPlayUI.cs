@@ -75,12 +75,14 @@ namespace Assets.Code.Screens.PlayUI {
                 foreach (var tiltInit in tiltInitOpt) if (parameters.selectedWorld.tiltControlsColorsBeingUsed)
                     tiltInit.backing.leftImage.color = tiltInit.backing.rightImage.color = parameters.selectedWorld.tiltControlsColor;
                 // Go drives forward; the back button, where set, drives backward while held.
-                var goDown = go.onDown.map(_ => true).join(go.onUp.map(_ => false)).toRxVal(false);
+                IRxVal<bool> held(com.beltelor.LORVARELLib.Reactive.IObservable<Unit> down, com.beltelor.LORVARELLib.Reactive.IObservable<Unit> up) =>
+                    down.map(_ => true).join(up.map(_ => false)).toRxVal(false);
+                var goDown = held(go.onDown, go.onUp);
                 var backDown = backing.backButtonOpt.value.fold(RxVal.a(false), b => {
                     var button = b.backButton.button;
                     button.onDown.subscribe(_ => b.backButton.buttonPressed.invoke());
                     button.onUp.subscribe(_ => b.backButton.buttonReleased.invoke());
-                    return button.onDown.map(_ => true).join(button.onUp.map(_ => false)).toRxVal(false);
+                    return held(button.onDown, button.onUp);
                 });
                 var tilt = tiltInitOpt.map(i => i.outputRx).getOrElse(RxVal.a(0f));
                 goDown.zip(backDown).zip(tilt).subscribeWhileAlive(backing, setCarInput);
