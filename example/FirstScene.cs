@@ -14,6 +14,7 @@ using Assets.Code.Screens;
 using Assets.Code.Screens.Bindings;
 using Assets.Code.Screens.Forwarded;
 using Assets.Code.Screens.LevelFinish;
+using Assets.Code.Screens.MoreGames;
 using Assets.Code.Screens.PlayUI;
 using Assets.Code.Sounds;
 using Assets.Code.Utils;
@@ -32,11 +33,12 @@ public static class FirstScene {
   public static Canvas canvas { get; private set; }
   public static GameLoader loader { get; private set; }
 
-  /// <summary>Points the three config layers at the config stand-in.</summary>
+  /// <summary>Points the three config layers and the xpromo config at the config stand-in.</summary>
   public static void pointConfigsAt(string baseUrl) {
     GeneratedBuildInfo.customTestGameCommonConfig = F.some(new Url(baseUrl + "game-common.json"));
     GeneratedBuildInfo.customTestGameConfig = F.some(new Url(baseUrl + "game-fkrs.json"));
     GeneratedBuildInfo.customObroViaTestConfig = F.some(new Url(baseUrl + "obrovia.json"));
+    GeneratedBuildInfo.customXPromoTestConfig = F.some(new Url(baseUrl + "xpromo.json"));
   }
 
   /// <summary>Sets a serialized field, private ones too, as the scene file would.</summary>
@@ -238,6 +240,10 @@ public static class FirstScene {
     var currency = ScriptableObject.CreateInstance<CurrencyModule>();
     currency.buyCoins = new List<IAPWithAmountAndExtraAmount>();
     if (data is DataForGameTypeFKR) set(data, "_currencyModule", currency);
+    // The more-games module: the finished all levels and more-games screens.
+    data.tryMoreGamesLORVARELModule = ScriptableObject.CreateInstance<TryMoreGamesLORVARELModule>();
+    set(data.tryMoreGamesLORVARELModule, "moreGamesScreen", asset(LORVARELMoreGamesScreen.create(null)));
+    set(data.tryMoreGamesLORVARELModule, "finishedAllLevelsScreen", asset(FinishedAllLevelsScreen.create(null)));
 
     var background = kept(new GameObject("Background").AddComponent<SpriteRenderer>());
     var terrain = kept(new GameObject("Menu Terrain").AddComponent<Ferr2DT_PathTerrain>());

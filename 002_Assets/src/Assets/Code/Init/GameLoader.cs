@@ -233,6 +233,29 @@ namespace Assets.Code.Init {
           var part = gameData is DataForGameTypePony pony
             ? new ScreensInitPartPony(args, new PonyCustomizeScreen.Init(Instantiate(pony.ponyScreenPrefab, canvas.transform)))
             : new ScreensInitPart(args, ImmutableList<IScreen>.Empty);
+          // Where the data names the more-games module, its screens list the games of the xpromo
+          // config, fetched as the other configs are; its subsystem starts once the fetch is done.
+          if (gameData.tryMoreGamesLORVARELModule) {
+            var xpromoLayer = new ConfigLayer<TLPXPromoConfig>(
+              "xpromo", GeneratedBuildInfo.customXPromoTestConfig | GeneratedBuildInfo.xpromoUrl, new CfgVer("1"),
+              TLPXPromoConfig.parser
+            );
+            var xpromo = DelayedInitSubsystem.a<ConfigLayer<TLPXPromoConfig>, TLPXPromoConfig>(
+              () => F.some(xpromoLayer).filter(l => l.done), l => l.config(timing), "xpromo", log, cyteRo
+            );
+            ASync.EveryXSeconds(0.5f, () => {
+              var fetched = xpromoLayer.done;
+              xpromo.tryInit();
+              return !fetched;
+            });
+            part.initMoreGames(
+              new TryMoreGamesLORVARELModule.Init(
+                gameData.tryMoreGamesLORVARELModule, cyteRo, xpromo, part.screenEvents, canvasCamera,
+                cursor != null ? cursor.cursorPosition : RxVal.a(new ScreenPosition(Vector2.zero))
+              ),
+              commonConfig.generalSettings.startScreenMoreGamesEnabled
+            );
+          }
           // A banner shows on the screens the config lists, and hides on the others; one that loads
           // while such a screen shows none is shown then.
           ads.ads.onComplete(a => {

@@ -137,6 +137,8 @@ namespace Assets.Code.Init {
     readonly Subject<System.Tpl<LevelId, Option<CarSprites>>> _play = new Subject<System.Tpl<LevelId, Option<CarSprites>>>();
     /// <summary>The level and car chosen to play, when an unlocked car is clicked.</summary>
     public IObservable<System.Tpl<LevelId, Option<CarSprites>>> play => _play;
+    /// <summary>The more-games module's screens, where the data names it.</summary>
+    public Option<TryMoreGamesLORVARELModule.Init> moreGames { get; private set; }
 
     public ScreensInitPart(ScreensInitPartArgs args, ImmutableList<IScreen> extraScreens) {
       this.args = args;
@@ -225,6 +227,20 @@ namespace Assets.Code.Init {
       });
       initBackButton();
       new PlayScreen.Init(this, args);
+    }
+
+    /// <summary>
+    /// Puts the more-games module's screens in the canvas; the start screen offers More games as the
+    /// config says, and it opens the more-games screen.
+    /// </summary>
+    public void initMoreGames(TryMoreGamesLORVARELModule.Init module, bool onStartScreen) {
+      foreach (var s in module.screens) {
+        s.gameObject.transform.SetParent(args.canvas, false);
+        s.gameObject.SetActive(false);
+      }
+      screens.start.showTLPXPromo(onStartScreen);
+      screens.start.moreGames.subscribe(_ => sc.changeScreen(module.moreGamesScreen));
+      moreGames = F.some(module);
     }
 
     /// <summary>Asks the store for the purchase and reports its outcome; the models follow what it answers.</summary>

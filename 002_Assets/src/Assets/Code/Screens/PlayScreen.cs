@@ -108,6 +108,12 @@ namespace Assets.Code.Screens {
 
       void finished(LevelInit level, LevelCompletedData data) {
         var world = level.world;
+        // The last level of the last world won: the more-games module's finished all levels screen.
+        if (data.won && world == args.worlds[args.worlds.Length - 1] && level.levelId.id + 1 == world.binding.numberOfLevels)
+          foreach (var m in screens.moreGames) {
+            screens.sc.changeScreen(m.finishedAllLevels);
+            return;
+          }
         if (finishScreen == null || finishScreenWorld != world) {
           if (finishScreen != null) Object.Destroy(finishScreen.gameObject);
           var prefab = world.binding.finishScreenPrefab;

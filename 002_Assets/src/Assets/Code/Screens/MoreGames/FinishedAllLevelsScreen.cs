@@ -9,6 +9,16 @@ namespace Assets.Code.Screens.MoreGames {
   public class FinishedAllLevelsScreen : ScreenBehaviour {
     [SerializeField] UIClickForwarder home;
 
+    /// <summary>The plain view: a title and "Home".</summary>
+    public static FinishedAllLevelsScreen create(Transform parent) {
+      var go = ScreenViews.panel("FinishedAllLevelsScreen", parent);
+      go.SetActive(false);
+      var s = go.AddComponent<FinishedAllLevelsScreen>();
+      ScreenViews.text(go.transform, "Title", "All levels finished!");
+      s.home = ScreenViews.button(go.transform, "Home", "Home");
+      return s;
+    }
+
     public class Init : DefaultScreen, IUsableScreen {
       readonly FinishedAllLevelsScreen backing;
 

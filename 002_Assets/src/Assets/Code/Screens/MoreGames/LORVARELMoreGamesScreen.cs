@@ -14,6 +14,17 @@ namespace Assets.Code.Screens.MoreGames {
     [SerializeField] UIClickForwarder home;
     [SerializeField] Text games;
 
+    /// <summary>The plain view: a title, the games and "Home".</summary>
+    public static LORVARELMoreGamesScreen create(Transform parent) {
+      var go = ScreenViews.panel("MoreGamesScreen", parent);
+      go.SetActive(false);
+      var s = go.AddComponent<LORVARELMoreGamesScreen>();
+      ScreenViews.text(go.transform, "Title", "More games");
+      s.games = ScreenViews.text(go.transform, "Games", "");
+      s.home = ScreenViews.button(go.transform, "Home", "Home");
+      return s;
+    }
+
     public class InitBase : DefaultScreen, IUsableScreen {
       readonly LORVARELMoreGamesScreen backing;
 
