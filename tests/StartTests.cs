@@ -43,4 +43,40 @@ public class StartTests {
       server.stop();
     }
   }
+
+  [Fact]
+  public void moreGamesListsTheServedGamesAndWinningTheLastLevelOfTheLastWorldFinishesAllLevels() {
+    EngineHost.reset();
+    PlayerPrefs.SetString("world-permanent|WORLD2", "1");
+    PlayerPrefs.SetString("world-levels|WORLD2", "2");
+    var server = new ConfigService.ConfigServer();
+    FirstScene.pointConfigsAt(server.start(RemoteConfigTests.freePort()));
+    try {
+      FirstScene.build();
+      for (var i = 0; i < 600 && !UIHost.find("MoreGames"); i++) {
+        EngineHost.frame();
+        Thread.Sleep(5);
+      }
+      Assert.True(UIHost.tap(UIHost.find("MoreGames")));
+      var games = UIHost.find("Games").GetComponent<UnityEngine.UI.Text>();
+      for (var i = 0; i < 600 && games.text == ""; i++) {
+        EngineHost.frame();
+        Thread.Sleep(5);
+      }
+      Assert.Equal("Tractor Farm\nFire Truck Rescue\nPolice Car Chase", games.text);
+      Assert.True(UIHost.tap(UIHost.find("Home")));
+      Assert.NotNull(UIHost.find("StartScreen"));
+
+      foreach (var name in new[] { "Play", "World2" }) Assert.True(UIHost.tap(UIHost.find(name)), name);
+      UIHost.tap(UIHost.find("LevelSelectScreen").GetComponentsInChildren<Assets.Code.Screens.ScreenElements.LevelButton>()[2].gameObject);
+      UIHost.tap(UIHost.find("Car1"));
+      EngineHost.frame();
+      Assets.Code.Screens.PlayScreen.carInstance.get.body.position = new Vector2(200, 0);
+      EngineHost.frame();
+      Assert.NotNull(UIHost.find("FinishedAllLevelsScreen(Clone)"));
+    }
+    finally {
+      server.stop();
+    }
+  }
 }
