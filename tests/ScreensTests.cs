@@ -4,6 +4,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using System.Reflection;
 using Assets.Code;
+using Assets.Code.Configuration;
 using Assets.Code.GameType;
 using Assets.Code.Init;
 using Assets.Code.Models;
@@ -52,10 +53,11 @@ public class ScreensTests {
     public readonly RecordingAnalytics analytics = new RecordingAnalytics();
     public readonly Store store = new Store();
     public readonly ImmutableArray<WorldModel> worlds;
+    public readonly GameCoinsModel coins = new GameCoinsModel(RxVal.a(false));
     public readonly ScreensInitPart part;
     public readonly List<System.Tpl<LevelId, Option<CarSprites>>> played = new List<System.Tpl<LevelId, Option<CarSprites>>>();
 
-    public Game(int carsPerWorld = 2, int carsPerPage = 4) {
+    public Game(int carsPerWorld = 2, int carsPerPage = 4, FKRsGameConfig config = null) {
       EngineHost.reset();
       var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
       var data = new GameObject("Data").AddComponent<DataForGameType>();
@@ -78,8 +80,8 @@ public class ScreensTests {
       )).ToImmutableArray();
       worlds[0].unlockTemporary();
       part = new ScreensInitPart(new ScreensInitPartArgs(
-        data, worlds, RxRef.a(worlds[0]), F.none<GameCoinsModel>(), F.none<AdvancedGameModel>(),
-        null, analytics, Future.unfulfilled<LORVARELAds>(), store, GameFlavor.FKRs, canvas.transform
+        data, worlds, RxRef.a(worlds[0]), F.opt(config).map(_ => coins), F.none<AdvancedGameModel>(),
+        config, analytics, Future.unfulfilled<LORVARELAds>(), store, GameFlavor.FKRs, canvas.transform
       ), ImmutableList<Assets.Code.Screens.IScreen>.Empty);
       part.init(null, null);
       part.play.subscribe(played.Add);
@@ -183,6 +185,23 @@ public class ScreensTests {
     Assert.Equal(new[] { "ice" }, g.store.asked);
     Assert.False(g.worlds[1].isUnlocked.value);
     Assert.False(UIHost.find("BuyAll"));
+  }
+
+  [Fact]
+  public void coinsReachingTheConfigPriceUnlockTheWorldForGoodAndGoOnToItsLevels() {
+    var g = new Game(config: DefaultGameConfigs.fkrs);
+    g.coins.coins = 4999;
+    g.tap("Play");
+    g.tap("World2");
+    Assert.Equal("5000", UIHost.find("CoinPrice").GetComponent<UnityEngine.UI.Text>().text);
+    Assert.False(UIHost.find("BuyWithCoins"));
+    g.coins.coins = 5200;
+    g.tap("BuyWithCoins");
+    Assert.Equal((200, ScreensEnum.LevelSelect), (g.coins.coins, g.active));
+    Assert.True(new WorldModel(g.store, g.worlds[1].binding, ImmutableArray<CarsSkinModel>.Empty,
+      ImmutableArray<CarsSkinModel>.Empty, g.analytics).isUnlocked.value);
+    var unlock = g.analytics.events.OfType<AE_WorldUnlockConfirmation>().Single();
+    Assert.Equal(("ICE", true, 5000), (unlock.worldName, unlock.successful, unlock.price));
   }
 
   [Fact]

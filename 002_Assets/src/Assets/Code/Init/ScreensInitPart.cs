@@ -181,12 +181,29 @@ namespace Assets.Code.Init {
       screens.carSelect = args.selectedWorld.map(w => carSelects[worlds.IndexOf(w)]);
 
       var worldUnlock = screens.worldUnlock = new WorldUnlockScreen.Init(
-        ItemUnlockScreenWithAds.create<WorldUnlockScreen>(args.canvas, "WorldUnlockScreen"),
-        args.ads, args.analytics, args.selectedWorld
+        WorldUnlockScreen.create(args.canvas), args.ads, args.analytics, args.selectedWorld
       );
       worldUnlock.setAllContentPrice(args.iab.getPurchase(args.gameData.gameIAPs.fullGame.skuForCurrentPlatform));
       worldUnlock.buyOneItem.onClick.subscribe(_ => buy(args.selectedWorld.value.binding.iapData));
       worldUnlock.buyAllContent.onClick.subscribe(_ => buy(args.gameData.gameIAPs.fullGame));
+      // With coins, the config's coin price unlocks the selected world for good while the coins reach it.
+      foreach (var coins in args.coins) foreach (var config in F.opt(args.gameConfig as FKRsGameConfig)) {
+        var price = config.coins.worldCoinPrice;
+        worldUnlock.coinPrice.text = price.ToString();
+        coins.coinsRx.subscribe(c => worldUnlock.buyWithCoins.gameObject.SetActive(c >= price));
+        worldUnlock.buyWithCoins.onClick.subscribe(_ => {
+          var world = args.selectedWorld.value;
+          coins.coins -= price;
+          args.analytics.report(new AE_WorldUnlockConfirmation(world.binding.name, AE_WorldUnlockConfirmation.Method.Coins, true, price));
+          world.unlockPermanently();
+        });
+      }
+      // A world unlocked on its unlock screen, bought or for coins, goes on to its levels.
+      foreach (var w in worlds) w.isUnlocked.filter(u => u).subscribe(_ => {
+        if (sc.active.value != worldUnlock || args.selectedWorld.value != w) return;
+        sc.back();
+        sc.changeScreen(onWorldSelectClickChangeScreen);
+      });
 
       screens.start.play.subscribe(_ => sc.changeScreen(onStartClickChangeScreen));
       screens.worldSelect.worldClick.subscribe(w => {

@@ -13,6 +13,14 @@ namespace Assets.Code.Screens.Unlock {
     [SerializeField] private UIClickForwarder _buyWithCoins;
     [SerializeField] private Text _coinPrice;
 
+    /// <summary>The plain view of the unlock screens, with the coin button and the coin price.</summary>
+    public static WorldUnlockScreen create(Transform parent) {
+      var s = create<WorldUnlockScreen>(parent, "WorldUnlockScreen");
+      s._buyWithCoins = ScreenViews.button(s.transform, "BuyWithCoins", "Buy with coins");
+      s._coinPrice = ScreenViews.text(s.transform, "CoinPrice", "");
+      return s;
+    }
+
     public class Init : ItemUnlockScreenWithAds.Init {
       private readonly WorldUnlockScreen backing;
       private readonly IRxVal<WorldModel> selectedWorld;
@@ -24,6 +32,8 @@ namespace Assets.Code.Screens.Unlock {
       ) : base (backing, adsF, analytics, ScreensEnum.WorldUnlock) {
         this.backing = backing;
         this.selectedWorld = selectedWorld;
+        backing._buyWithCoins.gameObject.SetActive(false);
+        backing._coinPrice.text = "";
       }
 
       public UIClickForwarder buyWithCoins { get { return backing._buyWithCoins; } }
