@@ -104,6 +104,6 @@ public class RemoteConfigTests : System.IDisposable {
     Assert.Equal(new[] { ScreensEnum.Play, ScreensEnum.LevelFinished, ScreensEnum.CarSelect }, common.generalSettings.showBannerScreens);
     Assert.True(common.generalSettings.showOfferwallScreens.ContainsKey(ScreensEnum.CarSelect));
     Assert.Equal(2u, common.initSettings.initLORVARELAdsAtNthLevelLoad);
-    Assert.Equal(4u, parseServed("game-fkrs.json", FKRsGameConfig.parser).rightValue.get.carSelectCfg.itemsPerPage);
+    Assert.Equal(2u, parseServed("game-fkrs.json", FKRsGameConfig.parser).rightValue.get.carSelectCfg.itemsPerPage);
   }
 }

@@ -156,20 +156,27 @@ public class ScreensTests {
   }
 
   [Fact]
-  public void rightTriggerTurnsToTheNextCarPage() {
-    var g = new Game(carsPerWorld: 5, carsPerPage: 2);
+  public void rightTriggerTurnsTheConfigsCarPagesAndWrapsAround() {
+    var d = DefaultGameConfigs.fkrs.data;
+    var g = new Game(carsPerWorld: 5, config: new FKRsGameConfig(new FKRsGameCfgData(new CarSelectCfg(
+      wrapCarouselAround: true, selectedPageItemsScale: 1.05f, adjacentToSelectedPageItemsScale: 0.7f, otherPagesItemsScale: 0.7f,
+      spaceBetweenSelectedAndAdjacentPages: 860, spaceBetweenOtherPages: 660, itemsPerPage: 2
+    ), d.generalKids, d.coins, d.levelFinishSettings)));
     g.tap("Play");
     g.tap("World1");
     UIHost.tap(g.levels[0].gameObject);
-    Assert.True(UIHost.find("Page1"));
+    Assert.Equal(1.05f, UIHost.find("Page1").transform.localScale.x);
     var pad = new InControl.InputDevice();
     InControl.InputManager.AttachDevice(pad);
     EngineHost.frame();
-    pad.press(InControl.InputControlType.RightTrigger, true);
-    EngineHost.frames(2);
+    foreach (var page in new[] { "Page2", "Page3", "Page1" }) {
+      pad.press(InControl.InputControlType.RightTrigger, true);
+      EngineHost.frames(2);
+      pad.press(InControl.InputControlType.RightTrigger, false);
+      EngineHost.frames(2);
+      Assert.Equal(new[] { page }, new[] { "Page1", "Page2", "Page3", "Page4" }.Where(p => UIHost.find(p)));
+    }
     InControl.InputManager.DetachDevice(pad);
-    Assert.False(UIHost.find("Page1"));
-    Assert.True(UIHost.find("Page2"));
   }
 
   [Fact]

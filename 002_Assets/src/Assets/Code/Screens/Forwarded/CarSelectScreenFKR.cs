@@ -7,6 +7,7 @@ using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Components.Controller;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Reactive;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,9 +18,21 @@ namespace Assets.Code.Screens.Forwarded {
     [SerializeField] CarButton carButton;
     [SerializeField] int carsPerPage = 4;
 
+    /// <summary>The game's car select config, when it has one, sets the cars per page and the carousel's layout.</summary>
     public override CarSelectScreenBase.Init createScreen(
       WorldModel world, IGameSpecificConfig config, CyteRo analytics, Camera canvasCamera, IRxVal<ScreenPosition> mouse
-    ) => new Init(this, world, canvasCamera, mouse);
+    ) {
+      foreach (var cfg in F.opt(config as FKRsGameConfig).map(c => c.carSelectCfg)) {
+        carsPerPage = (int) cfg.itemsPerPage;
+        carousel.WrapAround = cfg.wrapCarouselAround;
+        carousel.SelectedPageItemsScale = cfg.selectedPageItemsScale;
+        carousel.AdjacentToSelectedPageItemsScale = cfg.adjacentToSelectedPageItemsScale;
+        carousel.OtherPagesItemsScale = cfg.otherPagesItemsScale;
+        carousel.SpaceBetweenSelectedAndAdjacentPages = cfg.spaceBetweenSelectedAndAdjacentPages;
+        carousel.SpaceBetweenOtherPages = cfg.spaceBetweenOtherPages;
+      }
+      return new Init(this, world, canvasCamera, mouse);
+    }
 
     /// <summary>The plain view: a title and the pages; the car button template stays outside.</summary>
     public static CarSelectScreenFKR create(int carsPerPage) {
