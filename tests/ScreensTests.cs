@@ -236,23 +236,23 @@ public class ScreensTests {
   }
 
   [Fact]
-  public void levelGridPageButtonsTurnTheCarouselAndThePaginationFollows() {
-    EngineHost.reset();
-    var go = new GameObject("Grid", typeof(RectTransform));
-    go.SetActive(false);
-    var grid = go.AddComponent<LevelSelectPanelGrid>();
-    var carousel = go.AddComponent<Assets.Code.UI.Carousel>();
-    carousel.elements = Enumerable.Range(0, 3).Select(i => new GameObject($"Page{i}")).ToList();
-    var next = new GameObject("Next");
-    var bar = Assets.Code.Screens.ScreenViews.panel("Pagination", go.transform).AddComponent<game_general.Utils.Behaviours.BlockBar>();
+  public void fourteenLevelsMakeTwoGridPagesThatThePageButtonsAndThePaginationTurn() {
+    var g = new Game();
+    FirstScene.set(g.worlds[1].binding, "_numberOfLevels", 14);
+    var screen = Assets.Code.Screens.Forwarded.LevelSelectScreen.createGrid(null);
+    var grid = screen.GetComponentInChildren<LevelSelectPanelGrid>(true);
+    var bar = Assets.Code.Screens.ScreenViews.panel("Pagination", grid.transform).AddComponent<game_general.Utils.Behaviours.BlockBar>();
     var block = new GameObject("Block").AddComponent<game_general.Utils.Behaviours.BlockBarElement>();
     block.bar = block.gameObject.AddComponent<UnityEngine.UI.Image>();
     FirstScene.set(bar, "_firstBlock", block);
-    foreach (var (f, v) in new (string, object)[] {("carousel", carousel), ("nextPage", next), ("pagination", bar)}) FirstScene.set(grid, f, v);
-    go.SetActive(true);
-    UIHost.tap(next);
-    Assert.Equal((1, 2f), (carousel.page.value, bar.activeActions));
+    FirstScene.set(grid, "pagination", bar);
+    new Assets.Code.Screens.Forwarded.LevelSelectScreen.Init(screen, g.worlds[1], F.none<AdvancedGameModel>()).onBecomeActive();
+    var pages = grid.GetComponent<Assets.Code.UI.Carousel>().elements;
+    Assert.Equal(new[] { 12, 2 }, pages.Select(p => p.GetComponentsInChildren<LevelButton>(true).Length));
+    Assert.Equal(2u, bar.maxActions);
+    g.tap("NextPage");
+    Assert.Equal((false, true, 2f), (pages[0].activeSelf, pages[1].activeSelf, bar.activeActions));
     UIHost.tap(block.gameObject);
-    Assert.Equal((0, 1f), (carousel.page.value, bar.activeActions));
+    Assert.Equal((true, 1f), (pages[0].activeSelf, bar.activeActions));
   }
 }

@@ -27,6 +27,16 @@ namespace Assets.Code.Screens.Forwarded {
       return s;
     }
 
+    /// <summary>The plain view with a grid panel: pages of levels that its page buttons turn.</summary>
+    public static LevelSelectScreen createGrid(Transform parent) {
+      var go = ScreenViews.panel("LevelSelectScreen", parent);
+      go.SetActive(false);
+      var s = go.AddComponent<LevelSelectScreen>();
+      ScreenViews.text(go.transform, "Title", "Choose a level");
+      s.panel = LevelSelectPanelGrid.create(go.transform);
+      return s;
+    }
+
     public class Init : DefaultScreen, IUsableScreen {
       readonly LevelSelectScreen backing;
       public readonly WorldModel world;

@@ -19,7 +19,34 @@ public class LevelSelectPanelGrid : LevelSelectPanelBase, IWorldBoundedScreenEle
 
   private int totalPages { get { return carousel.elements.Count; } }
 
-  protected override LevelButton createButton(int index) => Instantiate(button, grid.transform);
+  /// <summary>The plain view: the grid to copy for each page and the page buttons; the level button template stays outside.</summary>
+  public static LevelSelectPanelGrid create(Transform parent) {
+    var go = ScreenViews.panel("Levels", parent);
+    var s = go.AddComponent<LevelSelectPanelGrid>();
+    s.carousel = go.AddComponent<Carousel>();
+    s.grid = ScreenViews.panel("Grid", go.transform);
+    s.button = LevelButton.create(null);
+    s.button.name = "LevelButtonTemplate";
+    s.prevPage = ScreenViews.button(go.transform, "PrevPage", "<").gameObject;
+    s.nextPage = ScreenViews.button(go.transform, "NextPage", ">").gameObject;
+    return s;
+  }
+
+  /// <summary>
+  /// Every levelsPerScreen levels start a page: a copy of the grid, added to the carousel, which
+  /// shows one page at a time; the grid itself stays hidden.
+  /// </summary>
+  protected override LevelButton createButton(int index) {
+    if (index % levelsPerScreen == 0) {
+      grid.SetActive(false);
+      var page = Instantiate(grid, grid.transform.parent);
+      page.name = "Page" + (index / levelsPerScreen + 1);
+      carousel.elements.Add(page);
+      carousel.setPage(carousel.page.value);
+      if (pagination) pagination.maxActions = (uint) totalPages;
+    }
+    return Instantiate(button, carousel.elements[index / levelsPerScreen].transform);
+  }
 
   /// <summary>The optional page buttons and pagination turn the carousel; the pagination follows its page.</summary>
   protected override void Awake() {
