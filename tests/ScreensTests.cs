@@ -4,6 +4,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using System.Reflection;
 using Assets.Code;
+using Assets.Code.Configuration;
 using Assets.Code.GameType;
 using Assets.Code.Init;
 using Assets.Code.Models;
@@ -52,10 +53,11 @@ public class ScreensTests {
     public readonly RecordingAnalytics analytics = new RecordingAnalytics();
     public readonly Store store = new Store();
     public readonly ImmutableArray<WorldModel> worlds;
+    public readonly GameCoinsModel coins = new GameCoinsModel(RxVal.a(false));
     public readonly ScreensInitPart part;
     public readonly List<System.Tpl<LevelId, Option<CarSprites>>> played = new List<System.Tpl<LevelId, Option<CarSprites>>>();
 
-    public Game(int carsPerWorld = 2, int carsPerPage = 4) {
+    public Game(int carsPerWorld = 2, int carsPerPage = 4, FKRsGameConfig config = null) {
       EngineHost.reset();
       var canvas = new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
       var data = new GameObject("Data").AddComponent<DataForGameType>();
@@ -78,8 +80,8 @@ public class ScreensTests {
       )).ToImmutableArray();
       worlds[0].unlockTemporary();
       part = new ScreensInitPart(new ScreensInitPartArgs(
-        data, worlds, RxRef.a(worlds[0]), F.none<GameCoinsModel>(), F.none<AdvancedGameModel>(),
-        null, analytics, Future.unfulfilled<LORVARELAds>(), store, GameFlavor.FKRs, canvas.transform
+        data, worlds, RxRef.a(worlds[0]), F.opt(config).map(_ => coins), F.none<AdvancedGameModel>(),
+        config, analytics, Future.unfulfilled<LORVARELAds>(), store, GameFlavor.FKRs, canvas.transform
       ), ImmutableList<Assets.Code.Screens.IScreen>.Empty);
       part.init(null, null);
       part.play.subscribe(played.Add);
@@ -154,20 +156,27 @@ public class ScreensTests {
   }
 
   [Fact]
-  public void rightTriggerTurnsToTheNextCarPage() {
-    var g = new Game(carsPerWorld: 5, carsPerPage: 2);
+  public void rightTriggerTurnsTheConfigsCarPagesAndWrapsAround() {
+    var d = DefaultGameConfigs.fkrs.data;
+    var g = new Game(carsPerWorld: 5, config: new FKRsGameConfig(new FKRsGameCfgData(new CarSelectCfg(
+      wrapCarouselAround: true, selectedPageItemsScale: 1.05f, adjacentToSelectedPageItemsScale: 0.7f, otherPagesItemsScale: 0.7f,
+      spaceBetweenSelectedAndAdjacentPages: 860, spaceBetweenOtherPages: 660, itemsPerPage: 2
+    ), d.generalKids, d.coins, d.levelFinishSettings)));
     g.tap("Play");
     g.tap("World1");
     UIHost.tap(g.levels[0].gameObject);
-    Assert.True(UIHost.find("Page1"));
+    Assert.Equal(1.05f, UIHost.find("Page1").transform.localScale.x);
     var pad = new InControl.InputDevice();
     InControl.InputManager.AttachDevice(pad);
     EngineHost.frame();
-    pad.press(InControl.InputControlType.RightTrigger, true);
-    EngineHost.frames(2);
+    foreach (var page in new[] { "Page2", "Page3", "Page1" }) {
+      pad.press(InControl.InputControlType.RightTrigger, true);
+      EngineHost.frames(2);
+      pad.press(InControl.InputControlType.RightTrigger, false);
+      EngineHost.frames(2);
+      Assert.Equal(new[] { page }, new[] { "Page1", "Page2", "Page3", "Page4" }.Where(p => UIHost.find(p)));
+    }
     InControl.InputManager.DetachDevice(pad);
-    Assert.False(UIHost.find("Page1"));
-    Assert.True(UIHost.find("Page2"));
   }
 
   [Fact]
@@ -183,6 +192,23 @@ public class ScreensTests {
     Assert.Equal(new[] { "ice" }, g.store.asked);
     Assert.False(g.worlds[1].isUnlocked.value);
     Assert.False(UIHost.find("BuyAll"));
+  }
+
+  [Fact]
+  public void coinsReachingTheConfigPriceUnlockTheWorldForGoodAndGoOnToItsLevels() {
+    var g = new Game(config: DefaultGameConfigs.fkrs);
+    g.coins.coins = 4999;
+    g.tap("Play");
+    g.tap("World2");
+    Assert.Equal("5000", UIHost.find("CoinPrice").GetComponent<UnityEngine.UI.Text>().text);
+    Assert.False(UIHost.find("BuyWithCoins"));
+    g.coins.coins = 5200;
+    g.tap("BuyWithCoins");
+    Assert.Equal((200, ScreensEnum.LevelSelect), (g.coins.coins, g.active));
+    Assert.True(new WorldModel(g.store, g.worlds[1].binding, ImmutableArray<CarsSkinModel>.Empty,
+      ImmutableArray<CarsSkinModel>.Empty, g.analytics).isUnlocked.value);
+    var unlock = g.analytics.events.OfType<AE_WorldUnlockConfirmation>().Single();
+    Assert.Equal(("ICE", true, 5000), (unlock.worldName, unlock.successful, unlock.price));
   }
 
   [Fact]
@@ -210,23 +236,23 @@ public class ScreensTests {
   }
 
   [Fact]
-  public void levelGridPageButtonsTurnTheCarouselAndThePaginationFollows() {
-    EngineHost.reset();
-    var go = new GameObject("Grid", typeof(RectTransform));
-    go.SetActive(false);
-    var grid = go.AddComponent<LevelSelectPanelGrid>();
-    var carousel = go.AddComponent<Assets.Code.UI.Carousel>();
-    carousel.elements = Enumerable.Range(0, 3).Select(i => new GameObject($"Page{i}")).ToList();
-    var next = new GameObject("Next");
-    var bar = Assets.Code.Screens.ScreenViews.panel("Pagination", go.transform).AddComponent<game_general.Utils.Behaviours.BlockBar>();
+  public void fourteenLevelsMakeTwoGridPagesThatThePageButtonsAndThePaginationTurn() {
+    var g = new Game();
+    FirstScene.set(g.worlds[1].binding, "_numberOfLevels", 14);
+    var screen = Assets.Code.Screens.Forwarded.LevelSelectScreen.createGrid(null);
+    var grid = screen.GetComponentInChildren<LevelSelectPanelGrid>(true);
+    var bar = Assets.Code.Screens.ScreenViews.panel("Pagination", grid.transform).AddComponent<game_general.Utils.Behaviours.BlockBar>();
     var block = new GameObject("Block").AddComponent<game_general.Utils.Behaviours.BlockBarElement>();
     block.bar = block.gameObject.AddComponent<UnityEngine.UI.Image>();
     FirstScene.set(bar, "_firstBlock", block);
-    foreach (var (f, v) in new (string, object)[] {("carousel", carousel), ("nextPage", next), ("pagination", bar)}) FirstScene.set(grid, f, v);
-    go.SetActive(true);
-    UIHost.tap(next);
-    Assert.Equal((1, 2f), (carousel.page.value, bar.activeActions));
+    FirstScene.set(grid, "pagination", bar);
+    new Assets.Code.Screens.Forwarded.LevelSelectScreen.Init(screen, g.worlds[1], F.none<AdvancedGameModel>()).onBecomeActive();
+    var pages = grid.GetComponent<Assets.Code.UI.Carousel>().elements;
+    Assert.Equal(new[] { 12, 2 }, pages.Select(p => p.GetComponentsInChildren<LevelButton>(true).Length));
+    Assert.Equal(2u, bar.maxActions);
+    g.tap("NextPage");
+    Assert.Equal((false, true, 2f), (pages[0].activeSelf, pages[1].activeSelf, bar.activeActions));
     UIHost.tap(block.gameObject);
-    Assert.Equal((0, 1f), (carousel.page.value, bar.activeActions));
+    Assert.Equal((true, 1f), (pages[0].activeSelf, bar.activeActions));
   }
 }
