@@ -1,6 +1,6 @@
 // The game's first scene, built in code as Unity would load it from the scene file: the start
-// component with a DataForGameTypeFKR of two worlds of two cars and three levels each (the second
-// fourteen), blank placeholder art. The example program and the tests use it alike.
+// component with a DataForGameTypeFKR of two worlds of two cars and three levels each, blank
+// placeholder art. The example program and the tests use it alike.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -139,10 +139,11 @@ public static class FirstScene {
     w.cars = new[] { car($"Car{index}A"), car($"Car{index}B") };
     w.carSpriteTypes = new[] { WorldCarType.Car };
     w.carSelectScreenPrefab = CarSelectScreenFKR.create(4);
-    // The second world's fourteen levels in pages of a grid.
+    // The second world's levels in grid pages of two.
     if (index == 2) {
-      set(w, "_numberOfLevels", 14);
-      w.levelSelectScreenPrefab = asset(LevelSelectScreen.createGrid(null));
+      var levels = asset(LevelSelectScreen.createGrid(null));
+      set(levels.GetComponentInChildren<Assets.Code.Screens.ScreenElements.LevelSelectPanelGrid>(true), "levelsPerScreen", 2);
+      w.levelSelectScreenPrefab = levels;
     }
     w.backgroundEither = new WorldBackgroundBinding();
     set(w.backgroundEither, "_a", blankSprite());

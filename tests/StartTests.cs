@@ -67,9 +67,8 @@ public class StartTests {
       Assert.True(UIHost.tap(UIHost.find("Home")));
       Assert.NotNull(UIHost.find("StartScreen"));
 
-      foreach (var name in new[] { "Play", "World2" }) Assert.True(UIHost.tap(UIHost.find(name)), name);
-      UIHost.tap(UIHost.find("LevelSelectScreen").GetComponentsInChildren<Assets.Code.Screens.ScreenElements.LevelButton>()[2].gameObject);
-      UIHost.tap(UIHost.find("Car1"));
+      foreach (var name in new[] { "Play", "World2", "NextPage", "LevelButtonTemplate(Clone)", "Car1" })
+        Assert.True(UIHost.tap(UIHost.find(name)), name);
       EngineHost.frame();
       Assets.Code.Screens.PlayScreen.carInstance.get.body.position = new Vector2(200, 0);
       EngineHost.frame();
