@@ -251,6 +251,11 @@ public static class FirstScene {
     loader.background = background;
     loader.menuTerrain = terrain;
     loader.backgroundAudio = audio;
+    loader.chainBackgroundPlayer = kept(new GameObject("Background Chain").AddComponent<ChainBackgroundPlayer>());
+    loader.chainBackgroundAudio = ScriptableObject.CreateInstance<ChainBackgroundAudio>();
+    loader.chainBackgroundAudio.chain = new[] {
+      AudioClip.Create("chain1", 44100 * 30, 1, 44100, false), AudioClip.Create("chain2", 44100 * 30, 1, 44100, false)
+    };
     loader.canvasCamera = camera;
     loader.canvas = canvas;
     loader.audioTemplate = prefab<AudioBinding>("Audio Template");

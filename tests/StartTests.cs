@@ -33,10 +33,14 @@ public class StartTests {
       var audio = FirstScene.loader.backgroundAudio;
       Assert.Same(world.backgroundMusic.value.get, audio.clip);
       Assert.True(audio.isPlaying);
+      // The background chain plays on, muted while music is off.
+      var chain = FirstScene.loader.chainBackgroundPlayer.GetComponents<AudioSource>();
       UIHost.tap(UIHost.find("Music"));
       Assert.False(audio.isPlaying);
+      Assert.All(chain, s => Assert.True(s.mute));
       UIHost.tap(UIHost.find("Music"));
       Assert.True(audio.isPlaying);
+      Assert.Contains(chain, s => s.isPlaying && !s.mute);
     }
     finally {
       Application.logMessageReceived -= onLog;

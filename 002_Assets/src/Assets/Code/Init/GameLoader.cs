@@ -121,7 +121,13 @@ namespace Assets.Code.Init {
       var reporting = stageReporting;
       var timing = new Timing(log);
       // Before the first Update, so the chain player never runs without its chain.
-      if (chainBackgroundPlayer) chainBackgroundPlayer.init(chainBackgroundAudio);
+      if (chainBackgroundPlayer) {
+        chainBackgroundPlayer.init(chainBackgroundAudio);
+        // The chain follows the music setting muted, so its clips stay in step.
+        ((Observable<bool>) Settings.musicEnabled).subscribe(on => {
+          foreach (var source in chainBackgroundPlayer.GetComponents<AudioSource>()) source.mute = !on;
+        });
+      }
 
       reporting.start(InitStageName.StartFetchConfigs);
       var isAdvanced = gameData is DataForGameTypeAdvanced;
