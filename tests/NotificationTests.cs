@@ -64,6 +64,8 @@ public class NotificationTests {
     var device = Manager.Instance;
     device.pending.Clear();
     DConsole.instance.show();
+    Assert.Contains(DConsole.instance.commands, c => c.group == "Daily Rewards Notifications");
+    Assert.Contains(DConsole.instance.commands, c => c.group == "World Unlock Notifications");
     DConsole.instance.commands.Last(c => c.name == "Unlock all worlds").run();
     var n = device.pending[LocalNotificationId.WORLD_UNLOCK.id];
     Assert.Equal("New world unlocked!", n.title);

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Diagnostics;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using Assets.Code.Ads.GreedyGame;
 using Assets.Code.Configuration;
 using Assets.Code.GameType;
@@ -192,6 +193,8 @@ namespace Assets.Code.Init {
       var models = new ModelsInitPart(gameData, iab, batchUnlockedAll, cyteRo, timing);
       // A world locked now has its reminder scheduled when it unlocks.
       var notifications = new LocalNotifications(UTNotifications.Manager.Instance);
+      // The scheduler's static constructor registers its debug console entries.
+      RuntimeHelpers.RunClassConstructor(typeof(LocalNotificationScheduler).TypeHandle);
       foreach (var w in models.wModels.Where(w => !w.isUnlocked.value)) w.isUnlocked.filter(u => u).subscribeForOneEvent(_ =>
         LocalNotificationScheduler.scheduleUnlockWorldNotification(notifications, DateTime.Now, w.binding.notificationTexts, log, cyteRo)
       );
