@@ -61,7 +61,7 @@ public class RemoteConfigTests : System.IDisposable {
   static Either<ConfigLookupError, A> parseServed<A>(string file, Config.Parser<A> parser) =>
     Config.parseJson(File.ReadAllText(Path.Combine(serverFolder(), file))).rightValue.get.eitherAs(parser);
 
-  static string serverFolder([System.Runtime.CompilerServices.CallerFilePath] string file = null) =>
+  internal static string serverFolder([System.Runtime.CompilerServices.CallerFilePath] string file = null) =>
     Path.Combine(Path.GetDirectoryName(file), "..", "stubs", "config-server");
 
   [Fact]

@@ -1,9 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.IO;
 using System.Threading;
 using Assets.Code;
 using Assets.Code.Init;
+using com.beltelor.LORVARELLib.caching;
+using com.beltelor.LORVARELLib.Configuration;
+using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.ObroVia.Configuration;
+using Firebase;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -45,6 +51,35 @@ public class StartTests {
     finally {
       Application.logMessageReceived -= onLog;
       server.stop();
+    }
+  }
+
+  [Fact]
+  public void anObroViaConfigsWhitelistsFilterWhatGAAndFirebaseGet() {
+    EngineHost.reset();
+    FirebaseAnalyticsStandIn.logged.Clear();
+    // The server is down; the cached ObroVia config whitelists screen views for GA only.
+    var cache = new FileCachedBlob("config-obrovia");
+    var kept = cache.read().flatMap(t => t.toOption);
+    var served = File.ReadAllText(Path.Combine(RemoteConfigTests.serverFolder(), "obrovia.json")).TrimStart().Substring(1);
+    var url = new Uri("http://127.0.0.1/obrovia.json");
+    ConfigJsonWithURLCacheOps.instance.store(cache, new ConfigJsonWithURL(
+      "{ \"analytics-event-whitelist\": { \"ga\": [\"screen_view\"] }," + served, new ConfigFetcher.Urls(url, url)
+    ), Log.defaultLogger);
+    var ga = new List<string>();
+    Application.LogCallback onLog = (msg, _, __) => { if (msg.StartsWith("GA hit")) ga.Add(msg); };
+    Application.logMessageReceived += onLog;
+    try {
+      FirstScene.pointConfigsAt($"http://127.0.0.1:{RemoteConfigTests.freePort()}/");
+      FirstScene.build();
+      for (var i = 0; i < 600 && !UIHost.find("StartScreen"); i++) { EngineHost.frame(); Thread.Sleep(5); }
+      Assert.Equal(new[] { "GA hit: GAAppView[Start]" }, ga);
+      Assert.Contains(FirebaseAnalyticsStandIn.logged, e => e.name == "loader_timing");
+      Assert.Contains(FirebaseAnalyticsStandIn.logged, e => e.name == "screen_view");
+    }
+    finally {
+      Application.logMessageReceived -= onLog;
+      if (kept.isSome) cache.store(kept.get); else cache.clear();
     }
   }
 }

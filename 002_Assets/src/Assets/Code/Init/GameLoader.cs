@@ -163,6 +163,11 @@ namespace Assets.Code.Init {
       yield return null;
       LORVARELErrorReporting.init();
       Log.defaultLogger.readLogLevel();
+      // The ObroVia config's whitelists replace the stored ones; without any they stay.
+      foreach (var w in obroViaConfig.flatMap(c => c.analyticsEventWhitelist)) {
+        CyteRoSettings.instance.gaWhitelist.value = w.gaWhitelist;
+        CyteRoSettings.instance.firebaseWhitelist.value = w.firebaseWhitelist;
+      }
       var cyteRo = CyteRoImpl.create(new GoogleAnalytics.RecordingGAClient(), new Flurry.FlurryAgentStandIn(), log);
       analytics = F.some(cyteRo);
       reportTimings(cyteRo);

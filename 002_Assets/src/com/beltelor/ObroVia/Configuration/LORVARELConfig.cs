@@ -35,13 +35,16 @@ namespace com.beltelor.ObroVia.Configuration {
     public readonly SmaatoCfg smaato;
     public readonly SuperAwesomeCfg superAwesome;
     public readonly SupersonicCfg supersonic;
+    /// <summary>None keeps the whitelists stored before.</summary>
+    public readonly Option<AnalyticsEventWhitelist> analyticsEventWhitelist;
 
     public LORVARELConfig(
       Option<BannerCfg> banner, Option<InterstitialsCfg> interstitials, Option<IncentivizedCfg> incentivized,
       OfferwallsCfg offerwalls, IAPData iapData, AdBuddizCfg adBuddiz, AdmobCfg admob, AmazonCfg amazon,
       AppLovinCfg appLovin, AppNextCfg appNext, FlyMobCfg flyMob, InMobiCfg inMobi, InneractiveCfg inneractive,
       MediaBrixCfg mediabrix, MobFoxCfg mobFox, MoPubCfg moPub, RevMobCfg revmob, SmaatoCfg smaato,
-      SuperAwesomeCfg superAwesome, SupersonicCfg supersonic
+      SuperAwesomeCfg superAwesome, SupersonicCfg supersonic,
+      Option<AnalyticsEventWhitelist> analyticsEventWhitelist = default
     ) {
       this.banner = banner;
       this.interstitials = interstitials;
@@ -63,9 +66,14 @@ namespace com.beltelor.ObroVia.Configuration {
       this.smaato = smaato;
       this.superAwesome = superAwesome;
       this.supersonic = supersonic;
+      this.analyticsEventWhitelist = analyticsEventWhitelist;
     }
 
     static Config.Parser<A> section<A>(Fn<IConfig, A> create) => Config.configParser.flatMapTry((_, c) => create(c));
+
+    /// <summary>A missing list lets every event through.</summary>
+    static readonly Config.Parser<Option<ImmutableHashSet<string>>> eventsParser =
+      Config.optParser(Config.immutableListParser(Config.stringParser).map(l => l.ToImmutableHashSet()));
 
     static readonly Config.Parser<Rect> rectParser =
       section(c => new Rect(c.getFloat("x"), c.getFloat("y"), c.getFloat("w"), c.getFloat("h")));
@@ -148,7 +156,10 @@ namespace com.beltelor.ObroVia.Configuration {
       ))),
       supersonic: cfg.get("supersonic", section(c => new SupersonicCfg(
         c.getString("app-key"), c.getString("incentivized-name"), c.getString("video-name")
-      )))
+      ))),
+      analyticsEventWhitelist: cfg.get("analytics-event-whitelist", Config.optParser(section(c => new AnalyticsEventWhitelist(
+        c.get("ga", eventsParser).getOrNull(), c.get("firebase", eventsParser).getOrNull()
+      ))))
     ));
 
     public override string ToString() =>
