@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Diagnostics;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using Assets.Code.Ads.GreedyGame;
 using Assets.Code.Configuration;
 using Assets.Code.GameType;
@@ -121,7 +122,13 @@ namespace Assets.Code.Init {
       var reporting = stageReporting;
       var timing = new Timing(log);
       // Before the first Update, so the chain player never runs without its chain.
-      if (chainBackgroundPlayer) chainBackgroundPlayer.init(chainBackgroundAudio);
+      if (chainBackgroundPlayer) {
+        chainBackgroundPlayer.init(chainBackgroundAudio);
+        // The chain follows the music setting muted, so its clips stay in step.
+        ((Observable<bool>) Settings.musicEnabled).subscribe(on => {
+          foreach (var source in chainBackgroundPlayer.GetComponents<AudioSource>()) source.mute = !on;
+        });
+      }
 
       reporting.start(InitStageName.StartFetchConfigs);
       var isAdvanced = gameData is DataForGameTypeAdvanced;
@@ -156,6 +163,11 @@ namespace Assets.Code.Init {
       yield return null;
       LORVARELErrorReporting.init();
       Log.defaultLogger.readLogLevel();
+      // The ObroVia config's whitelists replace the stored ones; without any they stay.
+      foreach (var w in obroViaConfig.flatMap(c => c.analyticsEventWhitelist)) {
+        CyteRoSettings.instance.gaWhitelist.value = w.gaWhitelist;
+        CyteRoSettings.instance.firebaseWhitelist.value = w.firebaseWhitelist;
+      }
       var cyteRo = CyteRoImpl.create(new GoogleAnalytics.RecordingGAClient(), new Flurry.FlurryAgentStandIn(), log);
       analytics = F.some(cyteRo);
       reportTimings(cyteRo);
@@ -186,6 +198,8 @@ namespace Assets.Code.Init {
       var models = new ModelsInitPart(gameData, iab, batchUnlockedAll, cyteRo, timing);
       // A world locked now has its reminder scheduled when it unlocks.
       var notifications = new LocalNotifications(UTNotifications.Manager.Instance);
+      // The scheduler's static constructor registers its debug console entries.
+      RuntimeHelpers.RunClassConstructor(typeof(LocalNotificationScheduler).TypeHandle);
       foreach (var w in models.wModels.Where(w => !w.isUnlocked.value)) w.isUnlocked.filter(u => u).subscribeForOneEvent(_ =>
         LocalNotificationScheduler.scheduleUnlockWorldNotification(notifications, DateTime.Now, w.binding.notificationTexts, log, cyteRo)
       );
