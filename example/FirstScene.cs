@@ -28,7 +28,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-public static class FirstScene {
+public static partial class FirstScene {
   public static Canvas canvas { get; private set; }
   public static GameLoader loader { get; private set; }
 
@@ -214,7 +214,7 @@ public static class FirstScene {
     return c;
   }
 
-  public static void build(bool pony = false) {
+  public static void build(bool pony = false, bool advanced = false) {
     // The menus stay while levels load; a level brings its own main camera.
     EngineHost.onLoadScene = name => Level.createMinimal();
     var camera = kept(new GameObject("Canvas Camera").AddComponent<Camera>());
@@ -224,12 +224,12 @@ public static class FirstScene {
     rt.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
     rt.sizeDelta = new Vector2(Screen.width, Screen.height);
 
-    // The FKR game's data, or with pony the pony game's, whose start leads to the pony screen.
-    var data = pony
+    // The FKR game's data, or with pony the pony game's, whose start leads to the pony screen, or the advanced game's.
+    var data = advanced ? advancedData() : pony
       ? kept(new GameObject("Game Data").AddComponent<DataForGameTypePony>())
       : (DataForGameType) kept(new GameObject("Game Data").AddComponent<DataForGameTypeFKR>());
     if (data is DataForGameTypePony p) p.ponyScreenPrefab = PonyCustomizeScreen.create(canvas.transform);
-    data.worlds = new[] { world(1), world(2) };
+    data.worlds = advanced ? new[] { advancedWorld() } : new[] { world(1), world(2) };
     data.backgroundAudio = AudioClip.Create("music", 44100 * 60, 1, 44100, false);
     data.availableCarGroups = new[] { ScriptableObject.CreateInstance<CarsGroup>() };
     data.availableCarGroups[0].carList = new List<CarSprites>();

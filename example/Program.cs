@@ -12,7 +12,8 @@
 //   quit
 // With no input it boots, runs a few seconds of frames and exits. With --offline the config
 // stand-in isn't started, so the game falls back on its cached config, else its defaults. With
-// --pony the first scene holds the pony game's data instead of the FKR game's.
+// --pony the first scene holds the pony game's data instead of the FKR game's, with --advanced the
+// advanced game's (fuel, goals and stars), whose game config the stand-in serves as game-advanced.json.
 using System;
 using System.Linq;
 using System.Net;
@@ -32,7 +33,7 @@ static class Program {
     var online = !args.Contains("--offline");
     FirstScene.pointConfigsAt(online ? server.start(port) : $"http://127.0.0.1:{port}/");
     EngineHost.reset();
-    FirstScene.build(args.Contains("--pony"));
+    FirstScene.build(args.Contains("--pony"), args.Contains("--advanced"));
 
     var commands = 0;
     string line;
