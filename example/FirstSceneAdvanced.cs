@@ -1,6 +1,7 @@
 // The advanced game's part of the first scene (the example's --advanced): a DataForGameTypeAdvanced
-// with one advanced world whose levels have goals, an AdvancedCar, the advanced play UI, and the
-// level map with the world's stars, the fuel refill timer and fog; blank placeholder art.
+// with one advanced world whose levels have goals, an AdvancedCar, the advanced play UI, the level
+// map with the world's stars, the fuel refill timer and fog, and the level finished screen with the
+// level's stars; blank placeholder art.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -52,7 +53,7 @@ public static partial class FirstScene {
     w.carPhysics = advancedCar();
     w.playUIPrefab = advancedPlayUI();
     w.levelSelectScreenPrefab = levelMap();
-    w.finishScreenPrefab = null;
+    w.finishScreenPrefab = advancedFinishScreen();
     return w;
   }
 
@@ -138,6 +139,27 @@ public static partial class FirstScene {
     set(ui, "starCollectSound", sound("star"));
     set(ui, "headHitOther", new SoundInfoOption());
     return ui;
+  }
+
+  /// <summary>The advanced level finished screen: home, restart and next, the level's four stars (each grows from nothing with its particles), the time.</summary>
+  static LevelFinishedScreenAdvanced advancedFinishScreen() {
+    var s = asset(ScreenViews.panel("LevelFinishedScreenAdvanced", null).AddComponent<LevelFinishedScreenAdvanced>());
+    var t = s.transform;
+    set(s, "title", ScreenViews.text(t, "Title", ""));
+    foreach (var (n, label) in new[] {("home", "Home"), ("_restart", "Restart"), ("_next", "Next")})
+      set(s, n, ScreenViews.button(t, n, label));
+    foreach (var n in new[] {"star1", "star2", "star3", "specialStar"}) {
+      var star = add<StarWithParticlesBinding>(t, n);
+      star.transform.localScale = Vector3.zero;
+      star.animation = star.gameObject.AddComponent<DOTweenAnimation>();
+      star.animation.animationType = DOTweenAnimationType.Scale;
+      star.animation.endValueV3 = Vector3.one;
+      star.animation.autoPlay = false;
+      star.particles = star.gameObject.AddComponent<ParticleSystem>();
+      set(s, n, star);
+    }
+    set(s, "time", ScreenViews.text(t, "Time", ""));
+    return s;
   }
 
   /// <summary>A component of the game's own (internal) type, added as the scene file would.</summary>

@@ -291,6 +291,47 @@ public class PlayTests : System.IDisposable {
     Assert.Equal(y + 75, controls.localPosition.y);
   }
 
+  [Fact]
+  public void anAdvancedWinShowsItsNewStarsAndAddsThemToTheWorldsTotal() {
+    var server = new ConfigService.ConfigServer();
+    FirstScene.pointConfigsAt(server.start(RemoteConfigTests.freePort()));
+    try {
+      FirstScene.build(advanced: true);
+      for (var i = 0; i < 600 && !UIHost.find("Play"); i++) {
+        EngineHost.frame();
+        System.Threading.Thread.Sleep(5);
+      }
+      foreach (var name in new[] { "Play", "World1", "LevelButtonTemplate(Clone)", "Car1" }) UIHost.tap(UIHost.find(name));
+      (float, float, float) stars() => (UIHost.find("star1").transform.localScale.x,
+        UIHost.find("star2").transform.localScale.x, UIHost.find("star3").transform.localScale.x);
+      // Level 1's goals: finish within 0:30, two backflips.
+      void win(int backflips) {
+        EngineHost.frame();
+        var level = PlayScreen.instance.get;
+        for (var i = 0; i < backflips; i++)
+          foreach (var z in new[] { 0, 0, 0, 90, 180, 270, 0 }) {
+            level.car.body.transform.eulerAngles = new Vector3(0, 0, z);
+            EngineHost.fixedStep();
+          }
+        level.car.body.position = new Vector2(120, 0);
+        EngineHost.frame();
+      }
+      win(0);
+      Assert.Equal((0f, 0f, 0f), stars());
+      EngineHost.frames(70);
+      Assert.Equal((1f, 1f, 0f), stars());
+      Assert.Equal(2, PlayScreen.instance.get.world.totalStars.value);
+
+      UIHost.tap(UIHost.find("_restart"));
+      win(2);
+      Assert.Equal((1f, 1f, 0f), stars());
+      EngineHost.frames(70);
+      Assert.Equal((1f, 1f, 1f), stars());
+      Assert.Equal(3, PlayScreen.instance.get.world.totalStars.value);
+    }
+    finally { server.stop(); }
+  }
+
   class SpyFinishScreen : LevelFinishedScreenBase {
     public static LevelCompletedData data;
     public override Init createScreen(

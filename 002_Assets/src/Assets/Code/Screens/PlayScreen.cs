@@ -106,7 +106,7 @@ namespace Assets.Code.Screens {
         screens.sc.changeScreen(this);
       }
 
-      void finished(LevelInit level, LevelCompletedData data) {
+      void finished(LevelInit level, LevelCompletedData data, Option<AdvancedLevelResult> advancedResult) {
         var world = level.world;
         if (finishScreen == null || finishScreenWorld != world) {
           if (finishScreen != null) Object.Destroy(finishScreen.gameObject);
@@ -123,7 +123,7 @@ namespace Assets.Code.Screens {
         }
         lastFinished = level;
         nextCarSprites = level.carSprites;
-        finishScreen.prepareForShowing(level.levelId, data, F.none<AdvancedLevelResult>(), data.finishedTimes.value == 1);
+        finishScreen.prepareForShowing(level.levelId, data, advancedResult, data.finishedTimes.value == 1);
         screens.sc.changeScreen(finishScreen);
       }
 
@@ -319,7 +319,34 @@ namespace Assets.Code.Screens {
             won, place, cargo && !cargo.hasCargo ? F.some(cargo.coinMultiplierOnFailure) : F.none<float>(),
             car.body.position.x - level.carStart.position.x, maxSpeed,
             Ref.a(() => (uint) finishedTimes.value, v => finishedTimes.value = (int) v), false
-          ));
+          ), won && playUI is AdvancedPlayUI.Init advanced ? F.some(advancedResult(advanced)) : F.none<AdvancedLevelResult>());
+        }
+
+        /// <summary>
+        /// An advanced level's win against what prefs keep of it: star 1 for finishing, stars 2 and 3
+        /// for its goals, the special star for a found achievement star; a star won for the first time
+        /// is kept and counted in the world's total, a best time beaten is kept.
+        /// </summary>
+        AdvancedLevelResult advancedResult(AdvancedPlayUI.Init ui) {
+          var key = $"{world.binding.prefix}|{levelId.id}";
+          AdvancedLevelResult.StarState star(string name, bool gotNow, bool counted = true) {
+            var gotBefore = PrefVal.player.boolean($"level-{name}|{key}", false);
+            var state = AdvancedLevelResult.calcStarState(gotBefore.value, gotNow && !gotBefore.value);
+            if (state == AdvancedLevelResult.StarState.GOT_NOW) {
+              gotBefore.value = true;
+              if (counted) world.totalStars.value++;
+            }
+            return state;
+          }
+          // Best time in milliseconds, 0 while the level has none.
+          var bestTime = PrefVal.player.integer($"level-best-time|{key}", 0);
+          var time = Mathf.RoundToInt(levelPlayTime * 1000);
+          var newRecord = bestTime.value > 0 && time < bestTime.value;
+          if (bestTime.value == 0 || newRecord) bestTime.value = time;
+          return new AdvancedLevelResult(
+            star("star1", true), star("star2", ui.achieved1), star("star3", ui.achieved2),
+            star("special-star", achievementStars.value > 0, counted: false), newRecord
+          );
         }
 
         /// <summary>Takes the car and the play UI away.</summary>

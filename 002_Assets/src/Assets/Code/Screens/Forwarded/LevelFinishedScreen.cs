@@ -81,10 +81,42 @@ namespace Assets.Code.Screens.Forwarded {
     }
   }
 
+  /// <summary>The advanced game's level finished screen: the level's stars and the run's time.</summary>
   public class LevelFinishedScreenAdvanced : LevelFinishedScreen {
+    [SerializeField] Bindings.StarWithParticlesBinding star1, star2, star3, specialStar;
+    [SerializeField] Text time;
+
+    public override LevelFinishedScreenBase.Init createScreen(
+      IObserver<ScreenEvent> events, WorldModel world, IGameSpecificConfig config, CyteRo analytics,
+      Option<GameCoinsModel> coins
+    ) => new Init(this, events, world.binding);
+
     public new class Init : LevelFinishedScreen.Init {
+      readonly LevelFinishedScreenAdvanced backing;
+
       public Init(LevelFinishedScreenAdvanced backing, IObserver<ScreenEvent> events, WorldBinding world)
-        : base(backing, events, world) {}
+        : base(backing, events, world) {
+        this.backing = backing;
+      }
+
+      /// <summary>A star won now animates, one won before shows at once, one never won is hidden.</summary>
+      public override void prepareForShowing(
+        LevelId levelId, LevelCompletedData data, Option<AdvancedLevelResult> advancedResult, bool firstTime
+      ) {
+        base.prepareForShowing(levelId, data, advancedResult, firstTime);
+        void show(Bindings.StarWithParticlesBinding star, AdvancedLevelResult.StarState state) {
+          if (state == AdvancedLevelResult.StarState.GOT_NOW) star.animate();
+          else star.setActive(state == AdvancedLevelResult.StarState.GOT_BEFORE);
+        }
+        // A lost level has no result: no star shows.
+        const AdvancedLevelResult.StarState never = AdvancedLevelResult.StarState.NEVER_GOT;
+        var r = advancedResult.getOrElse(new AdvancedLevelResult(never, never, never, never, false));
+        show(backing.star1, r.star1);
+        show(backing.star2, r.star2);
+        show(backing.star3, r.star3);
+        show(backing.specialStar, r.specialStar);
+        backing.time.text = PlayScreen.instance.fold("", l => timeFormat(l.levelPlayTime, true));
+      }
 
       /// <summary>"m:ss", with hundredths when asked: 75.5 s → "1:15" or "1:15.50".</summary>
       public static string timeFormat(float seconds, bool withHundredths) {

@@ -462,12 +462,16 @@ namespace Assets.Code.Screens.PlayUI {
         backing.StartCoroutine(ticker());
       }
 
+      /// <summary>Whether the level's first and second goals are met, as stars 2 and 3 show.</summary>
+      public bool achieved1 { get; private set; }
+      public bool achieved2 { get; private set; }
+
       void refreshAchievements() {
-        refreshAchievement(achievements.achievement1, backing.stars[1], backing.achievement1);
-        refreshAchievement(achievements.achievement2, backing.stars[2], backing.achievement2);
+        achieved1 = refreshAchievement(achievements.achievement1, backing.stars[1], backing.achievement1);
+        achieved2 = refreshAchievement(achievements.achievement2, backing.stars[2], backing.achievement2);
       }
 
-      void refreshAchievement(WorldBinding.Achievment achievement, SmallStarBinding star, AchievementInfoBinding view) {
+      bool refreshAchievement(WorldBinding.Achievment achievement, SmallStarBinding star, AchievementInfoBinding view) {
         var achieved = false;
         var times = "";
         switch ((achievement.type)) {
@@ -506,6 +510,7 @@ namespace Assets.Code.Screens.PlayUI {
         view.text.enabled = !achieved;
         view.checkActive.SetActive(achieved);
         star.setActive(achieved);
+        return achieved;
       }
 
       /// <summary>
