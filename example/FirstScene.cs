@@ -214,6 +214,30 @@ public static class FirstScene {
     return c;
   }
 
+  /// <summary>
+  /// The pony screen: two items of each category in four colours (the second wing had for a rewarded
+  /// video, the second accessory premium), and a pony with a slot for its body and each item.
+  /// </summary>
+  static PonyCustomizeScreen ponyScreen() {
+    var items = new List<PonyCustomizeScreen.Item>();
+    var skeleton = ScriptableObject.CreateInstance<Spine.Unity.SkeletonDataAsset>();
+    skeleton.skeletonData.Slots.Add(new Spine.SlotData(Assets.Code.Pony.PonySkin.NAME_BODY) { AttachmentName = Assets.Code.Pony.PonySkin.NAME_BODY });
+    foreach (var category in Assets.Code.Pony.PonySkin.allItemCategories) for (var i = 1; i <= 2; i++) {
+      var name = $"{category}_{i}";
+      items.Add(new PonyCustomizeScreen.Item { name = name, atlasRegion = name, lockType =
+        name == "sparnas_2" ? Assets.Code.Pony.PonyItemButton.LockType.GET_FREE
+        : name == "accessory_2" ? Assets.Code.Pony.PonyItemButton.LockType.GET_PREMIUM
+        : Assets.Code.Pony.PonyItemButton.LockType.UNLOCKED });
+      skeleton.skeletonData.Slots.Add(new Spine.SlotData(name) { AttachmentName = name });
+    }
+    var colors = new List<PonyCustomizeScreen.ColorTabData>();
+    foreach (var c in new[] { Color.white, Color.red, Color.green, Color.blue })
+      colors.Add(new PonyCustomizeScreen.ColorTabData { colorLight = c, colorDark = c * 0.5f, index = colors.Count });
+    var s = PonyCustomizeScreen.create(canvas.transform, skeleton, items.ToArray(), colors);
+    set(s.GetComponentInChildren<Assets.Code.Spine.SpineAtlasRenderer>(true), "atlasAsset", ScriptableObject.CreateInstance<Spine.Unity.AtlasAsset>());
+    return s;
+  }
+
   public static void build(bool pony = false) {
     // The menus stay while levels load; a level brings its own main camera.
     EngineHost.onLoadScene = name => Level.createMinimal();
@@ -228,7 +252,7 @@ public static class FirstScene {
     var data = pony
       ? kept(new GameObject("Game Data").AddComponent<DataForGameTypePony>())
       : (DataForGameType) kept(new GameObject("Game Data").AddComponent<DataForGameTypeFKR>());
-    if (data is DataForGameTypePony p) p.ponyScreenPrefab = PonyCustomizeScreen.create(canvas.transform);
+    if (data is DataForGameTypePony p) p.ponyScreenPrefab = ponyScreen();
     data.worlds = new[] { world(1), world(2) };
     data.backgroundAudio = AudioClip.Create("music", 44100 * 60, 1, 44100, false);
     data.availableCarGroups = new[] { ScriptableObject.CreateInstance<CarsGroup>() };

@@ -8,7 +8,7 @@
 //   tap NAME            tap the active UI object of that name
 //   screen              print the active screen: its visible texts and buttons, the open debug console's
 //                       entries, the controller's cursor, the player's car, the boxes drawn by GUI
-//                       (the profiler's bar) and the playing audio
+//                       (the profiler's bar), the Spine skeletons' shown slots and the playing audio
 //   quit
 // With no input it boots, runs a few seconds of frames and exits. With --offline the config
 // stand-in isn't started, so the game falls back on its cached config, else its defaults. With
@@ -110,6 +110,8 @@ static class Program {
     if (cursor && cursor.gameObject.activeInHierarchy) Console.WriteLine($"cursor: {(Vector2) cursor.position}");
     foreach (var car in UnityEngine.Object.FindObjectsOfType<Assets.Code.BaseCar>())
       Console.WriteLine($"car: {car.name} {car.driveModeForSounds}, velocity {car.body.velocity}");
+    foreach (var s in UnityEngine.Object.FindObjectsOfType<Spine.Unity.SkeletonAnimation>())
+      Console.WriteLine($"spine: {s.name} shows {string.Join(", ", s.skeleton.Slots.Where(x => x.Attachment != null).Select(x => $"{x.Data.Name} {new Color(x.R, x.G, x.B)}"))}");
     foreach (var b in UIHost.guiBoxes) Console.WriteLine($"gui box: {b.position} {b.color}");
     foreach (var a in UnityEngine.Object.FindObjectsOfType<AudioSource>())
       if (a.isPlaying) Console.WriteLine($"audio: {a.clip.name}, volume {a.volume:0.##}{(a.mute ? ", muted" : "")}");

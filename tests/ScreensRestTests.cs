@@ -1,19 +1,6 @@
-using System;
 using System.Collections.Generic;
-using System.Collections.Immutable;
-using Assets.Code;
-using Assets.Code.GameType;
-using Assets.Code.Init;
-using Assets.Code.Models;
+using System.Threading;
 using Assets.Code.Pony;
-using Assets.Code.Screens;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.ObroVia;
-using com.beltelor.ObroVia.AdNetworks;
-using com.beltelor.ObroVia.Analytics;
-using com.beltelor.ObroVia.Purchases;
 using Spine;
 using Spine.Unity;
 using UnityEngine;
@@ -91,21 +78,32 @@ public class ScreensRestTests {
     Assert.Equal(0.1f, sizer.trail.startWidth, 3);
   }
 
+  // The eye tab's akis_2 in colour 3 is worn and saved, and a restart (the scene built again, the
+  // prefs kept) wears it again; Play goes to world select.
   [Fact]
-  public void ponyScreenPlayGoesToWorldSelect() {
+  public void ponyScreenEquipsAnItemThatARestartKeeps() {
+    Skeleton start() {
+      EngineHost.reset(keepPlayerPrefs: true);
+      FirstScene.pointConfigsAt($"http://127.0.0.1:{RemoteConfigTests.freePort()}/");
+      FirstScene.build(pony: true);
+      for (var i = 0; i < 600 && !UIHost.find("StartScreen"); i++) { EngineHost.frame(); Thread.Sleep(5); }
+      UIHost.tap(UIHost.find("Canvas/StartScreen/Play"));
+      return UIHost.find("Canvas/PonyCustomizeScreen(Clone)/Pony").GetComponent<SkeletonAnimation>().Skeleton;
+    }
     EngineHost.reset();
-    var canvas = new GameObject("Canvas", typeof(RectTransform)).transform;
-    var binding = new GameObject("World").AddComponent<WorldBinding>();
-    binding.iapData = new IAP {androidSku = "world"};
-    var world = new WorldModel(new StubPurchases(), binding, ImmutableArray<CarsSkinModel>.Empty, ImmutableArray<CarsSkinModel>.Empty, new RecordingAnalytics());
-    var pony = new PonyCustomizeScreen.Init(PonyCustomizeScreen.create(canvas));
-    var part = new ScreensInitPartPony(new ScreensInitPartArgs(
-      new GameObject("Data").AddComponent<DataForGameType>(), ImmutableArray.Create(world), RxRef.a(world),
-      F.none<GameCoinsModel>(), F.none<AdvancedGameModel>(), null, new RecordingAnalytics(), Future.unfulfilled<LORVARELAds>(),
-      null, GameFlavor.FKRs, canvas
-    ), pony);
-    part.sc.changeScreen(pony);
+    Assert.NotNull(start().FindSlot("akis_1").Attachment);
+    Assert.True(UIHost.tap(UIHost.find("akis")));
+    Assert.True(UIHost.tap(UIHost.find("akis_2:3")));
+    Assert.Contains("akis_2:3", PlayerPrefs.GetString("pony-skin"));
+    PonyItemButton button(string name) => UIHost.find(name).GetComponent<PonyItemButton>();
+    Assert.True(button("akis_2:3").equippedImage.activeSelf && !button("akis_1:1").equippedImage.activeSelf);
+    Assert.True(button("akis_2:3").sparkles.isPlaying);
+    var pony = start();
+    Assert.Null(pony.FindSlot("akis_1").Attachment);
+    Assert.Equal((0f, 1f), (pony.FindSlot("akis_2").R, pony.FindSlot("akis_2").B));
     Assert.True(UIHost.tap(UIHost.find("Play")));
-    Assert.Same(part.screens.worldSelect, part.sc.active.value);
+    Assert.True(UIHost.find("WorldSelectScreen"));
   }
+
+
 }

@@ -77,6 +77,8 @@ namespace Spine {
     internal string name;
     public SlotData(string name) { this.name = name; }
     public string Name => name;
+    /// <summary>The attachment the slot shows in the setup pose, or null.</summary>
+    public string AttachmentName { get; set; }
   }
 
   public class SkeletonData {
@@ -105,7 +107,7 @@ namespace Spine {
     public float A { get => a; set => a = value; }
   }
 
-  // A new skeleton has one slot per slot of its data, in the data's order.
+  // A new skeleton has one slot per slot of its data, in the data's order, each showing its setup pose's attachment.
   public class Skeleton {
     internal SkeletonData data;
     internal ExposedList<Slot> slots = new ExposedList<Slot>();
@@ -114,7 +116,7 @@ namespace Spine {
 
     public Skeleton(SkeletonData data) {
       this.data = data;
-      foreach (var sd in data.slots) slots.Add(new Slot(sd));
+      foreach (var sd in data.slots) slots.Add(new Slot(sd) { attachment = sd.AttachmentName == null ? null : new RegionAttachment(sd.AttachmentName) });
     }
 
     public SkeletonData Data => data;

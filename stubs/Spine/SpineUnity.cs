@@ -1,5 +1,5 @@
 // Stand-in for the Spine Unity runtime (spine-unity): SkeletonRenderer/SkeletonAnimation as components holding a
-// skeleton (they raise their update events but draw nothing), the atlas asset, the inspector attributes, the
+// skeleton (they raise their update events but draw nothing), the skeleton data asset, the atlas asset, the inspector attributes, the
 // colour extensions and the mesh-generation data types.
 using System;
 using Spine.Unity.MeshGeneration;
@@ -36,8 +36,14 @@ namespace Spine.Unity {
       }
     }
 
+    public SkeletonDataAsset skeletonDataAsset;
     public Skeleton skeleton;
     public Skeleton Skeleton => skeleton;
+
+    // Makes the skeleton of the data asset, when there is one.
+    public virtual void Awake() {
+      if (skeletonDataAsset) skeleton = new Skeleton(skeletonDataAsset.GetSkeletonData(false));
+    }
 
     // Takes over making the mesh: gets the attachments of the skeleton's slots, in order.
     public event InstructionDelegate GenerateMeshOverride;
@@ -96,6 +102,11 @@ namespace Spine.Unity {
       UpdateWorld?.Invoke(this);
       UpdateComplete?.Invoke(this);
     }
+  }
+
+  public class SkeletonDataAsset : ScriptableObject {
+    public SkeletonData skeletonData = new SkeletonData();
+    public SkeletonData GetSkeletonData(bool quiet) => skeletonData;
   }
 
   public class AtlasAsset : ScriptableObject {

@@ -231,7 +231,7 @@ namespace Assets.Code.Init {
             gameConfig, cyteRo, ads.ads, iab, GameFlavor.FKRs, canvas.transform
           );
           var part = gameData is DataForGameTypePony pony
-            ? new ScreensInitPartPony(args, new PonyCustomizeScreen.Init(Instantiate(pony.ponyScreenPrefab, canvas.transform)))
+            ? new ScreensInitPartPony(args, new PonyCustomizeScreen.Init(Instantiate(pony.ponyScreenPrefab, canvas.transform), args.ads))
             : new ScreensInitPart(args, ImmutableList<IScreen>.Empty);
           // A banner shows on the screens the config lists, and hides on the others; one that loads
           // while such a screen shows none is shown then.
