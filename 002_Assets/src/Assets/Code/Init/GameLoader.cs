@@ -245,7 +245,7 @@ namespace Assets.Code.Init {
             gameConfig, cyteRo, ads.ads, iab, GameFlavor.FKRs, canvas.transform
           );
           var part = gameData is DataForGameTypePony pony
-            ? new ScreensInitPartPony(args, new PonyCustomizeScreen.Init(Instantiate(pony.ponyScreenPrefab, canvas.transform)))
+            ? new ScreensInitPartPony(args, new PonyCustomizeScreen.Init(Instantiate(pony.ponyScreenPrefab, canvas.transform), args.ads))
             : new ScreensInitPart(args, ImmutableList<IScreen>.Empty);
           // Where the data names the more-games module, its screens list the games of the xpromo
           // config, fetched as the other configs are; its subsystem starts once the fetch is done.
