@@ -162,13 +162,18 @@ public static class FirstScene {
     var s = go.AddComponent<LevelFinishedScreenWithCoins>();
     var t = go.transform;
     set(s, "title", ScreenViews.text(t, "Title", ""));
-    foreach (var (n, label) in new[] {("home", "Home"), ("_restart", "Restart"), ("_next", "Next"), ("box", "Open")})
+    foreach (var (n, label) in new[] {("home", "Home"), ("_restart", "Restart"), ("_next", "Next")})
       set(s, n, ScreenViews.button(t, n, label));
     var box = add<WinningsBox>(t, "WinningsBox");
     box.leftPileText = ScreenViews.text(box.transform, "Left", "");
     box.rigthPileText = ScreenViews.text(box.transform, "Right", "");
-    box.carButton = add<CarButtonWon>(box.transform, "Car");
+    var won = box.carButton = add<CarButtonWon>(box.transform, "Car");
+    won.label = ScreenViews.text(won.transform, "CarName", "");
+    won.image = add<Image>(won.transform, "CarImage");
+    won.close = ScreenViews.button(won.transform, "CloseCar", "");
+    won.play = ScreenViews.button(won.transform, "PlayCar", "");
     box.boxClosed = ScreenViews.panel("Closed", box.transform);
+    set(s, "box", ScreenViews.button(box.boxClosed.transform, "box", "Open"));
     box.boxPopAnimation = add<DOTweenAnimation>(box.transform, "Pop");
     box.openingFlash = add<ParticleSystem>(box.transform, "Flash");
     box.openingFlashBang = add<ParticleSystem>(box.transform, "Bang");

@@ -124,12 +124,7 @@ public class ScreensRestTestsLevelFinish {
     binding.carSelectScreenPrefab = CarSelectScreenFKR.create(4);
     binding.carPhysics = PlayTests.car(out _);
     binding.carPhysics.transform.SetParent(kept.transform);
-    var screen = binding.finishScreenPrefab = FirstScene.coinsScreen();
-    var won = screen.GetComponentInChildren<WinningsBox>(true).carButton;
-    won.label = ScreenViews.text(won.transform, "CarName", "");
-    won.image = ScreenViews.panel("CarImage", won.transform).AddComponent<Image>();
-    won.close = ScreenViews.button(won.transform, "CloseCar", "");
-    won.play = ScreenViews.button(won.transform, "PlayCar", "");
+    binding.finishScreenPrefab = FirstScene.coinsScreen();
     data.worlds = new[] { binding };
     var cars = new[] { "Mine", "Prize" }.Select(n => {
       var sprites = new GameObject(n).AddComponent<CarSprites>();
