@@ -237,7 +237,9 @@ public static class FirstScene {
     data.worlds = new[] { world(1), world(2) };
     data.backgroundAudio = AudioClip.Create("music", 44100 * 60, 1, 44100, false);
     data.availableCarGroups = new[] { ScriptableObject.CreateInstance<CarsGroup>() };
+    // The cars on sale, as a designer lists them: every world's cars.
     data.availableCarGroups[0].carList = new List<CarSprites>();
+    foreach (var w in data.worlds) data.availableCarGroups[0].carList.AddRange(w.cars);
     data.gameIAPs = new GameIAPs();
     data.loadingStyle = new com.beltelor.LORVARELLib.Utilities.GraphicStyle();
     var currency = ScriptableObject.CreateInstance<CurrencyModule>();

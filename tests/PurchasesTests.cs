@@ -14,6 +14,7 @@ using com.beltelor.ObroVia.Purchases;
 using LicensingService;
 using OnePF;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class PurchasesTests {
@@ -41,6 +42,23 @@ public class PurchasesTests {
     Assert.False(PlayerPrefs.HasKey("purchase|no_ads") && PlayerPrefs.GetInt("purchase|no_ads") != 0);
     var error = Assert.IsType<AE_TLPIAB_Purchase>(analytics.events.Single()).error.get;
     Assert.Equal(OpenIAB.BILLING_RESPONSE_RESULT_USER_CANCELED, error.errorNo);
+  }
+
+  // The first scene sells its cars: a locked car's unlock screen shows its price; unpaid, it stays locked.
+  [Fact]
+  public void aLockedCarOfTheFirstSceneShowsItsPriceAndAnUnpaidBuyKeepsItLocked() {
+    EngineHost.reset();
+    FirstScene.pointConfigsAt($"http://127.0.0.1:{RemoteConfigTests.freePort()}/");
+    FirstScene.build();
+    for (var i = 0; i < 600 && !UIHost.find("StartScreen"); i++) { EngineHost.frame(); System.Threading.Thread.Sleep(5); }
+    foreach (var name in new[] { "Play", "World1", "LevelButtonTemplate(Clone)", "Car3" })
+      Assert.True(UIHost.tap(UIHost.find(name)), name);
+    Assert.Equal(OpenIAB.defaultPrice, UIHost.find("Price").GetComponent<UnityEngine.UI.Text>().text);
+    Assert.True(UIHost.tap(UIHost.find("Buy")));
+    EngineHost.frames(3);
+    EngineHost.key(KeyCode.Escape, true);
+    EngineHost.frame();
+    Assert.Contains(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>(), t => t.text == "Car2A (locked)");
   }
 
   [Fact]
