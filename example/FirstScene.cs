@@ -17,6 +17,7 @@ using Assets.Code.Screens.LevelFinish;
 using Assets.Code.Screens.PlayUI;
 using Assets.Code.Sounds;
 using Assets.Code.Utils;
+using Code.events;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Components;
 using com.beltelor.LORVARELLib.Functional;
@@ -138,7 +139,12 @@ public static class FirstScene {
     w.carSpriteTypes = new[] { WorldCarType.Car };
     w.carSelectScreenPrefab = CarSelectScreenFKR.create(4);
     w.backgroundEither = new WorldBackgroundBinding();
-    set(w.backgroundEither, "_a", blankSprite());
+    // World 1's background is a sprite; world 2's a prefab whose events tell the play screen's coming and going.
+    if (index == 1) set(w.backgroundEither, "_a", blankSprite());
+    else {
+      set(w.backgroundEither, "_isA", false);
+      set(w.backgroundEither, "_b", backgroundPrefab(index));
+    }
     w.backgroundMusic = new UnityOptionAudioClip();
     var music = AudioClip.Create($"music{index}", 44100 * 60, 1, 44100, false);
     some(w.backgroundMusic, music);
@@ -150,6 +156,18 @@ public static class FirstScene {
     w.playUIPrefab = playUI();
     some(w.tricksGraphicStyleOpt, new com.beltelor.LORVARELLib.Utilities.GraphicStyle());
     return w;
+  }
+
+  static GameObject backgroundPrefab(int index) {
+    var b = prefab<BackgroundBinding>($"Background{index}");
+    CodeEvent[] log(string message) {
+      var l = b.gameObject.AddComponent<LogMessage>();
+      l.Message = $"World{index} background: {message}";
+      return new CodeEvent[] { l };
+    }
+    b.onPlayScreen = log("play");
+    b.outOfPlayScreen = log("out of play");
+    return b.gameObject;
   }
 
   static T add<T>(Transform parent, string name) where T : Component => ScreenViews.panel(name, parent).AddComponent<T>();
@@ -246,8 +264,12 @@ public static class FirstScene {
     currency.buyCoins = new List<IAPWithAmountAndExtraAmount>();
     if (data is DataForGameTypeFKR) set(data, "_currencyModule", currency);
 
-    var background = kept(new GameObject("Background").AddComponent<SpriteRenderer>());
-    var terrain = kept(new GameObject("Menu Terrain").AddComponent<Ferr2DT_PathTerrain>());
+    // The menu's scenery stays while levels load; a world's background prefab is copied beside the background.
+    var scenery = kept(new GameObject("Scenery").transform);
+    var background = new GameObject("Background").AddComponent<SpriteRenderer>();
+    background.transform.parent = scenery;
+    var terrain = new GameObject("Menu Terrain").AddComponent<Ferr2DT_PathTerrain>();
+    terrain.transform.parent = scenery;
     var audio = kept(new GameObject("Background Audio").AddComponent<AudioSource>());
 
     var loaderGo = new GameObject("Loader");

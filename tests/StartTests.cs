@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using Assets.Code;
 using Assets.Code.Init;
+using com.beltelor.LORVARELLib.Components.DebugConsole;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -15,9 +16,11 @@ public class StartTests {
     var server = new ConfigService.ConfigServer();
     FirstScene.pointConfigsAt(server.start(RemoteConfigTests.freePort()));
     var stages = new List<string>();
+    var backgroundEvents = new List<string>();
     Application.LogCallback onLog = (msg, _, __) => {
       var i = msg.IndexOf("Stage ", StringComparison.Ordinal);
       if (i >= 0) stages.Add(msg.Substring(i + 6));
+      if (msg.Contains("World2 background: ")) backgroundEvents.Add(msg.Substring(msg.IndexOf(": ", StringComparison.Ordinal) + 2));
     };
     Application.logMessageReceived += onLog;
     try {
@@ -37,6 +40,15 @@ public class StartTests {
       Assert.False(audio.isPlaying);
       UIHost.tap(UIHost.find("Music"));
       Assert.True(audio.isPlaying);
+      // World 2's background prefab: its events follow the play screen, across a level load.
+      DConsole.instance.show();
+      DConsole.instance.commands.Last(c => c.name == "Unlock all worlds").run();
+      DConsole.instance.hide();
+      foreach (var name in new[] { "Play", "World2", "LevelButtonTemplate(Clone)", "Car1", "Pause", "Home" }) {
+        Assert.True(UIHost.tap(UIHost.find(name)), name);
+        EngineHost.frames(5);
+      }
+      Assert.Equal(new[] { "out of play", "play", "out of play" }, backgroundEvents);
     }
     finally {
       Application.logMessageReceived -= onLog;
