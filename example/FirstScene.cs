@@ -18,6 +18,7 @@ using Assets.Code.Screens.MoreGames;
 using Assets.Code.Screens.PlayUI;
 using Assets.Code.Sounds;
 using Assets.Code.Utils;
+using Code.events;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Components;
 using com.beltelor.LORVARELLib.Functional;
@@ -146,7 +147,12 @@ public static partial class FirstScene {
       w.levelSelectScreenPrefab = levels;
     }
     w.backgroundEither = new WorldBackgroundBinding();
-    set(w.backgroundEither, "_a", blankSprite());
+    // World 1's background is a sprite; world 2's a prefab whose events tell the play screen's coming and going.
+    if (index == 1) set(w.backgroundEither, "_a", blankSprite());
+    else {
+      set(w.backgroundEither, "_isA", false);
+      set(w.backgroundEither, "_b", backgroundPrefab(index));
+    }
     w.backgroundMusic = new UnityOptionAudioClip();
     var music = AudioClip.Create($"music{index}", 44100 * 60, 1, 44100, false);
     some(w.backgroundMusic, music);
@@ -160,6 +166,18 @@ public static partial class FirstScene {
     return w;
   }
 
+  static GameObject backgroundPrefab(int index) {
+    var b = prefab<BackgroundBinding>($"Background{index}");
+    CodeEvent[] log(string message) {
+      var l = b.gameObject.AddComponent<LogMessage>();
+      l.Message = $"World{index} background: {message}";
+      return new CodeEvent[] { l };
+    }
+    b.onPlayScreen = log("play");
+    b.outOfPlayScreen = log("out of play");
+    return b.gameObject;
+  }
+
   static T add<T>(Transform parent, string name) where T : Component => ScreenViews.panel(name, parent).AddComponent<T>();
 
   /// <summary>The level finished screen with coins: the box to open, coins to tap, the rewarded ad's offer.</summary>
@@ -170,13 +188,18 @@ public static partial class FirstScene {
     var s = go.AddComponent<LevelFinishedScreenWithCoins>();
     var t = go.transform;
     set(s, "title", ScreenViews.text(t, "Title", ""));
-    foreach (var (n, label) in new[] {("home", "Home"), ("_restart", "Restart"), ("_next", "Next"), ("box", "Open")})
+    foreach (var (n, label) in new[] {("home", "Home"), ("_restart", "Restart"), ("_next", "Next")})
       set(s, n, ScreenViews.button(t, n, label));
     var box = add<WinningsBox>(t, "WinningsBox");
     box.leftPileText = ScreenViews.text(box.transform, "Left", "");
     box.rigthPileText = ScreenViews.text(box.transform, "Right", "");
-    box.carButton = add<CarButtonWon>(box.transform, "Car");
+    var won = box.carButton = add<CarButtonWon>(box.transform, "Car");
+    won.label = ScreenViews.text(won.transform, "CarName", "");
+    won.image = add<Image>(won.transform, "CarImage");
+    won.close = ScreenViews.button(won.transform, "CloseCar", "");
+    won.play = ScreenViews.button(won.transform, "PlayCar", "");
     box.boxClosed = ScreenViews.panel("Closed", box.transform);
+    set(s, "box", ScreenViews.button(box.boxClosed.transform, "box", "Open"));
     box.boxPopAnimation = add<DOTweenAnimation>(box.transform, "Pop");
     box.openingFlash = add<ParticleSystem>(box.transform, "Flash");
     box.openingFlashBang = add<ParticleSystem>(box.transform, "Bang");
@@ -264,7 +287,9 @@ public static partial class FirstScene {
     data.worlds = advanced ? new[] { advancedWorld() } : new[] { world(1), world(2) };
     data.backgroundAudio = AudioClip.Create("music", 44100 * 60, 1, 44100, false);
     data.availableCarGroups = new[] { ScriptableObject.CreateInstance<CarsGroup>() };
+    // The cars on sale, as a designer lists them: every world's cars.
     data.availableCarGroups[0].carList = new List<CarSprites>();
+    foreach (var w in data.worlds) data.availableCarGroups[0].carList.AddRange(w.cars);
     data.gameIAPs = new GameIAPs();
     data.loadingStyle = new com.beltelor.LORVARELLib.Utilities.GraphicStyle();
     var currency = ScriptableObject.CreateInstance<CurrencyModule>();
@@ -275,8 +300,12 @@ public static partial class FirstScene {
     set(data.tryMoreGamesLORVARELModule, "moreGamesScreen", asset(LORVARELMoreGamesScreen.create(null)));
     set(data.tryMoreGamesLORVARELModule, "finishedAllLevelsScreen", asset(FinishedAllLevelsScreen.create(null)));
 
-    var background = kept(new GameObject("Background").AddComponent<SpriteRenderer>());
-    var terrain = kept(new GameObject("Menu Terrain").AddComponent<Ferr2DT_PathTerrain>());
+    // The menu's scenery stays while levels load; a world's background prefab is copied beside the background.
+    var scenery = kept(new GameObject("Scenery").transform);
+    var background = new GameObject("Background").AddComponent<SpriteRenderer>();
+    background.transform.parent = scenery;
+    var terrain = new GameObject("Menu Terrain").AddComponent<Ferr2DT_PathTerrain>();
+    terrain.transform.parent = scenery;
     var audio = kept(new GameObject("Background Audio").AddComponent<AudioSource>());
 
     var loaderGo = new GameObject("Loader");

@@ -10,6 +10,7 @@ using com.beltelor.LORVARELLib.Configuration;
 using com.beltelor.LORVARELLib.Logger;
 using com.beltelor.ObroVia.Configuration;
 using Firebase;
+using com.beltelor.LORVARELLib.Components.DebugConsole;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -21,9 +22,11 @@ public class StartTests {
     var server = new ConfigService.ConfigServer();
     FirstScene.pointConfigsAt(server.start(RemoteConfigTests.freePort()));
     var stages = new List<string>();
+    var backgroundEvents = new List<string>();
     Application.LogCallback onLog = (msg, _, __) => {
       var i = msg.IndexOf("Stage ", StringComparison.Ordinal);
       if (i >= 0) stages.Add(msg.Substring(i + 6));
+      if (msg.Contains("World2 background: ")) backgroundEvents.Add(msg.Substring(msg.IndexOf(": ", StringComparison.Ordinal) + 2));
     };
     Application.logMessageReceived += onLog;
     try {
@@ -47,6 +50,15 @@ public class StartTests {
       UIHost.tap(UIHost.find("Music"));
       Assert.True(audio.isPlaying);
       Assert.Contains(chain, s => s.isPlaying && !s.mute);
+      // World 2's background prefab: its events follow the play screen, across a level load.
+      DConsole.instance.show();
+      DConsole.instance.commands.Last(c => c.name == "Unlock all worlds").run();
+      DConsole.instance.hide();
+      foreach (var name in new[] { "Play", "World2", "LevelButtonTemplate(Clone)", "Car1", "Pause", "Home" }) {
+        Assert.True(UIHost.tap(UIHost.find(name)), name);
+        EngineHost.frames(5);
+      }
+      Assert.Equal(new[] { "out of play", "play", "out of play" }, backgroundEvents);
     }
     finally {
       Application.logMessageReceived -= onLog;
