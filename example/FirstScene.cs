@@ -33,11 +33,12 @@ public static class FirstScene {
   public static Canvas canvas { get; private set; }
   public static GameLoader loader { get; private set; }
 
-  /// <summary>Points the three config layers at the config stand-in.</summary>
+  /// <summary>Points the three config layers and the Crunchy analytics at the config stand-in.</summary>
   public static void pointConfigsAt(string baseUrl) {
     GeneratedBuildInfo.customTestGameCommonConfig = F.some(new Url(baseUrl + "game-common.json"));
     GeneratedBuildInfo.customTestGameConfig = F.some(new Url(baseUrl + "game-fkrs.json"));
     GeneratedBuildInfo.customObroViaTestConfig = F.some(new Url(baseUrl + "obrovia.json"));
+    GeneratedBuildInfo.customCrunchyUrl = F.some(new Url(baseUrl + "crunchy"));
   }
 
   /// <summary>Sets a serialized field, private ones too, as the scene file would.</summary>

@@ -172,6 +172,10 @@ public class AdsTests {
       }
       EngineHost.frames(90);
       Assert.Equal(bought ? 0 : 1, shown.Count);
+      // The shown banner is reported to Crunchy, which the example points at the config stand-in.
+      System.Threading.Thread.Sleep(200);
+      lock (server.crunchy)
+        Assert.Equal(!bought, server.crunchy.Contains("try-show-ad([v, 1], [format, Banner], [screen, Play], [network, admob])"));
     }
     finally {
       Application.logMessageReceived -= onLog;
