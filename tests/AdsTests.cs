@@ -29,13 +29,13 @@ public class AdsTests {
     new AdWaterfallControllerConfig(5.seconds(), 30.seconds()), ImmutableList.Create(networks)
   );
 
-  LorvarelAdsImpl ads(AdWaterfallConfig interstitials, AdWaterfallConfig incentivized, string appLovinKey = "key") =>
+  LorvarelAdsImpl ads(AdWaterfallConfig interstitials, AdWaterfallConfig incentivized, string appLovinKey = "key", string supersonicKey = "key") =>
     new LorvarelAdsImpl(new LORVARELConfig(
       F.none<BannerCfg>(), F.some(new InterstitialsCfg(0, 0, 0, interstitials)), F.some(new IncentivizedCfg(incentivized)),
       new OfferwallsCfg(ImmutableList<OfferwallsCfg.OfferwallEntry>.Empty, false), new IAPData("no_ads"),
       new AdBuddizCfg("key"), default, new AmazonCfg("key", AmazonAdSize.SIZE_AUTO), new AppLovinCfg(appLovinKey),
       null, default, default, default, default, default, default, default, null, noSuperAwesome,
-      new SupersonicCfg("key", "incentivized", "video")
+      new SupersonicCfg(supersonicKey, "incentivized", "video")
     ), analytics, null, F.none<ITiming>());
 
   [Fact]
@@ -64,11 +64,13 @@ public class AdsTests {
 
   [Fact]
   public void failingNetworkGivesWayToNextOne() {
-    var impl = ads(wf(AdNetwork.AppLovin, AdNetwork.Amazon), wf(), appLovinKey: "");
+    var impl = ads(wf(AdNetwork.AppLovin, AdNetwork.Amazon), wf(AdNetwork.Supersonic), appLovinKey: "", supersonicKey: "");
     EngineHost.frames(4);
     var fetches = analytics.events.OfType<AE_LORVARELAds_AdFetch>().Select(e => (e.network, e.kind)).ToArray();
     Assert.Contains((AdNetwork.AppLovin, AdFetchReportState.Fail), fetches);
+    Assert.Contains((AdNetwork.Supersonic, AdFetchReportState.Fail), fetches);
     Assert.Equal(F.some(AdNetwork.Amazon), impl.showInterstitial("Menu"));
+    Assert.False(impl.incentivizedAdAvailable.value);
   }
 
   [Fact]

@@ -1,7 +1,8 @@
 // Stand-in for the Supersonic (ironSource) Unity plug-in: the agent and its static events. Init
-// succeeds and a video or interstitial is ready a frame later; a shown interstitial closes, a shown
-// rewarded video rewards and closes, and the next video is already cached (availability stays on,
-// as a change to unavailable tells the adapter the cached video expired).
+// with an app key succeeds and a video or interstitial is ready a frame later (without one, init
+// fails through the init-failed events and no video is available); a shown interstitial closes, a
+// shown rewarded video rewards and closes, and the next video is already cached (availability
+// stays on, as a change to unavailable tells the adapter the cached video expired).
 using System;
 using System.Collections.Generic;
 using com.beltelor.LORVARELLib.Concurrent;
@@ -29,17 +30,31 @@ public class Supersonic {
 
   public void start() => started = true;
 
-  public void initInterstitial(string appKey, string userId) =>
-    later(() => { if (started) SupersonicEvents.raise(SupersonicEvents.onInterstitialInitSuccessEvent); });
-
-  public void initRewardedVideo(string appKey, string userId) => later(() => {
-    if (!started) return;
-    SupersonicEvents.raise(SupersonicEvents.onRewardedVideoInitSuccessEvent);
-    setVideoAvailable(true);
+  /// <summary>Runs success a frame later, or, without an app key, fail with the init error.</summary>
+  static void init(string kind, string appKey, Action success, Action<SupersonicError> fail) => later(() => {
+    if (!Agent.started) return;
+    if (!string.IsNullOrEmpty(appKey)) { success(); return; }
+    AdStandIns.log("Supersonic", $"{kind} init failed: no app key");
+    fail(new SupersonicError(501, "Invalid app key"));
   });
 
-  public void initOfferwall(string appKey, string userId) =>
-    later(() => { if (started) SupersonicEvents.raise(SupersonicEvents.onOfferwallInitSuccessEvent); });
+  public void initInterstitial(string appKey, string userId) => init(
+    "interstitial", appKey, () => SupersonicEvents.raise(SupersonicEvents.onInterstitialInitSuccessEvent),
+    e => SupersonicEvents.onInterstitialInitFailedEvent?.Invoke(e)
+  );
+
+  public void initRewardedVideo(string appKey, string userId) => init("rewarded video", appKey, () => {
+    SupersonicEvents.raise(SupersonicEvents.onRewardedVideoInitSuccessEvent);
+    setVideoAvailable(true);
+  }, e => {
+    SupersonicEvents.onRewardedVideoInitFailEvent?.Invoke(e);
+    setVideoAvailable(false);
+  });
+
+  public void initOfferwall(string appKey, string userId) => init(
+    "offerwall", appKey, () => SupersonicEvents.raise(SupersonicEvents.onOfferwallInitSuccessEvent),
+    e => SupersonicEvents.onOfferwallInitFailEvent?.Invoke(e)
+  );
 
   void setVideoAvailable(bool available) {
     videoAvailable = available;
