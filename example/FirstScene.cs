@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Assets.Code;
+using Assets.Code.Ads.GreedyGame;
 using Assets.Code.Cars;
 using Assets.Code.Currency;
 using Assets.Code.GameType;
@@ -271,6 +272,17 @@ public static class FirstScene {
     background.transform.parent = scenery;
     var terrain = new GameObject("Menu Terrain").AddComponent<Ferr2DT_PathTerrain>();
     terrain.transform.parent = scenery;
+    // GreedyGame's native ads: the game, its logo and billboard units, and a billboard in the scenery
+    // that keeps its own picture while there is no campaign.
+    var greedyGame = new GreedyGameValues();
+    set(greedyGame, "_gameId", "example-game");
+    set(greedyGame, "_mainLogoNativeUnitId", "logo-unit");
+    set(greedyGame, "_billboardNativeUnitIds", new[] { "billboard-unit" });
+    set(data, "_greedyGame", greedyGame);
+    var billboard = new GameObject("Billboard").AddComponent<GreedyGameBillboard>();
+    billboard.gameObject.AddComponent<SpriteRenderer>().sprite = blankSprite();
+    set(billboard, "noFillMode", GreedyGameBillboard.NoFillMode.LeaveDefaultTexture);
+    billboard.transform.parent = scenery;
     var audio = kept(new GameObject("Background Audio").AddComponent<AudioSource>());
 
     var loaderGo = new GameObject("Loader");

@@ -8,7 +8,7 @@
 //   tap NAME            tap the active UI object of that name
 //   screen              print the active screen: its visible texts and buttons, the open debug console's
 //                       entries, the controller's cursor, the player's car, the boxes drawn by GUI
-//                       (the profiler's bar) and the playing audio
+//                       (the profiler's bar), the shown ad placements and the playing audio
 //   quit
 // With no input it boots, runs a few seconds of frames and exits. With --offline the config
 // stand-in isn't started, so the game falls back on its cached config, else its defaults. With
@@ -111,6 +111,8 @@ static class Program {
     foreach (var car in UnityEngine.Object.FindObjectsOfType<Assets.Code.BaseCar>())
       Console.WriteLine($"car: {car.name} {car.driveModeForSounds}, velocity {car.body.velocity}");
     foreach (var b in UIHost.guiBoxes) Console.WriteLine($"gui box: {b.position} {b.color}");
+    foreach (var p in UnityEngine.Object.FindObjectsOfType<Assets.Code.Ads.GreedyGame.GreedyGameNativeAd>())
+      Console.WriteLine($"ad placement: {p.name}");
     foreach (var a in UnityEngine.Object.FindObjectsOfType<AudioSource>())
       if (a.isPlaying) Console.WriteLine($"audio: {a.clip.name}, volume {a.volume:0.##}{(a.mute ? ", muted" : "")}");
   }

@@ -17,10 +17,12 @@ public class StartTests {
     FirstScene.pointConfigsAt(server.start(RemoteConfigTests.freePort()));
     var stages = new List<string>();
     var backgroundEvents = new List<string>();
+    var noCampaign = false;
     Application.LogCallback onLog = (msg, _, __) => {
       var i = msg.IndexOf("Stage ", StringComparison.Ordinal);
       if (i >= 0) stages.Add(msg.Substring(i + 6));
       if (msg.Contains("World2 background: ")) backgroundEvents.Add(msg.Substring(msg.IndexOf(": ", StringComparison.Ordinal) + 2));
+      noCampaign |= msg == "[GreedyGame stand-in] init: no campaign";
     };
     Application.logMessageReceived += onLog;
     try {
@@ -31,6 +33,9 @@ public class StartTests {
       }
       Assert.Equal(Enum.GetNames(typeof(InitStageName)), stages);
       Assert.NotNull(UIHost.find("StartScreen"));
+      // GreedyGame, named by the scene, has no campaign: the scene's billboard keeps its own picture.
+      Assert.True(noCampaign);
+      Assert.Single(UnityEngine.Object.FindObjectsOfType<Assets.Code.Ads.GreedyGame.GreedyGameBillboard>());
       var world = FirstScene.loader.gameData.worlds[0];
       Assert.Same(world.backgroundEither.value.leftValue.get, FirstScene.loader.background.sprite);
       var audio = FirstScene.loader.backgroundAudio;

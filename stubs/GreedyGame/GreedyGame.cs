@@ -1,6 +1,6 @@
 // Stand-in for the GreedyGame Unity SDK (GreedyGame.Runtime): its agent and agent listener. There is
-// no campaign: init reports onUnavailable a frame later, and every unit texture request is answered
-// a frame later without a texture.
+// no campaign: init says so and reports onUnavailable a frame later, and every unit texture
+// request is answered a frame later without a texture.
 using com.beltelor.LORVARELLib.Concurrent;
 using UnityEngine;
 
@@ -15,7 +15,10 @@ namespace GreedyGame.Runtime {
   public class GreedyGameAgent {
     public delegate void AdunitListener(string unit_id, Texture2D texture);
 
-    public void init(IAgentListener listener) => ASync.AfterXFrames(1, listener.onUnavailable);
+    public void init(IAgentListener listener) => ASync.AfterXFrames(1, () => {
+      AdStandIns.log("GreedyGame", "init: no campaign");
+      listener.onUnavailable();
+    });
 
     public void getFloatUnitTexture(string unit_id, AdunitListener listener) =>
       ASync.AfterXFrames(1, () => listener(unit_id, null));
