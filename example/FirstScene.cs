@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Assets.Code;
+using Assets.Code.Ads.GreedyGame;
 using Assets.Code.Cars;
 using Assets.Code.Currency;
 using Assets.Code.GameType;
@@ -34,12 +35,13 @@ public static partial class FirstScene {
   public static Canvas canvas { get; private set; }
   public static GameLoader loader { get; private set; }
 
-  /// <summary>Points the three config layers and the xpromo config at the config stand-in.</summary>
+  /// <summary>Points the three config layers, the xpromo config and the Crunchy analytics at the config stand-in.</summary>
   public static void pointConfigsAt(string baseUrl) {
     GeneratedBuildInfo.customTestGameCommonConfig = F.some(new Url(baseUrl + "game-common.json"));
     GeneratedBuildInfo.customTestGameConfig = F.some(new Url(baseUrl + "game-fkrs.json"));
     GeneratedBuildInfo.customObroViaTestConfig = F.some(new Url(baseUrl + "obrovia.json"));
     GeneratedBuildInfo.customXPromoTestConfig = F.some(new Url(baseUrl + "xpromo.json"));
+    GeneratedBuildInfo.customCrunchyUrl = F.some(new Url(baseUrl + "crunchy"));
   }
 
   /// <summary>Sets a serialized field, private ones too, as the scene file would.</summary>
@@ -306,6 +308,17 @@ public static partial class FirstScene {
     background.transform.parent = scenery;
     var terrain = new GameObject("Menu Terrain").AddComponent<Ferr2DT_PathTerrain>();
     terrain.transform.parent = scenery;
+    // GreedyGame's native ads: the game, its logo and billboard units, and a billboard in the scenery
+    // that keeps its own picture while there is no campaign.
+    var greedyGame = new GreedyGameValues();
+    set(greedyGame, "_gameId", "example-game");
+    set(greedyGame, "_mainLogoNativeUnitId", "logo-unit");
+    set(greedyGame, "_billboardNativeUnitIds", new[] { "billboard-unit" });
+    set(data, "_greedyGame", greedyGame);
+    var billboard = new GameObject("Billboard").AddComponent<GreedyGameBillboard>();
+    billboard.gameObject.AddComponent<SpriteRenderer>().sprite = blankSprite();
+    set(billboard, "noFillMode", GreedyGameBillboard.NoFillMode.LeaveDefaultTexture);
+    billboard.transform.parent = scenery;
     var audio = kept(new GameObject("Background Audio").AddComponent<AudioSource>());
 
     var loaderGo = new GameObject("Loader");
