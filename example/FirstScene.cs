@@ -76,11 +76,13 @@ public static partial class FirstScene {
   }
 
   /// <summary>A car body with two wheels, the left one on a motor joint.</summary>
-  public static Car carPhysics() {
-    var c = prefab<Car>("Car Physics");
+  public static Car carPhysics() => carPhysics<Car>("Car Physics", w => w.AddComponent<WheelJoint2D>().useMotor = true);
+
+  static C carPhysics<C>(string name, Action<GameObject> motorJoint) where C : BaseCarWithWheels {
+    var c = prefab<C>(name);
     c.body = c.gameObject.AddComponent<Rigidbody2D>();
-    Rigidbody2D wheel(string name, float x) {
-      var w = new GameObject(name).AddComponent<Rigidbody2D>();
+    Rigidbody2D wheel(string wheelName, float x) {
+      var w = new GameObject(wheelName).AddComponent<Rigidbody2D>();
       w.transform.SetParent(c.transform, false);
       w.transform.localPosition = new Vector3(x, -1, 0);
       return w;
@@ -88,7 +90,7 @@ public static partial class FirstScene {
     var left = wheel("Wheel Left", -1);
     set(c, "_leftWheel", left);
     set(c, "_rightWheel", wheel("Wheel Right", 1));
-    left.gameObject.AddComponent<WheelJoint2D>().useMotor = true;
+    motorJoint(left.gameObject);
     return c;
   }
 
@@ -97,9 +99,8 @@ public static partial class FirstScene {
     set(option, "_value", value);
   }
 
-  /// <summary>The standard play UI with tilt buttons and the flip tricks it shows.</summary>
-  static StandardPlayUI playUI() {
-    var ui = asset(StandardPlayUI.create(null));
+  /// <summary>The play UI's left and right tilt buttons.</summary>
+  static void tiltButtons(PlayUI ui) {
     var tilt = add<DualButtonModule>(ui.transform, "Tilt");
     foreach (var side in new[] {"left", "right"}) {
       var button = ScreenViews.button(tilt.transform, side == "left" ? "TiltLeft" : "TiltRight", side);
@@ -109,16 +110,24 @@ public static partial class FirstScene {
     var tiltOption = new DualButtonOption();
     some(tiltOption, tilt);
     set(ui, "tiltButtons", tiltOption);
+  }
+
+  /// <summary>A trick's effect: an icon and a text that animate, hidden until shown.</summary>
+  static BackflipEffectBinding effect(Transform parent, string name, string label) {
+    var b = add<BackflipEffectBinding>(parent, name);
+    b.iconAnim = add<DOTweenAnimation>(b.transform, "Icon");
+    b.textGraphic = ScreenViews.text(b.transform, "Text", label).gameObject.AddComponent<DOTweenAnimation>();
+    b.gameObject.SetActive(false);
+    return b;
+  }
+
+  /// <summary>The standard play UI with tilt buttons and the flip tricks it shows.</summary>
+  static StandardPlayUI playUI() {
+    var ui = asset(StandardPlayUI.create(null));
+    tiltButtons(ui);
     var tricks = new TricksBinding { container = ScreenViews.panel("Tricks", ui.transform) };
-    BackflipEffectBinding flip(string name) {
-      var b = add<BackflipEffectBinding>(tricks.container.transform, name);
-      b.iconAnim = add<DOTweenAnimation>(b.transform, "Icon");
-      b.textGraphic = ScreenViews.text(b.transform, "Text", name).gameObject.AddComponent<DOTweenAnimation>();
-      b.gameObject.SetActive(false);
-      return b;
-    }
-    tricks.backFlipAnim = flip("Backflip");
-    tricks.frontFlipAnim = flip("Frontflip");
+    tricks.backFlipAnim = effect(tricks.container.transform, "Backflip", "Backflip");
+    tricks.frontFlipAnim = effect(tricks.container.transform, "Frontflip", "Frontflip");
     tricks.wheelieAnim = add<DOTweenAnimation>(tricks.container.transform, "Wheelie");
     tricks.backFlipSound = tricks.frontFlipSound = ScriptableObject.CreateInstance<SoundInfo>();
     tricks.backFlipSound.clip = AudioClip.Create("flip", 44100, 1, 44100, false);

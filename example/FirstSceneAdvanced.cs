@@ -58,21 +58,8 @@ public static partial class FirstScene {
   }
 
   /// <summary>A motorbike body with two wheels, the left one on a motor hinge.</summary>
-  public static AdvancedCar advancedCar() {
-    var c = prefab<AdvancedCar>("Advanced Car Physics");
-    c.body = c.gameObject.AddComponent<Rigidbody2D>();
-    Rigidbody2D wheel(string name, float x) {
-      var w = new GameObject(name).AddComponent<Rigidbody2D>();
-      w.transform.SetParent(c.transform, false);
-      w.transform.localPosition = new Vector3(x, -1, 0);
-      return w;
-    }
-    var left = wheel("Wheel Left", -1);
-    set(c, "_leftWheel", left);
-    set(c, "_rightWheel", wheel("Wheel Right", 1));
-    left.gameObject.AddComponent<HingeJoint2D>().useMotor = true;
-    return c;
-  }
+  public static AdvancedCar advancedCar() => 
+    carPhysics<AdvancedCar>("Advanced Car Physics", w => w.AddComponent<HingeJoint2D>().useMotor = true);
 
   static SoundInfo sound(string name) {
     var s = ScriptableObject.CreateInstance<SoundInfo>();
@@ -96,26 +83,11 @@ public static partial class FirstScene {
     set(ui, "leftButton", button(keys, "Brake"));
     set(ui, "rightButton2", button(tiltControls, "Go2"));
     set(ui, "leftButton2", button(tiltControls, "Brake2"));
-    var tilt = add<DualButtonModule>(t, "Tilt");
-    foreach (var side in new[] {"left", "right"}) {
-      var b = ScreenViews.button(tilt.transform, side == "left" ? "TiltLeft" : "TiltRight", side);
-      set(tilt, side + "Button", b.gameObject.AddComponent<UIDownUp>());
-      set(tilt, side + "Image", b.GetComponent<Image>());
-    }
-    var tiltOption = new DualButtonOption();
-    some(tiltOption, tilt);
-    set(ui, "tiltButtons", tiltOption);
+    tiltButtons(ui);
     set(ui, "tiltIndicator", (RectTransform) ScreenViews.panel("TiltIndicator", t).transform);
     set(ui, "perfectRun", ScreenViews.text(t, "PerfectRun", "Perfect run").gameObject);
-    BackflipEffectBinding effect(string name, string label) {
-      var b = add<BackflipEffectBinding>(t, name);
-      b.iconAnim = add<DOTweenAnimation>(b.transform, "Icon");
-      b.textGraphic = ScreenViews.text(b.transform, "Text", label).gameObject.AddComponent<DOTweenAnimation>();
-      b.gameObject.SetActive(false);
-      return b;
-    }
-    set(ui, "headCrashAnim", effect("HeadCrash", "Head crash"));
-    set(ui, "starFoundAnim", effect("StarFound", "Star found"));
+    set(ui, "headCrashAnim", effect(t, "HeadCrash", "Head crash"));
+    set(ui, "starFoundAnim", effect(t, "StarFound", "Star found"));
     set(ui, "timer", ScreenViews.text(t, "Timer", ""));
     var stars = new SmallStarBinding[4];
     for (var i = 0; i < stars.Length; i++) {

@@ -48,11 +48,22 @@ public class PurchasesTests {
   [Fact]
   public void aLockedCarOfTheFirstSceneShowsItsPriceAndAnUnpaidBuyKeepsItLocked() {
     EngineHost.reset();
-    FirstScene.pointConfigsAt($"http://127.0.0.1:{RemoteConfigTests.freePort()}/");
+    var server = new ConfigService.ConfigServer();
+    FirstScene.pointConfigsAt(server.start(RemoteConfigTests.freePort()));
     FirstScene.build();
     for (var i = 0; i < 600 && !UIHost.find("StartScreen"); i++) { EngineHost.frame(); System.Threading.Thread.Sleep(5); }
-    foreach (var name in new[] { "Play", "World1", "LevelButtonTemplate(Clone)", "Car3" })
+    server.stop();
+    foreach (var name in new[] { "Play", "World1", "LevelButtonTemplate(Clone)" })
       Assert.True(UIHost.tap(UIHost.find(name)), name);
+    // The served config shows two cars a page: the pad's right trigger turns to the locked ones.
+    var pad = new InControl.InputDevice();
+    InControl.InputManager.AttachDevice(pad);
+    foreach (var down in new[] { true, false }) {
+      pad.press(InControl.InputControlType.RightTrigger, down);
+      EngineHost.frames(2);
+    }
+    InControl.InputManager.DetachDevice(pad);
+    Assert.True(UIHost.tap(UIHost.find("Car3")));
     Assert.Equal(OpenIAB.defaultPrice, UIHost.find("Price").GetComponent<UnityEngine.UI.Text>().text);
     Assert.True(UIHost.tap(UIHost.find("Buy")));
     EngineHost.frames(3);
