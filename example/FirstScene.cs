@@ -209,6 +209,7 @@ public static partial class FirstScene {
     won.image = add<Image>(won.transform, "CarImage");
     won.close = ScreenViews.button(won.transform, "CloseCar", "");
     won.play = ScreenViews.button(won.transform, "PlayCar", "");
+    won.gameObject.SetActive(false);
     box.boxClosed = ScreenViews.panel("Closed", box.transform);
     set(s, "box", ScreenViews.button(box.boxClosed.transform, "box", "Open"));
     box.boxPopAnimation = add<DOTweenAnimation>(box.transform, "Pop");

@@ -136,7 +136,7 @@ namespace Assets.Code.Init {
         "game-common", GeneratedBuildInfo.customTestGameCommonConfig, new CfgVer("1"), GameConfigCommon.parser
       );
       var gameLayer = new ConfigLayer<IGameSpecificConfig>(
-        "game", GeneratedBuildInfo.customTestGameConfig, new CfgVer(FKRsGameConfig.version.ToString()),
+        isAdvanced ? "game-advanced" : "game", GeneratedBuildInfo.customTestGameConfig, new CfgVer(FKRsGameConfig.version.ToString()),
         isAdvanced
           ? AdvancedMotoGameConfig.parser.map(c => (IGameSpecificConfig) c)
           : FKRsGameConfig.parser.map(c => (IGameSpecificConfig) c)
