@@ -302,6 +302,17 @@ public class PlayTests : System.IDisposable {
         System.Threading.Thread.Sleep(5);
       }
       foreach (var name in new[] { "Play", "World1", "LevelButtonTemplate(Clone)", "Car1" }) UIHost.tap(UIHost.find(name));
+      // Tilting the device right steers as the right tilt button does, and the two add up.
+      EngineHost.frame();
+      Settings.accelerometerControls.value = true;
+      EngineHost.acceleration = new Vector3(0.25f, 0, 0);
+      EngineHost.key(KeyCode.Space, true);
+      EngineHost.key(KeyCode.RightArrow, true);
+      EngineHost.frame();
+      Assert.Equal(-1.5f, PlayScreen.instance.get.playUI.carInput.tilt);
+      EngineHost.key(KeyCode.Space, false);
+      EngineHost.key(KeyCode.RightArrow, false);
+      Settings.accelerometerControls.value = false;
       (float, float, float) stars() => (UIHost.find("star1").transform.localScale.x,
         UIHost.find("star2").transform.localScale.x, UIHost.find("star3").transform.localScale.x);
       // Level 1's goals: finish within 0:30, two backflips.

@@ -398,11 +398,11 @@ namespace Assets.Code.Screens.PlayUI {
         // With no tilt module configured the button part is a constant 0, so tilt comes from the
         // accelerometer alone.
         var tiltRx = tiltInitOpt.map(i => i.outputRx).getOrElse(RxVal.a(0f));
-        // Combined steer value is button tilt minus twice the device's sideways acceleration, so
-        // tilting the device and pressing a tilt button add up. Example: button right gives -1,
-        // device tilted with acceleration.x 0.25 gives -0.5 from the accelerometer term, total
-        // -1.5. The value is not clamped.
-        var tilt = accelerometerRx.zip(tiltRx).map(t => t._2 - t._1).toRxVal(0f);
+        // Combined steer value is button tilt plus the accelerometer term, so tilting the device
+        // and pressing a tilt button add up. Example: button right gives -1, device tilted with
+        // acceleration.x 0.25 gives -0.5 from the accelerometer term, total -1.5. The value is not
+        // clamped.
+        var tilt = accelerometerRx.zip(tiltRx).map(t => t._2 + t._1).toRxVal(0f);
 
         // Every change of throttle, brake or tilt rebuilds the car input; the subscription ends
         // with the backing object.
