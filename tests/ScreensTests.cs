@@ -235,6 +235,23 @@ public class ScreensTests {
     Assert.Equal((false, true, 200f), (gos[0].activeSelf, gos[1].activeSelf, content.sizeDelta.x));
   }
 
+  // A bar that grows while its value is over its old block count fills the new blocks too.
+  [Fact]
+  public void aBlockBarThatGrowsFillsItsNewBlocks() {
+    EngineHost.reset();
+    var go = new GameObject("Bar");
+    go.SetActive(false);
+    var bar = go.AddComponent<game_general.Utils.Behaviours.BlockBar>();
+    var block = new GameObject("Block").AddComponent<game_general.Utils.Behaviours.BlockBarElement>();
+    block.transform.SetParent(bar.transform);
+    block.bar = block.gameObject.AddComponent<UnityEngine.UI.Image>();
+    FirstScene.set(bar, "_firstBlock", block);
+    go.SetActive(true);
+    bar.activeActions = 3;
+    bar.maxActions = 3;
+    Assert.Equal(new[] { 1f, 1f, 1f }, bar.GetComponentsInChildren<game_general.Utils.Behaviours.BlockBarElement>().Select(b => b.bar.color.a));
+  }
+
   [Fact]
   public void fourteenLevelsMakeTwoGridPagesThatThePageButtonsAndThePaginationTurn() {
     var g = new Game();

@@ -2,8 +2,8 @@
  * Shows a fractional value as a row of blocks, one per whole unit, built by cloning a template
  * block, and reports a tapped block as its 1-based number. The template is registered lazily, from
  * Awake or the first use of maxActions, which seeds the block list, the colours and the tap
- * stream. maxActions then clones or destroys blocks at the end of the list, while activeActions
- * and setColors push fresh fill values and colours into every block.
+ * stream. maxActions then clones or destroys blocks at the end of the list, and it, activeActions
+ * and setColors push fresh fill values (and colours) into every block.
  */
 using System;
 using System.Collections.Generic;
@@ -133,6 +133,7 @@ namespace game_general.Utils.Behaviours {
           Object.Destroy(blockList.Last().gameObject);
           blockList.RemoveAt(blockList.Count - 1);
         }
+        refreshValues();
       }
     }
 
