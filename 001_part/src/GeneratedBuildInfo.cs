@@ -17,7 +17,7 @@ public static class GeneratedBuildInfo {
   public static Option<Url> customXPromoTestConfig = Option<Url>.None;
 
   public static Option<Url> xpromoUrl = new
-        Option<Url>(new Url("http://xpromo.example/git-files/xpromo/google-play/xpromo.json"));
+        Option<Url>(new Url("https://xpromo.example/git-files/xpromo/google-play/xpromo.json"));
   public static Url moreGamesUrl = new Url("https://play.google.com/store/apps/developer?id=Example+Studio");
 
   public static string androidPublicKey = "ANDROID_PUBLIC_KEY_PLACEHOLDER";

@@ -23,7 +23,7 @@ namespace com.beltelor.ObroVia.Init {
     /// The lambda numbers hosts from idx + 1, so index 0 names host 1.
     /// </summary>
     public static readonly ImmutableArray<Url> PRODUCTION_URLS =
-      F.iArrayFill(3, idx => new Url($"http://{idx + 1}.config.gamehost.example/configs-v2/configs.json"));
+      F.iArrayFill(3, idx => new Url($"https://{idx + 1}.config.gamehost.example/configs-v2/configs.json"));
 
     public readonly LORVARELConfigFetcherUrls
       gameCommon,
