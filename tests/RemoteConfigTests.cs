@@ -45,10 +45,10 @@ public class RemoteConfigTests : System.IDisposable {
     public void scopeIteration() { }
   }
 
-  static Either<LORVARELConfigFetcher.Failure, ConfigJsonWithURLAndCfgVer> fetch(params string[] urls) {
+  static Either<LORVARELConfigFetcher.Failure, ConfigJsonWithURLAndCfgVer> fetch(bool checkHeaders, params string[] urls) {
     var f = LORVARELConfigFetcher.instance.fetch(
       LORVARELConfig.cfgVer, F.none<GeocodeResult>(), 5.seconds(),
-      new LORVARELConfigFetcherUrls(ImmutableArray.CreateRange(System.Array.ConvertAll(urls, u => new Url(u))), true),
+      new LORVARELConfigFetcherUrls(ImmutableArray.CreateRange(System.Array.ConvertAll(urls, u => new Url(u))), checkHeaders),
       F.none<int>(), Log.defaultLogger
     );
     while (!f.isCompleted) {
@@ -66,7 +66,7 @@ public class RemoteConfigTests : System.IDisposable {
 
   [Fact]
   public void deadUrlLosesToTheServerWhoseConfigParses() {
-    var fetched = fetch(deadUrl, baseUrl + "obrovia.json").rightValue.get;
+    var fetched = fetch(true, deadUrl, baseUrl + "obrovia.json").rightValue.get;
     Assert.Equal(LORVARELConfig.cfgVer, fetched.version);
     var timing = new NoTiming();
     var cfg = LORVARELConfigCreator.apply(fetched.configJson, LORVARELConfig.parser, timing).rightValue.get;
@@ -75,13 +75,14 @@ public class RemoteConfigTests : System.IDisposable {
   }
 
   [Fact]
-  public void everyFailureIsListedAndAResponseWithoutTheHeaderIsRefused() {
+  public void everyFailureIsListedAndAResponseWithoutTheHeaderIsRefusedUnlessUnchecked() {
     server.organization = null;
-    var failure = fetch(deadUrl, baseUrl + "obrovia.json").leftValue.get;
+    var failure = fetch(true, deadUrl, baseUrl + "obrovia.json").leftValue.get;
     Assert.Equal(2, failure.errors.Length);
     Assert.IsType<ConfigWWWError>(failure.errors[0]._1);
     Assert.Equal(deadUrl, failure.errors[0]._2.reportUrl.GetLeftPart(System.UriPartial.Path));
     Assert.IsType<ConfigWrongHeaderError>(failure.errors[1]._1);
+    Assert.True(fetch(false, baseUrl + "obrovia.json").isRight);
   }
 
   [Fact]

@@ -82,15 +82,17 @@ namespace com.beltelor.LORVARELLib.Configuration {
     }
 
     /// <summary>
-    /// A timed out fetch, or a response without the header having the value, becomes an error.
+    /// A timed out fetch, or (when checking) a response without the header having the value,
+    /// becomes an error.
     /// </summary>
     public static Tpl<Future<Either<ConfigFetchError, Response>>, Checked> checkingServerHeader(
-      Future<Either<Duration, Either<ConfigFetchError, Response>>> fetched, string header, string expected
+      Future<Either<Duration, Either<ConfigFetchError, Response>>> fetched, string header, string expected,
+      bool check = true
     ) {
       var response = fetched.map(timedOut => timedOut.fold(
         duration => new Either<ConfigFetchError, Response>(new ConfigTimeoutError(duration)),
         e => e.flatMapRight(r =>
-          r.header(header).exists(expected)
+          !check || r.header(header).exists(expected)
             ? new Either<ConfigFetchError, Response>(r)
             : new Either<ConfigFetchError, Response>(new ConfigWrongHeaderError(r.urls, header, r.header(header)))
         )

@@ -101,15 +101,15 @@ namespace com.beltelor.ObroVia.Configuration {
       Fn<string, ConfigFetcher.Urls, A> resultMapper,
       ILog log
     ) {
-      // One request per URL, all started at once; each is bounded by the timeout and checked for
-      // the expected organisation header.
+      // One request per URL, all started at once; each is bounded by the timeout and, when
+      // checkServerHeaders is set, checked for the expected organisation header.
       var rs =
         from url in urls
         let fetchUrls = fetchUrlMapper(url)
         select
           ConfigFetcher.checkingServerHeader(
             ConfigFetcher.fetch(fetchUrls).withTimeout(fetchTimeout), "X-Organization",
-            "Example Games Studio"
+            "Example Games Studio", checkServerHeaders
           )._2.content().map(
             e => e.map(
               err => F.t(err, fetchUrls),
