@@ -28,13 +28,16 @@ namespace com.beltelor.ObroVia.Configuration {
     }
 
     /// <summary>
-    /// The two hashes are combined with a prime multiplier so swapping the sets changes the result.
+    /// Each set hashes its names in any order; the two hashes are combined with a prime multiplier
+    /// so swapping the sets changes the result.
     /// </summary>
     public override int GetHashCode() {
       unchecked {
-        return ((gaWhitelist != null ? gaWhitelist.GetHashCode() : 0)*397) ^ (firebaseWhitelist != null ? firebaseWhitelist.GetHashCode() : 0);
+        return (setHash(gaWhitelist)*397) ^ setHash(firebaseWhitelist);
       }
     }
+
+    static int setHash(ImmutableHashSet<string> set) => set?.Aggregate(0, (h, name) => h ^ name.GetHashCode()) ?? 0;
 
     public static bool operator ==(AnalyticsEventWhitelist left, AnalyticsEventWhitelist right) => 
       left.Equals(right);

@@ -24,7 +24,7 @@ namespace com.beltelor.ObroVia.Configuration {
       return obj is GADimensionData && Equals((GADimensionData) obj);
     }
 
-    public override int GetHashCode() => dimensions.GetHashCode();
+    public override int GetHashCode() => dimensions.Aggregate(0, (h, d) => unchecked(h * 397) ^ d.GetHashCode());
 
     public static bool operator ==(GADimensionData left, GADimensionData right) => 
       left.Equals(right);

@@ -20,9 +20,8 @@ namespace com.beltelor.ObroVia.Configuration {
             if (log.isInfo()) log.info($"Fetched config cached to {blob}");
           }, e => {
             var ioEx = F.opt(e as System.IO.IOException);
-            // A full disk is not logged, and only IOExceptions are logged at all, so other
-            // failures pass silently.
-            if (ioEx.exists(_e => !_e.Message.Contains("Disk full.")) && log.isWarn())
+            // A full disk is not logged; every other failure is.
+            if (!ioEx.exists(_e => _e.Message.Contains("Disk full.")) && log.isWarn())
               log.warn($"Can't cache fetched config to {blob}: {e}");
           });
     }
