@@ -43,8 +43,11 @@ public class LevelComponentsTests {
   }
 
   [Fact]
-  public void textBubbleBrakesTheCarToAStop() {
+  public void textBubbleBrakesTheCarToAStopAndClosesOnce() {
     Component bubble = null;
+    var closes = 0;
+    var onClose = new UnityEvent();
+    onClose.AddListener(() => closes++);
     PlayTests.playFirstLevel(() => {
       var go = new GameObject("tutorial");
       go.SetActive(false);
@@ -52,8 +55,10 @@ public class LevelComponentsTests {
       bubble = go.AddComponent(game("Assets.Code.Triggers.TextBubbleOnTrigger"));
       var binding = new GameObject("bubble").AddComponent<Code.Utils.TextBubbleBinding>();
       binding.text = binding.gameObject.AddComponent<UnityEngine.UI.Text>();
+      binding.text.text = "Hello";
       binding.popupAnim = binding.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>();
       set(bubble, "textBubble", binding);
+      set(bubble, "onClose", onClose);
       go.SetActive(true);
     });
     var car = Assets.Code.Screens.PlayScreen.carInstance.get;
@@ -61,6 +66,10 @@ public class LevelComponentsTests {
     EngineHost.sendMessage(bubble.gameObject, "OnTriggerEnter2D", collider("body", 8));
     EngineHost.frames(20);
     Assert.Equal(0, car.body.velocity.x);
+    // Closed from outside while the message is still being typed.
+    call(bubble, "closePopup");
+    EngineHost.frames(200);
+    Assert.Equal(1, closes);
   }
 
   [Fact]
@@ -182,4 +191,5 @@ public class LevelComponentsTests {
     foreach (var hp in new uint[] { 5, 4, 2, 3 }) call(effect, "onHpChanged", hp);
     Assert.Equal(1, counter.count);
   }
+
 }

@@ -61,6 +61,7 @@ namespace Assets.Code.Triggers {
           wait = new WaitForSeconds(dur);
         }
         yield return wait;
+        if (state == State.Closing) yield break;
       }
       state = State.FinishedTyping;
       // With closeAfterDelay off, the bubble only closes through closePopup, either on a tap in
@@ -132,6 +133,7 @@ namespace Assets.Code.Triggers {
   
           // Typing waits for braking to finish, so taps in NotStarted state are ignored.
           ASync.WithDelay(breakingDuration, () => { 
+            if (state == State.Closing) return;
             state = State.Ongoing;
             StartCoroutine(typeText(closePopup));            
           }, this);
