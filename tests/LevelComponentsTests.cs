@@ -1,4 +1,5 @@
 using System.Reflection;
+using System.Linq;
 using Assets.Code.Utils;
 using Code.events;
 using UnityEngine;
@@ -190,6 +191,23 @@ public class LevelComponentsTests {
     set(effect, "events", new CodeEvent[] { counter });
     foreach (var hp in new uint[] { 5, 4, 2, 3 }) call(effect, "onHpChanged", hp);
     Assert.Equal(1, counter.count);
+  }
+
+  [Fact]
+  public void atlasTestMakesTheRegionOpaqueOnAWideTexture() {
+    var atlas = ScriptableObject.CreateInstance<Spine.Unity.AtlasAsset>();
+    var page = new Spine.AtlasPage { rendererObject = new Material((Shader) null) { mainTexture = new Texture2D(8, 4) } };
+    // The top half of the left half; v counts from the bottom, as GetAtlas gives it.
+    atlas.atlas.regions.Add(new Spine.AtlasRegion { name = "r", page = page, u = 0, u2 = 0.5f, v = 1, v2 = 0.5f });
+    var go = new GameObject("atlas test");
+    go.SetActive(false);
+    var test = go.AddComponent<Assets.Code.Spine.SpineAtlasTest>();
+    set(test, "atlasAsset", atlas);
+    set(test, "atlasRegion", "r");
+    go.SetActive(true);
+    var pixels = ((Texture2D) go.GetComponent<MeshRenderer>().sharedMaterial.mainTexture).GetPixels32();
+    Assert.Equal(8, pixels.Count(p => p.a == 255));
+    Assert.Equal(255, pixels[3 + 3 * 8].a);
   }
 
 }

@@ -26,10 +26,10 @@ namespace Assets.Code.Spine {
 
       var pixels = texture.GetPixels32();
       int xStart = (int) (atlasRegion.u * texture.width);
-      // v and v2 count from the top, texture rows from the bottom.
-      int yEnd = (int) ((1 - atlasRegion.v) * texture.height);
+      // GetAtlas flips v, so v (the top) and v2 count from the bottom, as texture rows do.
+      int yEnd = (int) (atlasRegion.v * texture.height);
       int xEnd = (int)(atlasRegion.u2 * texture.width);
-      int yStart = (int) ((1 - atlasRegion.v2) * texture.height);
+      int yStart = (int) (atlasRegion.v2 * texture.height);
       for (int i = xStart; i < xEnd; i++) {
         for (int j = yStart; j < yEnd; j++) {
           int idx = i + j*texture.width;
