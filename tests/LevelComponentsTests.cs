@@ -210,4 +210,17 @@ public class LevelComponentsTests {
     Assert.Equal(255, pixels[3 + 3 * 8].a);
   }
 
+  [Fact]
+  public void fogTweensBackToItsStartingDensity() {
+    var fog = (MonoBehaviour) new GameObject("fog").AddComponent(game("Assets.MiniScripts.Util.TweenFogDensity"));
+    set(fog, "density", 0.5f);
+    EngineHost.frame();
+    call(fog, "StartTween", 0.1f);
+    EngineHost.frames(10);
+    Assert.Equal(0.5f, RenderSettings.fogDensity);
+    call(fog, "StartReverseTween", 0.1f);
+    EngineHost.frames(10);
+    Assert.Equal(0.01f, RenderSettings.fogDensity);
+  }
+
 }

@@ -29,8 +29,6 @@ namespace Assets.MiniScripts.Util {
         }
 
         public void StartReverseTween(float seconds) {
-            UpdateStartingValue();
-
             StartCoroutine(Tween(seconds, true));
         }
 
