@@ -223,4 +223,12 @@ public class LevelComponentsTests {
     Assert.Equal(0.01f, RenderSettings.fogDensity);
   }
 
+  [Fact]
+  public void randomSelectRemovesPastAnEmptySlot() {
+    var select = new GameObject("select").AddComponent<RandomSelectObject>();
+    select.objects = new[] { null, new GameObject("a") };
+    select.RemoveElement("a");
+    Assert.Equal(new GameObject[] { null }, select.objects);
+  }
+
 }

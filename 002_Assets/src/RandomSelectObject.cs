@@ -17,8 +17,8 @@ public class RandomSelectObject : MonoBehaviour, IMB_OnEnable {
     }
 
     public void EnableOnlyOne(int index) {
-        // Null slots are skipped. Every other object is deactivated except the one at index.
-        for (int i = 0; i < objects.Length; ++i) objects[i]?.SetActive(i == index);
+        // Empty and destroyed slots are skipped. Every other object is deactivated except the one at index.
+        for (int i = 0; i < objects.Length; ++i) if (objects[i] != null) objects[i].SetActive(i == index);
     }
 
     public void RemoveElement(string name) {
@@ -39,7 +39,7 @@ public class RandomSelectObject : MonoBehaviour, IMB_OnEnable {
     private int FindIndex(string name) {
         int i = 0;
         foreach (GameObject gObject in objects) {
-            if (gObject.name == name) return i;
+            if (gObject != null && gObject.name == name) return i;
             i++;
         }
         return 99999;
