@@ -231,4 +231,17 @@ public class LevelComponentsTests {
     Assert.Equal(new GameObject[] { null }, select.objects);
   }
 
+  [Fact]
+  public void animatedObjectsOfTwoMaterialsBothAnimate() {
+    var materials = new[] { new Material((Shader) null), new Material((Shader) null) };
+    var renderers = materials.Select(m => {
+      var r = new GameObject("animated").AddComponent<MeshRenderer>();
+      r.sharedMaterial = m;
+      r.gameObject.AddComponent<Animated>();
+      return r;
+    }).ToArray();
+    EngineHost.frame();
+    Assert.All(renderers, r => Assert.Equal(new Vector2(0.25f, 0.25f), r.sharedMaterial.mainTextureScale));
+  }
+
 }
