@@ -244,4 +244,10 @@ public class LevelComponentsTests {
     Assert.All(renderers, r => Assert.Equal(new Vector2(0.25f, 0.25f), r.sharedMaterial.mainTextureScale));
   }
 
+  [Fact]
+  public void hillGeneratorWithoutCoinsStarts() {
+    new GameObject("hill").AddComponent<HillGenerator>();
+    EngineHost.frame(); // Start returns: with the coin fields left zero it looped for ever.
+  }
+
 }

@@ -43,6 +43,8 @@ public class HillGenerator : MonoBehaviour {
 
 	public void Start() {
 		if(!Application.isPlaying) return;
+		// With no interval and no spaced coins x never grows.
+		if (coinInterval + coinSpacing * coinCount <= 0) return;
 
 		float x = 0;
 		// Coins fill the scaled width in groups; hillFunction takes unscaled x, hence x/scale.x.
