@@ -250,4 +250,18 @@ public class LevelComponentsTests {
     EngineHost.frame(); // Start returns: with the coin fields left zero it looped for ever.
   }
 
+  [Fact]
+  public void moveTowardsDeceleratesWithAccelarationLeftZero() {
+    var go = new GameObject("towards");
+    go.SetActive(false);
+    var move = go.AddComponent<Assets.MiniScripts.MagicForfest.MoveTowardsAnimation>();
+    set(move, "moveTo", new GameObject("target") { transform = { position = new Vector3(10, 0, 0) } }.transform);
+    set(move, "useDeceleration", true);
+    set(move, "startingSpeed", 60f);
+    set(move, "deceleration", 6f);
+    go.SetActive(true);
+    EngineHost.frame();
+    Assert.Equal(0.9f, go.transform.position.x, 4);
+  }
+
 }

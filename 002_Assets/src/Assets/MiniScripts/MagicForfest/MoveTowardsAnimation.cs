@@ -51,8 +51,8 @@ namespace Assets.MiniScripts.MagicForfest {
 			if (useDeceleration) spd = startingSpeed;
 			start = gameObject.transform.position;
 			curTime = 0f;
-			// The time mode ignores accelaration; the speed modes divide by it.
-			if (accelaration == 0f && !useTime)
+			// The time and deceleration modes ignore accelaration; the accelerating mode divides by it.
+			if (accelaration == 0f && !useTime && !useDeceleration)
 				Debug.LogError("Accelaration of " + gameObject.name + " can't be 0");
 		}
 
@@ -82,7 +82,7 @@ namespace Assets.MiniScripts.MagicForfest {
 							Delta(moveTo.position.z, start.z) + start.z);
 					}
 					else {
-						if (accelaration == 0f) return;
+						if (accelaration == 0f && !useDeceleration) return;
 						invoked = false;
 						// Speed grows by speed / accelaration per frame, so a larger accelaration
 						// gives slower growth; deceleration drops it down to minimumSpeed.
@@ -96,10 +96,10 @@ namespace Assets.MiniScripts.MagicForfest {
 		}
 
 		/// <summary>
-		/// Part of the start-to-end distance covered after curTime seconds.
+		/// Part of the start-to-end distance covered after curTime seconds, at most all of it.
 		/// </summary>
 		private float Delta(float end, float start) {
-			return ((end - start) * curTime) / time;
+			return ((end - start) * Mathf.Min(curTime, time)) / time;
 		}
 
 		/// <summary>
