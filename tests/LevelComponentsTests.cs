@@ -264,4 +264,19 @@ public class LevelComponentsTests {
     Assert.Equal(0.9f, go.transform.position.x, 4);
   }
 
+  [Fact]
+  public void loopingPathKeepsItsPaceLapAfterLap() {
+    var go = new GameObject("path");
+    go.SetActive(false);
+    var move = go.AddComponent<Assets.MiniScripts.MagicForfest.MovePathAnimation>();
+    var far = new GameObject("far").transform;
+    far.position = new Vector3(100, 0, 0);
+    set(move, "Path", new[] { new GameObject("near").transform, far });
+    set(move, "accelerate", true);
+    go.SetActive(true);
+    EngineHost.frames(2000);
+    var x = go.transform.position.x;
+    EngineHost.frame();
+    Assert.InRange(System.Math.Abs(go.transform.position.x - x), 0.001f, 2f);
+  }
 }

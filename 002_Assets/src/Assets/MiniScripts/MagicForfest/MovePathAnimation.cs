@@ -31,10 +31,11 @@ namespace Assets.MiniScripts.MagicForfest {
         }
 
         private IEnumerator Move() {
+            var startAcceleration = acceleration;
             while (!completed && enabled) {
 
                 // Grows 1% per frame, so the speed-up depends on frame rate, for example 1.0, then
-                // 1.01, then 1.0201.
+                // 1.01, then 1.0201; a loop starts each lap from the first value again.
                 if (accelerate) acceleration += acceleration / 100f;
                 var step = accelerate ? speed * acceleration * Time.deltaTime : speed * Time.deltaTime;
                 transform.position = Vector3.MoveTowards(transform.position, Path[i].position, step);
@@ -43,7 +44,10 @@ namespace Assets.MiniScripts.MagicForfest {
                 if (transform.position == Path[i].position) {
                     ++i;
                     if (loop)
-                        if (!(i < Path.Length)) i = 0;
+                        if (!(i < Path.Length)) {
+                            i = 0;
+                            acceleration = startAcceleration;
+                        }
                 }
 
                 // Only reachable with loop off; otherwise i has already wrapped to 0.
