@@ -24,7 +24,7 @@ namespace Assets.Code.Spine {
 
     void refresh() {
       Material material;
-      mf.mesh = atlasAsset.GenerateMesh(atlasRegion, null, out material);
+      mf.mesh = atlasAsset.GenerateMesh(atlasRegion, mf.sharedMesh, out material);
       SpineHelpers.setMesh2Colors(mf.mesh, color1, color2);
       // Without a prototype the atlas material is used as it is.
       if (material != null && materialPrototype != null) {
