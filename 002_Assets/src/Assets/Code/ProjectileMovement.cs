@@ -10,8 +10,10 @@ namespace Assets.Code {
 
     public void Update() {
       // LookRotation points the image's z axis along the velocity, and the extra -90° about y
-      // turns its x axis to face that way. A zero velocity gives no direction.
-      projectileImage.rotation = Quaternion.LookRotation(body.velocity) * Quaternion.Euler(0, -90, 0);
+      // turns its x axis to face that way. A zero velocity gives no direction, so the image keeps
+      // its rotation.
+      if (body.velocity != Vector2.zero)
+        projectileImage.rotation = Quaternion.LookRotation(body.velocity) * Quaternion.Euler(0, -90, 0);
     }
 
     public void changeImageRotation(Quaternion rotation) {
