@@ -1,4 +1,5 @@
 using System.Reflection;
+using System.Linq;
 using Assets.Code.Utils;
 using Code.events;
 using UnityEngine;
@@ -43,8 +44,11 @@ public class LevelComponentsTests {
   }
 
   [Fact]
-  public void textBubbleBrakesTheCarToAStop() {
+  public void textBubbleBrakesTheCarToAStopAndClosesOnce() {
     Component bubble = null;
+    var closes = 0;
+    var onClose = new UnityEvent();
+    onClose.AddListener(() => closes++);
     PlayTests.playFirstLevel(() => {
       var go = new GameObject("tutorial");
       go.SetActive(false);
@@ -52,8 +56,10 @@ public class LevelComponentsTests {
       bubble = go.AddComponent(game("Assets.Code.Triggers.TextBubbleOnTrigger"));
       var binding = new GameObject("bubble").AddComponent<Code.Utils.TextBubbleBinding>();
       binding.text = binding.gameObject.AddComponent<UnityEngine.UI.Text>();
+      binding.text.text = "Hello";
       binding.popupAnim = binding.gameObject.AddComponent<DG.Tweening.DOTweenAnimation>();
       set(bubble, "textBubble", binding);
+      set(bubble, "onClose", onClose);
       go.SetActive(true);
     });
     var car = Assets.Code.Screens.PlayScreen.carInstance.get;
@@ -61,6 +67,10 @@ public class LevelComponentsTests {
     EngineHost.sendMessage(bubble.gameObject, "OnTriggerEnter2D", collider("body", 8));
     EngineHost.frames(20);
     Assert.Equal(0, car.body.velocity.x);
+    // Closed from outside while the message is still being typed.
+    call(bubble, "closePopup");
+    EngineHost.frames(200);
+    Assert.Equal(1, closes);
   }
 
   [Fact]
@@ -181,5 +191,92 @@ public class LevelComponentsTests {
     set(effect, "events", new CodeEvent[] { counter });
     foreach (var hp in new uint[] { 5, 4, 2, 3 }) call(effect, "onHpChanged", hp);
     Assert.Equal(1, counter.count);
+  }
+
+  [Fact]
+  public void atlasTestMakesTheRegionOpaqueOnAWideTexture() {
+    var atlas = ScriptableObject.CreateInstance<Spine.Unity.AtlasAsset>();
+    var page = new Spine.AtlasPage { rendererObject = new Material((Shader) null) { mainTexture = new Texture2D(8, 4) } };
+    // The top half of the left half; v counts from the bottom, as GetAtlas gives it.
+    atlas.atlas.regions.Add(new Spine.AtlasRegion { name = "r", page = page, u = 0, u2 = 0.5f, v = 1, v2 = 0.5f });
+    var go = new GameObject("atlas test");
+    go.SetActive(false);
+    var test = go.AddComponent<Assets.Code.Spine.SpineAtlasTest>();
+    set(test, "atlasAsset", atlas);
+    set(test, "atlasRegion", "r");
+    go.SetActive(true);
+    var pixels = ((Texture2D) go.GetComponent<MeshRenderer>().sharedMaterial.mainTexture).GetPixels32();
+    Assert.Equal(8, pixels.Count(p => p.a == 255));
+    Assert.Equal(255, pixels[3 + 3 * 8].a);
+  }
+
+  [Fact]
+  public void fogTweensBackToItsStartingDensity() {
+    var fog = (MonoBehaviour) new GameObject("fog").AddComponent(game("Assets.MiniScripts.Util.TweenFogDensity"));
+    set(fog, "density", 0.5f);
+    EngineHost.frame();
+    call(fog, "StartTween", 0.1f);
+    EngineHost.frames(10);
+    Assert.Equal(0.5f, RenderSettings.fogDensity);
+    call(fog, "StartReverseTween", 0.1f);
+    EngineHost.frames(10);
+    Assert.Equal(0.01f, RenderSettings.fogDensity);
+  }
+
+  [Fact]
+  public void randomSelectRemovesPastAnEmptySlot() {
+    var select = new GameObject("select").AddComponent<RandomSelectObject>();
+    select.objects = new[] { null, new GameObject("a") };
+    select.RemoveElement("a");
+    Assert.Equal(new GameObject[] { null }, select.objects);
+  }
+
+  [Fact]
+  public void animatedObjectsOfTwoMaterialsBothAnimate() {
+    var materials = new[] { new Material((Shader) null), new Material((Shader) null) };
+    var renderers = materials.Select(m => {
+      var r = new GameObject("animated").AddComponent<MeshRenderer>();
+      r.sharedMaterial = m;
+      r.gameObject.AddComponent<Animated>();
+      return r;
+    }).ToArray();
+    EngineHost.frame();
+    Assert.All(renderers, r => Assert.Equal(new Vector2(0.25f, 0.25f), r.sharedMaterial.mainTextureScale));
+  }
+
+  [Fact]
+  public void hillGeneratorWithoutCoinsStarts() {
+    new GameObject("hill").AddComponent<HillGenerator>();
+    EngineHost.frame(); // Start returns: with the coin fields left zero it looped for ever.
+  }
+
+  [Fact]
+  public void moveTowardsDeceleratesWithAccelarationLeftZero() {
+    var go = new GameObject("towards");
+    go.SetActive(false);
+    var move = go.AddComponent<Assets.MiniScripts.MagicForfest.MoveTowardsAnimation>();
+    set(move, "moveTo", new GameObject("target") { transform = { position = new Vector3(10, 0, 0) } }.transform);
+    set(move, "useDeceleration", true);
+    set(move, "startingSpeed", 60f);
+    set(move, "deceleration", 6f);
+    go.SetActive(true);
+    EngineHost.frame();
+    Assert.Equal(0.9f, go.transform.position.x, 4);
+  }
+
+  [Fact]
+  public void loopingPathKeepsItsPaceLapAfterLap() {
+    var go = new GameObject("path");
+    go.SetActive(false);
+    var move = go.AddComponent<Assets.MiniScripts.MagicForfest.MovePathAnimation>();
+    var far = new GameObject("far").transform;
+    far.position = new Vector3(100, 0, 0);
+    set(move, "Path", new[] { new GameObject("near").transform, far });
+    set(move, "accelerate", true);
+    go.SetActive(true);
+    EngineHost.frames(2000);
+    var x = go.transform.position.x;
+    EngineHost.frame();
+    Assert.InRange(System.Math.Abs(go.transform.position.x - x), 0.001f, 2f);
   }
 }
