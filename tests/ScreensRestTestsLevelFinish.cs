@@ -60,13 +60,14 @@ public class ScreensRestTestsLevelFinish {
     return init;
   }
 
-  static void show(LevelFinishedScreenWithCoins.Init init) {
+  static void show(LevelFinishedScreenWithCoins.Init init, Action withCoins = null) {
     init.prepareForShowing(new LevelId(0), new LevelCompletedData(
       true, F.none<FinishPlace>(), F.none<float>(), 1000, 60, Ref.a(() => 1u, _ => {}), false
     ), F.none<AdvancedLevelResult>(), true);
     init.onBecomeActive();
     tap("box");
     EngineHost.frames(30);
+    withCoins?.Invoke();
     tap("NextCoins");
     EngineHost.frames(30);
   }
@@ -85,6 +86,25 @@ public class ScreensRestTestsLevelFinish {
     Assert.Equal("60", counter);
     EngineHost.frames(70);
     Assert.True(counted);
+  }
+
+  // A tapped coin goes back to the pool once: with the next win's coins out, the pool lends another coin.
+  [Fact]
+  public void aTappedCoinIsNotLentTwice() {
+    EngineHost.reset();
+    var init = won(new GameCoinsModel(RxVal.a(false)), F.none<LORVARELAds>());
+    CoinClicker clicker = null;
+    show(init, () => {
+      clicker = UnityEngine.Object.FindObjectOfType<CoinClicker>();
+      UIHost.tap(UnityEngine.Object.FindObjectOfType<CoinToClick>().gameObject);
+      EngineHost.frames(30);
+    });
+    show(init);
+    var coinsOut = (System.Collections.Generic.List<CoinToClick>) typeof(CoinClicker)
+      .GetField("coinObjects", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(clicker);
+    var pool = (CoinsToClickPool) typeof(CoinClicker)
+      .GetField("clickedCoinPool", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(clicker);
+    Assert.DoesNotContain(pool.pool.borrow(), coinsOut);
   }
 
   // The doubled total is both credited and shown; within the cooldown the offer takes no click.

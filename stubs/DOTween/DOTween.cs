@@ -22,6 +22,7 @@ namespace DG.Tweening {
     internal UpdateType updateType;
     internal bool independent, playing = true, backwards, autoKill = true, killed, started, inSequence;
     internal TweenCallback onComplete;
+    internal object target;
 
     internal float fullDuration => loops < 0 ? float.PositiveInfinity : duration * loops;
 
@@ -179,6 +180,13 @@ namespace DG.Tweening {
       tweens.RemoveAll(t => t.killed);
     }
 
+    // Kills the target's tweens; how many.
+    internal static int kill(object target) {
+      var killed = 0;
+      foreach (var t in tweens) if (!t.killed && t.target == target) { t.Kill(); killed++; }
+      return killed;
+    }
+
     void Update() => run(UpdateType.Normal);
     void LateUpdate() => run(UpdateType.Late);
     void FixedUpdate() => run(UpdateType.Fixed);
@@ -225,7 +233,9 @@ namespace DG.Tweening {
       PathMode pathMode = PathMode.Full3D, int resolution = 10
     ) => new TweenerCore<Vector3, Plugins.Core.PathCore.Path, Plugins.Options.PathOptions>(
       () => target.localPosition, v => target.localPosition = v, duration,
-      (s, o, t) => Plugins.Core.PathCore.Path.point(s, path, o.isClosedPath, pathType, t));
+      (s, o, t) => Plugins.Core.PathCore.Path.point(s, path, o.isClosedPath, pathType, t)) { target = target };
+
+    public static int DOKill(this Component target, bool complete = false) => TweenRunner.kill(target);
   }
 }
 

@@ -78,10 +78,11 @@ namespace Assets.Code.Screens.LevelFinish {
 
     /// <summary>
     /// The coin itself keeps its spawn position; only its child forMovingLocally follows the
-    /// looping path.
+    /// looping path, the one a coin from the pool had before being killed.
     /// </summary>
     private static void addPath(Vector3[] pathVectors, int pushVectorBy, CoinToClick coin) {
       var translatedVector = shiftVector(pathVectors, pushVectorBy);
+      coin.forMovingLocally.DOKill();
       coin.forMovingLocally.localPosition = pathVectors[0];
       var tween = coin.forMovingLocally.DOLocalPath(translatedVector, 5f, PathType.CatmullRom, PathMode.Full3D, 20)
           .SetLoops(-1, LoopType.Restart)
