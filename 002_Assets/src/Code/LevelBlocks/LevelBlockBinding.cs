@@ -1,7 +1,7 @@
 /*
  * Marks a level segment with start, end and spawn points that must be direct children of this
  * object. It checks them for the inspector, keeps them on the z = 0 plane, and draws a red line at
- * deathOffset below the start when selected.
+ * deathOffset below the start when selected and its points are set.
  */
 using UnityEngine;
 using com.beltelor.LORVARELLib.Components.Interfaces;
@@ -53,6 +53,7 @@ namespace Code.LevelBlocks {
       bool refNotSet => startPos == null || endPos == null || spawnPos == null;
 
       public void OnDrawGizmosSelected() {
+         if (refNotSet) return;
          var start = startPos.position;
          var end = endPos.position;
          // With the default of -40, the line sits 40 units below the start height.

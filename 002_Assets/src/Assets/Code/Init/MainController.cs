@@ -94,12 +94,14 @@ namespace Assets.Code.Init {
       args.stageReporting.start(InitStageName.MainInitRest);
       yield return null;
       Option<GameObject> backgroundInst = F.none<GameObject>();
+      var backgroundTint = F.none<ISubscription>();
       selectedWorld.subscribe(
         w => {
           // Tear down the previous world's instantiated background before building the new one, so
           // only one is alive at a time.
           foreach (var go in backgroundInst) UnityEngine.Object.Destroy(go);
           backgroundInst = F.none<GameObject>();
+          foreach (var sub in backgroundTint) sub.unsubscribe();
 
           // Cleared first so a world with a prefab background does not leave the last world's
           // sprite showing.
@@ -108,14 +110,14 @@ namespace Assets.Code.Init {
             sprite => {
               args.background.sprite = sprite;
               // Tinted with the world's menu colour outside the Play screen; the subscription ends
-              // when the sprite is no longer alive.
-              screensPart.sc.active.map(s => s.screenType == ScreensEnum.Play)
+              // when the world changes or the sprite is no longer alive.
+              backgroundTint = screensPart.sc.active.map(s => s.screenType == ScreensEnum.Play)
                 .subscribeWhileAlive(sprite,
                   play => {
                     args.background.color =
                       play ? Color.white : w.binding.backgroundImageColorInMenu;
                   }
-                );
+                ).some();
             },
             go => {
               var bgInst = UnityEngine.Object.Instantiate(go);

@@ -62,6 +62,7 @@ namespace Assets.Code.Performance
       if (this.physicsStarted)
       {
         var diff = Time.realtimeSinceStartup - this.physicsStart;
+        this.physicsStarted = false;
 
         if (!startedRecording)
         {
