@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
+using com.beltelor.LORVARELLib.Components.DebugConsole;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Utilities;
@@ -29,12 +30,15 @@ public class AdsTests {
     new AdWaterfallControllerConfig(5.seconds(), 30.seconds()), ImmutableList.Create(networks)
   );
 
-  LorvarelAdsImpl ads(AdWaterfallConfig interstitials, AdWaterfallConfig incentivized, string appLovinKey = "key", string supersonicKey = "key") =>
+  LorvarelAdsImpl ads(
+    AdWaterfallConfig interstitials, AdWaterfallConfig incentivized, string appLovinKey = "key", string supersonicKey = "key",
+    Option<BannerCfg> banner = default, SmaatoCfg smaato = null
+  ) =>
     new LorvarelAdsImpl(new LORVARELConfig(
-      F.none<BannerCfg>(), F.some(new InterstitialsCfg(0, 0, 0, interstitials)), F.some(new IncentivizedCfg(incentivized)),
+      banner, F.some(new InterstitialsCfg(0, 0, 0, interstitials)), F.some(new IncentivizedCfg(incentivized)),
       new OfferwallsCfg(ImmutableList<OfferwallsCfg.OfferwallEntry>.Empty, false), new IAPData("no_ads"),
       new AdBuddizCfg("key"), default, new AmazonCfg("key", AmazonAdSize.SIZE_AUTO), new AppLovinCfg(appLovinKey),
-      null, default, default, default, default, default, default, default, null, noSuperAwesome,
+      null, default, default, default, default, default, default, default, smaato, noSuperAwesome,
       new SupersonicCfg(supersonicKey, "incentivized", "video")
     ), analytics, null, F.none<ITiming>());
 
@@ -71,6 +75,29 @@ public class AdsTests {
     Assert.Contains((AdNetwork.Supersonic, AdFetchReportState.Fail), fetches);
     Assert.Equal(F.some(AdNetwork.Amazon), impl.showInterstitial("Menu"));
     Assert.False(impl.incentivizedAdAvailable.value);
+  }
+
+  [Fact]
+  public void adsLoadedFromTheConsoleAreNotTheWaterfalls() {
+    foreach (var (network, ad) in new[] { (AdNetwork.Amazon, "banner"), (AdNetwork.Amazon, "interstitial"), (AdNetwork.Smaato, "interstitial") }) {
+      EngineHost.reset();
+      var banner = ad == "banner";
+      var impl = ads(
+        wf(network), wf(), banner: banner ? F.some(new BannerCfg(BannerCfg.Type.Bottom, wf(network))) : F.none<BannerCfg>(),
+        smaato: new SmaatoCfg(1, 1, 1, F.none<string>(), F.none<string>(), false, 0, false, 1)
+      );
+      System.Func<Option<AdNetwork>> show = () => banner ? impl.showBanner("Menu") : impl.showInterstitial("Menu");
+      EngineHost.frames(3);
+      Assert.Equal(F.some(network), show());
+      impl.hideBanner();
+      EngineHost.frames(3);
+      // The waterfall fetches again only after its reset period, so a console ad's load must not count as its ad.
+      DConsole.instance.show();
+      foreach (var command in new[] { "Create", "Load" })
+        DConsole.instance.commands.Last(c => c.group == network.ToString() && c.name == $"{command} {ad}").run();
+      EngineHost.frames(3);
+      Assert.Equal(F.none<AdNetwork>(), show());
+    }
   }
 
   [Fact]

@@ -26,19 +26,12 @@ namespace com.beltelor.ObroVia.AdNetworks {
 
     /// <summary>
     /// Holds what the initializer builds once, so every banner or interstitial created later shares
-    /// the same config and listeners.
+    /// the same config; each gets a listener of its own.
     /// </summary>
     private struct FactoryData {
       public readonly AmazonCfg cfg;
-      public readonly AmazonAdListener bannerListener;
-      public readonly AmazonAdListener interstitialListener;
 
-      public FactoryData(
-        AmazonCfg cfg,
-        AmazonAdListener bannerListener, AmazonAdListener interstitialListener
-      ) {
-        this.bannerListener = bannerListener;
-        this.interstitialListener = interstitialListener;
+      public FactoryData(AmazonCfg cfg) {
         this.cfg = cfg;
       }
     }
@@ -185,8 +178,8 @@ namespace com.beltelor.ObroVia.AdNetworks {
           AdRegistration.registerApp(AndroidActivity.current);
           AdRegistration.setAppKey(amazonCfg.appKey);
 
-          // Separate listeners per format so a banner failure never reaches the interstitial's
-          // cache result and vice versa.
+          // The console's ads share these listeners; the waterfall's ads have their own, so no
+          // console ad's events reach their cache results.
           var bannerListener = new AmazonAdListener();
           var interstitialListener = new AmazonAdListener();
           if (ObroVia.adNetworkLogging.value) {
@@ -224,21 +217,24 @@ namespace com.beltelor.ObroVia.AdNetworks {
             );
           };
 
-          return createData(new FactoryData(amazonCfg, bannerListener, interstitialListener));
+          return createData(new FactoryData(amazonCfg));
         }, createBannerFns: (data, type) => {
           var isTop = type == BannerCfg.Type.Top;
+          // A listener per banner, so it reports only this banner's events.
+          var bannerListener = new AmazonAdListener();
+          if (ObroVia.adNetworkLogging.value) setupDebugListeners("banner", bannerListener);
           var banner = new AmazonBanner(
-            isTop, data.bannerListener, data.cfg.bannerSize, AdTargetingOptions.defaultOptions
+            isTop, bannerListener, data.cfg.bannerSize, AdTargetingOptions.defaultOptions
           );
-          // A fresh subject per banner, yet the listener is shared, so every banner created from
-          // this data keeps adding handlers and each receives events from all of them.
           var cacheResult = new Subject<CacheResult>();
-          registerListeners(data.bannerListener, cacheResult);
+          registerListeners(bannerListener, cacheResult);
           return standardBannerFns(NETWORK, banner, cacheResult);
         }, createInterstitialFns: (data) => {
-          var interstitial = new AmazonInterstitial(data.interstitialListener, AdTargetingOptions.defaultOptions);
+          var interstitialListener = new AmazonAdListener();
+          if (ObroVia.adNetworkLogging.value) setupDebugListeners("interstitial", interstitialListener);
+          var interstitial = new AmazonInterstitial(interstitialListener, AdTargetingOptions.defaultOptions);
           var cacheResult = new Subject<CacheResult>();
-          registerListeners(data.interstitialListener, cacheResult);
+          registerListeners(interstitialListener, cacheResult);
           return standardInterstitialFns(NETWORK, interstitial, cacheResult);
         }
       );

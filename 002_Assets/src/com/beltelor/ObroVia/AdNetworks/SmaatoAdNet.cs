@@ -33,25 +33,16 @@ namespace com.beltelor.ObroVia.AdNetworks {
     public new const AdNetwork NETWORK = AdNetwork.Smaato;
 
     /// <summary>
-    /// Listeners and state shared by every banner and interstitial made by one factory instance, so
-    /// they all see the same events.
+    /// Config and state shared by every banner and interstitial made by one factory instance; each
+    /// ad gets listeners of its own, so it sees only its own events.
     /// </summary>
     internal struct FactoryData {
       public readonly SmaatoCfg cfg;
-      public readonly SmaatoInterstitialAdListener interstitialListener;
       public readonly IRxRef<bool> interstitialShowing;
-      public readonly SmaatoBannerStateListener stateListener;
-      public readonly SmaatoBannerAdListener adListener;
 
-      public FactoryData(
-        SmaatoCfg cfg, SmaatoInterstitialAdListener interstitialListener, IRxRef<bool> interstitialShowing,
-        SmaatoBannerStateListener stateListener, SmaatoBannerAdListener adListener
-      ) {
+      public FactoryData(SmaatoCfg cfg, IRxRef<bool> interstitialShowing) {
         this.cfg = cfg;
-        this.interstitialListener = interstitialListener;
         this.interstitialShowing = interstitialShowing;
-        this.stateListener = stateListener;
-        this.adListener = adListener;
       }
     }
 
@@ -122,21 +113,11 @@ namespace com.beltelor.ObroVia.AdNetworks {
         var interstitialShowing = RxRef.a(false);
         var stateListener = new SmaatoBannerStateListener();
         var bannerListener = new SmaatoBannerAdListener();
+        // The console's ads share these listeners; the waterfall's ads have their own.
         if (ObroVia.adNetworkLogging.value) {
-          bannerListener.bannerReady += logger0(NETWORK, "bannerReady");
-          bannerListener.bannerLoadFailed += loggerAct<string>(NETWORK, $"{"bannerLoadFailed"}");
-          bannerListener.bannerNoFill += logger0(NETWORK, "bannerNoFill");
-          stateListener.willOpenLandingPage += logger0(NETWORK, "willOpenLandingPage");
-          stateListener.willCloseLandingPage += logger0(NETWORK, "willCloseLandingPage");
-          interstitialListener.failedToLoadAd += logger0(NETWORK, "interstitial " + "failedToLoadAd");
-          interstitialListener.readyToShow += logger0(NETWORK, "interstitial " + "readyToShow");
-          interstitialListener.willOpenLandingPage += logger0(NETWORK, "interstitial " + "willOpenLandingPage");
-          interstitialListener.willClose += logger0(NETWORK, "interstitial " + "willClose");
-          interstitialListener.willShow += logger0(NETWORK, "interstitial " + "willShow");
+          setupDebugListeners(stateListener, bannerListener);
+          setupDebugListeners(interstitialListener);
         }
-        // Landing-page state is tracked no matter whether logging is enabled.
-        stateListener.willOpenLandingPage += () => interstitialShowing.value = true;
-        stateListener.willCloseLandingPage += () => interstitialShowing.value = false;
           
         // Runs each time the console opens, so these commands are registered again on every open.
         DConsole.instance.onShow += dc => {
@@ -166,7 +147,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
           smaato.register("Has interstitial?",
             () => interstitial.value.value.exists(i => i.isInterstitialReady));
         };
-        return createData(new FactoryData(config.smaato, interstitialListener, interstitialShowing, stateListener, bannerListener));
+        return createData(new FactoryData(config.smaato, interstitialShowing));
       },
       new Factory<FactoryData>.CreateBannerFns(
         (data, type) => {
@@ -177,10 +158,12 @@ namespace com.beltelor.ObroVia.AdNetworks {
           var isShowing = false;
           var onAvailabilityChange = new Subject<CacheResult>();
 
-          var bannerF = SmaatoBanner.a(cfg, type, data.stateListener, data.adListener);
-          // These handlers are added to the shared listener every time a banner is created, so
-          // each earlier banner's handlers also fire for later events.
-          data.adListener.bannerReady += () => {
+          // Listeners of this banner alone, so no other banner's events reach its handlers.
+          var stateListener = new SmaatoBannerStateListener();
+          var adListener = new SmaatoBannerAdListener();
+          if (ObroVia.adNetworkLogging.value) setupDebugListeners(stateListener, adListener);
+          var bannerF = SmaatoBanner.a(cfg, type, stateListener, adListener);
+          adListener.bannerReady += () => {
             // Events that arrive while the banner is showing are ignored, so auto-reloads on a
             // visible banner do not change the reported availability.
             if (!isShowing) {
@@ -188,20 +171,20 @@ namespace com.beltelor.ObroVia.AdNetworks {
               hasBanner = true;
             }
           };
-          data.adListener.bannerLoadFailed += _ => {
+          adListener.bannerLoadFailed += _ => {
             if (!isShowing) {
               onAvailabilityChange.push(CacheResult.ErrorLoading);
               hasBanner = false;
             }
           };
-          data.adListener.bannerNoFill += () => {
+          adListener.bannerNoFill += () => {
             if (!isShowing) {
               onAvailabilityChange.push(CacheResult.ErrorNoFill);
               hasBanner = false;
             }
           };
           // Once a landing page has been opened, the loaded banner counts as used.
-          data.stateListener.willOpenLandingPage += () => hasBanner = false;
+          stateListener.willOpenLandingPage += () => hasBanner = false;
 
           // Load waits for the Java banner, which is built on the UI thread.
           return bannerFns(NETWORK,
@@ -237,10 +220,15 @@ namespace com.beltelor.ObroVia.AdNetworks {
       data => {
         // The interstitial is created once per factory call, and load and show wait for it to
         // finish being created.
-        var interstitial = SmaatoInterstitial.a(data.cfg, data.interstitialListener);
+        var listener = new SmaatoInterstitialAdListener();
+        if (ObroVia.adNetworkLogging.value) setupDebugListeners(listener);
+        // Tracked no matter whether logging is enabled.
+        listener.willShow += () => data.interstitialShowing.value = true;
+        listener.willClose += () => data.interstitialShowing.value = false;
+        var interstitial = SmaatoInterstitial.a(data.cfg, listener);
         var cacheResult = new Subject<CacheResult>();
-        data.interstitialListener.readyToShow += () => cacheResult.push(CacheResult.Available);
-        data.interstitialListener.failedToLoadAd += () => cacheResult.push(CacheResult.ErrorLoading);
+        listener.readyToShow += () => cacheResult.push(CacheResult.Available);
+        listener.failedToLoadAd += () => cacheResult.push(CacheResult.ErrorLoading);
         return interstitialFns(NETWORK,
           () => interstitial.onComplete(i => i.load()),
           () => interstitial.onComplete(i => i.show()),
@@ -253,6 +241,22 @@ namespace com.beltelor.ObroVia.AdNetworks {
       },
       null, null
     );
+
+    static void setupDebugListeners(SmaatoBannerStateListener stateListener, SmaatoBannerAdListener bannerListener) {
+      bannerListener.bannerReady += logger0(NETWORK, "bannerReady");
+      bannerListener.bannerLoadFailed += loggerAct<string>(NETWORK, $"{"bannerLoadFailed"}");
+      bannerListener.bannerNoFill += logger0(NETWORK, "bannerNoFill");
+      stateListener.willOpenLandingPage += logger0(NETWORK, "willOpenLandingPage");
+      stateListener.willCloseLandingPage += logger0(NETWORK, "willCloseLandingPage");
+    }
+
+    static void setupDebugListeners(SmaatoInterstitialAdListener interstitialListener) {
+      interstitialListener.failedToLoadAd += logger0(NETWORK, "interstitial " + "failedToLoadAd");
+      interstitialListener.readyToShow += logger0(NETWORK, "interstitial " + "readyToShow");
+      interstitialListener.willOpenLandingPage += logger0(NETWORK, "interstitial " + "willOpenLandingPage");
+      interstitialListener.willClose += logger0(NETWORK, "interstitial " + "willClose");
+      interstitialListener.willShow += logger0(NETWORK, "interstitial " + "willShow");
+    }
   }
 
   public class SmaatoAdSettings : Binding {
