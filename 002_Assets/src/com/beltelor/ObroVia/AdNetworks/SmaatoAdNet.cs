@@ -132,10 +132,10 @@ namespace com.beltelor.ObroVia.AdNetworks {
               $"Create banner {type}",
               () => banner = SmaatoBanner.a(config.smaato, type, stateListener, bannerListener)
             );
-            smaato.register("Show banner", hasBanner, b => b.setVisibility(true));
-            smaato.register("Hide banner", hasBanner, b => b.setVisibility(false));
+            smaato.register($"Show banner {type}", hasBanner, b => b.setVisibility(true));
+            smaato.register($"Hide banner {type}", hasBanner, b => b.setVisibility(false));
             foreach (var b in DConsole.bools)
-              smaato.register($"banner autoReload = {b}", hasBanner, a => a.setAutoReloadEnabled(b));
+              smaato.register($"banner {type} autoReload = {b}", hasBanner, a => a.setAutoReloadEnabled(b));
           }
 
           // interstitial
