@@ -113,9 +113,9 @@ namespace com.beltelor.ObroVia.AdNetworks {
           rx.value = false;
           yield return new WaitForSecondsRealtimeReusable(currentDelay);
         }
-        // The delay grows linearly with the failure count and is capped at maxDelayS. With the
-        // defaults, waits after failures run 1, 2, 4, 6, 8 ... up to 60 seconds.
-        currentDelay = Math.Min(delayS * multiplier * currentIdx, maxDelayS);
+        // The delay is multiplied with each failure and capped at maxDelayS. With the defaults,
+        // waits after failures run 1, 2, 4, 8, 16 ... up to 60 seconds.
+        currentDelay = (float) Math.Min(delayS * Math.Pow(multiplier, currentIdx), maxDelayS);
       }
     }
 
