@@ -117,10 +117,11 @@ namespace com.beltelor.ObroVia.AdNetworks {
               }
             },
             hide: () => {
-              // With reloadBannerOnHide the banner is released and hasBanner cleared, so the next
-              // show does nothing until fetch runs again and bannerReceived arrives.
+              // With reloadBannerOnHide the banner is released and dropped and hasBanner cleared, so
+              // the next show does nothing until fetch runs again and bannerReceived arrives.
               if (data.config.reloadBannerOnHide) {
                 foreach (var banner in bannerOpt) banner.Release();
+                bannerOpt = F.none<RevMobBanner>();
                 hasBanner = false;
               }
               else {
@@ -130,16 +131,20 @@ namespace com.beltelor.ObroVia.AdNetworks {
           );
 
           var cacheResult = new Subject<CacheResult>();
-          // Any banner received event sets hasBanner, including the one for the debug console
-          // banner, since callbacks do not say which banner loaded.
+          // Any banner received event while this type holds a banner sets hasBanner, including the
+          // one for the debug console banner, since callbacks do not say which banner loaded.
           data.callbacks.bannerReceived.subscribe(_ => {
+                                                    if (bannerOpt.isEmpty) return;
                                                     hasBanner = true;
                                                     cacheResult.push(CacheResult.Success);
                                                   });
           data.callbacks.bannerFailed.subscribe(_ => cacheResult.push(CacheResult.Fail));
 
-          // Each fetch replaces bannerOpt without releasing the earlier banner.
-          var fetch = new Action(()=>bannerOpt = createBanner().some());
+          // Each fetch releases the earlier banner, if one is held, and replaces it.
+          var fetch = new Action(() => {
+            foreach (var banner in bannerOpt) banner.Release();
+            bannerOpt = createBanner().some();
+          });
           // Banner debug controls are added only once the session has started, and each console
           // show registers them again.
           data.callbacks.sessionStarted.onComplete(_ => {
