@@ -202,9 +202,9 @@ public class AdsTests {
       EngineHost.frames(90);
       Assert.Equal(bought ? 0 : 1, shown.Count);
       // The shown banner is reported to Crunchy, which the example points at the config stand-in.
-      System.Threading.Thread.Sleep(200);
-      lock (server.crunchy)
-        Assert.Equal(!bought, server.crunchy.Contains("try-show-ad([v, 1], [format, Banner], [screen, Play], [network, admob])"));
+      bool reported() { lock (server.crunchy) return server.crunchy.Contains("try-show-ad([v, 1], [format, Banner], [screen, Play], [network, admob])"); }
+      for (var waited = 0; waited < (bought ? 200 : 2000) && !reported(); waited += 20) System.Threading.Thread.Sleep(20);
+      Assert.Equal(!bought, reported());
     }
     finally {
       Application.logMessageReceived -= onLog;
