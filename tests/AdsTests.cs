@@ -32,13 +32,14 @@ public class AdsTests {
 
   LorvarelAdsImpl ads(
     AdWaterfallConfig interstitials, AdWaterfallConfig incentivized, string appLovinKey = "key", string supersonicKey = "key",
-    Option<BannerCfg> banner = default, SmaatoCfg smaato = null
+    Option<BannerCfg> banner = default, SmaatoCfg smaato = null, InMobiCfg inMobi = default, InneractiveCfg inneractive = default,
+    MobFoxCfg mobFox = default
   ) =>
     new LorvarelAdsImpl(new LORVARELConfig(
       banner, F.some(new InterstitialsCfg(0, 0, 0, interstitials)), F.some(new IncentivizedCfg(incentivized)),
       new OfferwallsCfg(ImmutableList<OfferwallsCfg.OfferwallEntry>.Empty, false), new IAPData("no_ads"),
       new AdBuddizCfg("key"), default, new AmazonCfg("key", AmazonAdSize.SIZE_AUTO), new AppLovinCfg(appLovinKey),
-      null, default, default, default, default, default, default, default, smaato, noSuperAwesome,
+      null, default, inMobi, inneractive, default, mobFox, default, default, smaato, noSuperAwesome,
       new SupersonicCfg(supersonicKey, "incentivized", "video")
     ), analytics, null, F.none<ITiming>());
 
@@ -79,12 +80,17 @@ public class AdsTests {
 
   [Fact]
   public void adsLoadedFromTheConsoleAreNotTheWaterfalls() {
-    foreach (var (network, ad) in new[] { (AdNetwork.Amazon, "banner"), (AdNetwork.Amazon, "interstitial"), (AdNetwork.Smaato, "interstitial") }) {
+    foreach (var (network, ad) in new[] {
+      (AdNetwork.Amazon, "banner"), (AdNetwork.Amazon, "interstitial"), (AdNetwork.Smaato, "interstitial"),
+      (AdNetwork.InMobi, "interstitial"), (AdNetwork.Inneractive, "interstitial"), (AdNetwork.MobFox, "banner")
+    }) {
       EngineHost.reset();
       var banner = ad == "banner";
       var impl = ads(
         wf(network), wf(), banner: banner ? F.some(new BannerCfg(BannerCfg.Type.Bottom, wf(network))) : F.none<BannerCfg>(),
-        smaato: new SmaatoCfg(1, 1, 1, F.none<string>(), F.none<string>(), false, 0, false, 1)
+        smaato: new SmaatoCfg(1, 1, 1, F.none<string>(), F.none<string>(), false, 0, false, 1), mobFox: new MobFoxCfg("p", new Size(320, 50)),
+        inMobi: new InMobiCfg("a", 1, 2, 3, 30, new Size(320, 50), new Size(320, 50), F.none<InMobiCfg.AgeGroup>(), F.none<InMobiCfg.Gender>()),
+        inneractive: new InneractiveCfg("b", "i", 30, F.none<int>(), F.none<InneractiveCfg.Gender>(), F.none<string>(), false, default)
       );
       System.Func<Option<AdNetwork>> show = () => banner ? impl.showBanner("Menu") : impl.showInterstitial("Menu");
       EngineHost.frames(3);
@@ -93,7 +99,8 @@ public class AdsTests {
       EngineHost.frames(3);
       // The waterfall fetches again only after its reset period, so a console ad's load must not count as its ad.
       DConsole.instance.show();
-      foreach (var command in new[] { "Create", "Load" })
+      // MobFox's banner loads as it is created, so its console has no Load.
+      foreach (var command in network == AdNetwork.MobFox ? new[] { "Create" } : new[] { "Create", "Load" })
         DConsole.instance.commands.Last(c => c.group == network.ToString() && c.name == $"{command} {ad}").run();
       EngineHost.frames(3);
       Assert.Equal(F.none<AdNetwork>(), show());

@@ -69,8 +69,8 @@ namespace com.beltelor.ObroVia.AdNetworks {
         foreach (var level in cfg.ageGroup) InMobiBridge.setAgeGroup(level);
         foreach (var level in cfg.gender) InMobiBridge.setGender(level);
         
-        // Listeners are created after init. All ads of one kind share a single listener, so every
-        // handler added later sees events from every instance of that kind.
+        // Listeners are created after init, one for the waterfall's ad of each kind; the console's
+        // ads get their own, so their events reach no ad of the waterfall.
         InMobiBridge.init(cfg.accountId);
         var bannerListener = new InMobiAdListener();
         var interstitialListener = new InMobiAdListener();
@@ -115,18 +115,23 @@ namespace com.beltelor.ObroVia.AdNetworks {
           foreach (var s in new[] { new Size(320, 50), new Size(300, 50), new Size(728, 90) })
             registrar.register($"size={s}", () => bannerSize = s);
 
+          Fn<string, InMobiAdListener> listener = prefix => {
+            var l = new InMobiAdListener();
+            if (ObroVia.adNetworkLogging.value) setupDebugListeners(prefix, l);
+            return l;
+          };
           // The factory lambda reads isTopBanner and bannerSize when invoked, so console choices
           // made before creating the banner take effect.
           registerBannerDConsole(
             registrar, "banner", () => new InMobiBanner(
-              cfg.bannerPlacementId, isTopBanner, bannerSize, cfg.bannerRefreshInterval, bannerListener
+              cfg.bannerPlacementId, isTopBanner, bannerSize, cfg.bannerRefreshInterval, listener("banner")
             )
           );
           registerInterstitialDConsole(
-            registrar, "interstitial", () => new InMobiInterstitial(cfg.interstitialPlacementId, interstitialListener)
+            registrar, "interstitial", () => new InMobiInterstitial(cfg.interstitialPlacementId, listener("interstitial"))
           );
           registerInterstitialDConsole(
-            registrar, "incentivized", () => new InMobiInterstitial(cfg.incentivizedPlacementId, incentivizedListener)
+            registrar, "incentivized", () => new InMobiInterstitial(cfg.incentivizedPlacementId, listener("incentivized"))
           );
         };
 
@@ -177,7 +182,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
           data.incentivizedListener.adDismissed += onDismiss;
           data.incentivizedListener.adRewardActionCompleted += onCompleted;
           // Handlers are detached once the future completes, so a later show never completes an
-          // earlier, finished future, and handlers do not pile up on the shared listener.
+          // earlier, finished future, and handlers do not pile up on the listener.
           f.onComplete(_ => {
             data.incentivizedListener.adDismissed -= onDismiss;
             data.incentivizedListener.adRewardActionCompleted -= onCompleted;

@@ -9,8 +9,8 @@ using Unit = com.beltelor.LORVARELLib.Functional.Unit;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   /// <summary>
-  /// Registers the Inneractive network with the ad provider: builds the SDK listeners once at init
-  /// and shares them with every banner and interstitial it creates.
+  /// Registers the Inneractive network with the ad provider: builds the SDK listeners of the
+  /// waterfall's banner and interstitial once at init; the console's ads get their own.
   /// </summary>
   class InneractiveAdNet : AdNetworkProviderHelpers {
     public const AdNetwork NETWORK = AdNetwork.Inneractive;
@@ -71,7 +71,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
     );
 
     /// <summary>
-    /// Carries the shared listeners and config from the initializer to the banner and interstitial
+    /// Carries the listeners and config from the initializer to the banner and interstitial
     /// factories.
     /// </summary>
     struct FactoryData {
@@ -118,6 +118,15 @@ namespace com.beltelor.ObroVia.AdNetworks {
           }
 
           var factoryData = new FactoryData(bannerListener, interstitialListener, inneractiveCfg);
+          // The console's ads have listeners of their own, so their events reach no ad of the
+          // waterfall.
+          var consoleBannerListener = new InneractiveBannerAdListener();
+          var consoleInterstitialListener = new InneractiveInterstitialAdListener();
+          if (((Ref<bool>) ObroVia.adNetworkLogging).value) {
+            setupDebugListeners(consoleBannerListener);
+            setupDebugListeners(consoleInterstitialListener);
+          }
+          var consoleData = new FactoryData(consoleBannerListener, consoleInterstitialListener, inneractiveCfg);
           // register console
           DConsole.instance.onShow += dc => {
             var dconsole = dc.registrarFor(NETWORK.ToString());
@@ -141,8 +150,8 @@ namespace com.beltelor.ObroVia.AdNetworks {
               dconsole.register($"top banner={b}", () => isTopBanner = b);
             }
 
-            registerBannerDConsole(dconsole, "banner", () => createBanner(factoryData, isTopBanner));
-            registerInterstitialDConsole(dconsole, "interstitial", () => createInterstitial(factoryData));
+            registerBannerDConsole(dconsole, "banner", () => createBanner(consoleData, isTopBanner));
+            registerInterstitialDConsole(dconsole, "interstitial", () => createInterstitial(consoleData));
           };
 
           // Blocks game input while a banner is expanded. This depends on onExpanded and
@@ -172,8 +181,8 @@ namespace com.beltelor.ObroVia.AdNetworks {
 
           var cacheResult = new Subject<CacheResult>();
 
-          // Every load or failure goes through the shared listener, so any interstitial built from
-          // the same data, such as console test ones, also pushes to this subject.
+          // Every load or failure of this interstitial goes through the data's listener, which no
+          // other ad shares.
           data.interstitialListener.onLoaded += () => 
             cacheResult.push(CacheResult.Success);
           // Only NO_FILL is reported as NoFill; every other error code counts as Fail.

@@ -13,8 +13,7 @@ using UnityEngine;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   /// <summary>
-  /// Adapter for MobFox on Android. One banner listener is shared by every banner this factory
-  /// creates.
+  /// Adapter for MobFox on Android. Each banner and interstitial has a listener of its own.
   /// </summary>
   public class MobFoxAdNet : AdNetworkProviderHelpers {
     const AdNetwork NETWORK = AdNetwork.MobFox;
@@ -24,16 +23,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
         AdNetwork.MobFox, new[] { RuntimePlatform.Android },
         initData => {
           var mobCfg = initData.cfg.mobFox;
-          var bannerListener = new MobFoxBannerAdListener();
-          if (ObroVia.adNetworkLogging.value) {
-            const string prefix = "bannerListener#";
-            bannerListener.noFill += logger0(NETWORK, $"{prefix}{nameof(MobFoxBannerAdListener.noFill)}");
-            bannerListener.clicked += logger0(NETWORK, $"{prefix}{nameof(MobFoxBannerAdListener.clicked)}");
-            bannerListener.closed += logger0(NETWORK, $"{prefix}{nameof(MobFoxBannerAdListener.closed)}");
-            bannerListener.loaded += logger0(NETWORK, $"{prefix}{nameof(MobFoxBannerAdListener.loaded)}");
-            bannerListener.finished += logger0(NETWORK, $"{prefix}{nameof(MobFoxBannerAdListener.finished)}");
-            bannerListener.failed += loggerAct<string>(NETWORK, $"{prefix}{nameof(MobFoxBannerAdListener.failed)}");
-          }
+          var bannerListener = createBannerListener();
           DConsole.instance.onShow += dc => {
             var reg = dc.registrarFor(NETWORK.ToString());
             // A fresh interstitial is built on each console show, so the console never reuses one
@@ -48,7 +38,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
             // The show and hide commands read the current value of banner, so they act on the
             // banner created most recently.
             HasObjFn<MobFoxBanner> hasBanner = () => banner;
-            reg.register("Create banner", () => banner = new MobFoxBanner(mobCfg, bannerListener, isTopBanner.value).some());
+            reg.register("Create banner", () => banner = new MobFoxBanner(mobCfg, createBannerListener(), isTopBanner.value).some());
             reg.register("Show banner", hasBanner, b => b.setVisibility(true));
             reg.register("Hide banner", hasBanner, b => b.setVisibility(false));
           };
@@ -59,8 +49,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
           var banner = new MobFoxBanner(data.mobFoxCfg, data.bannerAdListener, isTopBanner: type == BannerCfg.Type.Top);
           var isShowing = false;
           // Events are dropped while the banner is visible, so a refresh while showing does not
-          // report a new cache result. These handlers stay attached to the shared listener for as
-          // long as it lives.
+          // report a new cache result.
           data.bannerAdListener.loaded += () => {
             if (!isShowing) bannerLoaded.push(CacheResult.Loaded);
           };
@@ -104,6 +93,23 @@ namespace com.beltelor.ObroVia.AdNetworks {
       );
     
     /// <summary>
+    /// Builds a banner listener, with logging handlers attached when ad network logging is enabled.
+    /// </summary>
+    static MobFoxBannerAdListener createBannerListener() {
+      var bannerListener = new MobFoxBannerAdListener();
+      if (ObroVia.adNetworkLogging.value) {
+        const string prefix = "bannerListener#";
+        bannerListener.noFill += logger0(NETWORK, $"{prefix}{nameof(MobFoxBannerAdListener.noFill)}");
+        bannerListener.clicked += logger0(NETWORK, $"{prefix}{nameof(MobFoxBannerAdListener.clicked)}");
+        bannerListener.closed += logger0(NETWORK, $"{prefix}{nameof(MobFoxBannerAdListener.closed)}");
+        bannerListener.loaded += logger0(NETWORK, $"{prefix}{nameof(MobFoxBannerAdListener.loaded)}");
+        bannerListener.finished += logger0(NETWORK, $"{prefix}{nameof(MobFoxBannerAdListener.finished)}");
+        bannerListener.failed += loggerAct<string>(NETWORK, $"{prefix}{nameof(MobFoxBannerAdListener.failed)}");
+      }
+      return bannerListener;
+    }
+
+    /// <summary>
     /// Builds an interstitial listener, with logging handlers attached when ad network logging is
     /// enabled.
     /// </summary>
@@ -122,7 +128,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
 
     /// <summary>
     /// Data passed from the init step to the banner and interstitial steps: the config and the
-    /// shared banner listener.
+    /// waterfall banner's listener.
     /// </summary>
     struct FactoryData {
       public readonly MobFoxCfg mobFoxCfg;
