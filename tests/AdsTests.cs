@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
+using com.beltelor.LORVARELLib.Components.DebugConsole;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Utilities;
@@ -29,12 +30,16 @@ public class AdsTests {
     new AdWaterfallControllerConfig(5.seconds(), 30.seconds()), ImmutableList.Create(networks)
   );
 
-  LorvarelAdsImpl ads(AdWaterfallConfig interstitials, AdWaterfallConfig incentivized, string appLovinKey = "key", string supersonicKey = "key") =>
+  LorvarelAdsImpl ads(
+    AdWaterfallConfig interstitials, AdWaterfallConfig incentivized, string appLovinKey = "key", string supersonicKey = "key",
+    Option<BannerCfg> banner = default, SmaatoCfg smaato = null, InMobiCfg inMobi = default, InneractiveCfg inneractive = default,
+    MobFoxCfg mobFox = default
+  ) =>
     new LorvarelAdsImpl(new LORVARELConfig(
-      F.none<BannerCfg>(), F.some(new InterstitialsCfg(0, 0, 0, interstitials)), F.some(new IncentivizedCfg(incentivized)),
+      banner, F.some(new InterstitialsCfg(0, 0, 0, interstitials)), F.some(new IncentivizedCfg(incentivized)),
       new OfferwallsCfg(ImmutableList<OfferwallsCfg.OfferwallEntry>.Empty, false), new IAPData("no_ads"),
       new AdBuddizCfg("key"), default, new AmazonCfg("key", AmazonAdSize.SIZE_AUTO), new AppLovinCfg(appLovinKey),
-      null, default, default, default, default, default, default, default, null, noSuperAwesome,
+      null, default, inMobi, inneractive, default, mobFox, default, default, smaato, noSuperAwesome,
       new SupersonicCfg(supersonicKey, "incentivized", "video")
     ), analytics, null, F.none<ITiming>());
 
@@ -71,6 +76,35 @@ public class AdsTests {
     Assert.Contains((AdNetwork.Supersonic, AdFetchReportState.Fail), fetches);
     Assert.Equal(F.some(AdNetwork.Amazon), impl.showInterstitial("Menu"));
     Assert.False(impl.incentivizedAdAvailable.value);
+  }
+
+  [Fact]
+  public void adsLoadedFromTheConsoleAreNotTheWaterfalls() {
+    foreach (var (network, ad) in new[] {
+      (AdNetwork.Amazon, "banner"), (AdNetwork.Amazon, "interstitial"), (AdNetwork.Smaato, "interstitial"),
+      (AdNetwork.InMobi, "interstitial"), (AdNetwork.Inneractive, "interstitial"), (AdNetwork.MobFox, "banner")
+    }) {
+      EngineHost.reset();
+      var banner = ad == "banner";
+      var impl = ads(
+        wf(network), wf(), banner: banner ? F.some(new BannerCfg(BannerCfg.Type.Bottom, wf(network))) : F.none<BannerCfg>(),
+        smaato: new SmaatoCfg(1, 1, 1, F.none<string>(), F.none<string>(), false, 0, false, 1), mobFox: new MobFoxCfg("p", new Size(320, 50)),
+        inMobi: new InMobiCfg("a", 1, 2, 3, 30, new Size(320, 50), new Size(320, 50), F.none<InMobiCfg.AgeGroup>(), F.none<InMobiCfg.Gender>()),
+        inneractive: new InneractiveCfg("b", "i", 30, F.none<int>(), F.none<InneractiveCfg.Gender>(), F.none<string>(), false, default)
+      );
+      System.Func<Option<AdNetwork>> show = () => banner ? impl.showBanner("Menu") : impl.showInterstitial("Menu");
+      EngineHost.frames(3);
+      Assert.Equal(F.some(network), show());
+      impl.hideBanner();
+      EngineHost.frames(3);
+      // The waterfall fetches again only after its reset period, so a console ad's load must not count as its ad.
+      DConsole.instance.show();
+      // MobFox's banner loads as it is created, so its console has no Load.
+      foreach (var command in network == AdNetwork.MobFox ? new[] { "Create" } : new[] { "Create", "Load" })
+        DConsole.instance.commands.Last(c => c.group == network.ToString() && c.name == $"{command} {ad}").run();
+      EngineHost.frames(3);
+      Assert.Equal(F.none<AdNetwork>(), show());
+    }
   }
 
   [Fact]
@@ -175,9 +209,9 @@ public class AdsTests {
       EngineHost.frames(90);
       Assert.Equal(bought ? 0 : 1, shown.Count);
       // The shown banner is reported to Crunchy, which the example points at the config stand-in.
-      System.Threading.Thread.Sleep(200);
-      lock (server.crunchy)
-        Assert.Equal(!bought, server.crunchy.Contains("try-show-ad([v, 1], [format, Banner], [screen, Play], [network, admob])"));
+      bool reported() { lock (server.crunchy) return server.crunchy.Contains("try-show-ad([v, 1], [format, Banner], [screen, Play], [network, admob])"); }
+      for (var waited = 0; waited < (bought ? 200 : 2000) && !reported(); waited += 20) System.Threading.Thread.Sleep(20);
+      Assert.Equal(!bought, reported());
     }
     finally {
       Application.logMessageReceived -= onLog;
