@@ -306,11 +306,9 @@ public class PlayTests : System.IDisposable {
       EngineHost.frame();
       Settings.accelerometerControls.value = true;
       EngineHost.acceleration = new Vector3(0.25f, 0, 0);
-      EngineHost.key(KeyCode.Space, true);
       EngineHost.key(KeyCode.RightArrow, true);
       EngineHost.frame();
       Assert.Equal(-1.5f, PlayScreen.instance.get.playUI.carInput.tilt);
-      EngineHost.key(KeyCode.Space, false);
       EngineHost.key(KeyCode.RightArrow, false);
       Settings.accelerometerControls.value = false;
       (float, float, float) stars() => (UIHost.find("star1").transform.localScale.x,

@@ -34,6 +34,9 @@ namespace com.beltelor.LORVARELLib.Extensions {
     public static IRxVal<Tpl<A, B>> zip<A, B>(this IRxVal<A> ra, IRxVal<B> rb) =>
       ((IObservable<A>) ra).zip(rb).toRxVal(F.t(ra.value, rb.value));
 
+    public static IRxVal<Tpl<A, B, C>> zip<A, B, C>(this IRxVal<A> ra, IRxVal<B> rb, IRxVal<C> rc) =>
+      ra.zip(rb).zip(rc).map(t => F.t(t._1._1, t._1._2, t._2));
+
     /// <summary>The latest value, initial until the stream gives one.</summary>
     public static IRxVal<A> toRxVal<A>(this IObservable<A> obs, A initial) {
       var rx = new RxRef<A>(initial);
