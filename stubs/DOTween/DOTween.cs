@@ -215,17 +215,17 @@ namespace DG.Tweening {
   public static class ShortcutExtensions {
     public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration) =>
       new TweenerCore<Vector3, Vector3, Plugins.Options.VectorOptions>(() => target.localPosition, v => target.localPosition = v,
-        duration, (s, o, t) => Vector3.LerpUnclamped(s, endValue, t));
+        duration, (s, o, t) => Vector3.LerpUnclamped(s, endValue, t)) { target = target };
 
     public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
       new TweenerCore<Vector3, Vector3, Plugins.Options.VectorOptions>(() => target.localScale, v => target.localScale = v,
-        duration, (s, o, t) => Vector3.LerpUnclamped(s, endValue, t));
+        duration, (s, o, t) => Vector3.LerpUnclamped(s, endValue, t)) { target = target };
 
     // Fast: each angle turns the shortest way to the end value.
     public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
       new TweenerCore<Vector3, Vector3, Plugins.Options.VectorOptions>(() => target.eulerAngles, v => target.eulerAngles = v,
         duration, (s, o, t) => new Vector3(Mathf.LerpAngle(s.x, endValue.x, t), Mathf.LerpAngle(s.y, endValue.y, t),
-          Mathf.LerpAngle(s.z, endValue.z, t)));
+          Mathf.LerpAngle(s.z, endValue.z, t))) { target = target };
 
     // Moves through the waypoints, each segment taking an equal share of the time; a closed path runs back to the start.
     public static TweenerCore<Vector3, Plugins.Core.PathCore.Path, Plugins.Options.PathOptions> DOLocalPath(
