@@ -32,9 +32,9 @@ namespace Assets.Code.Screens.Forwarded
 
             public IObservable<CarsSkinModel> carClick => _carClick;
 
-            protected CarSelectScreenBase dnd;
+            protected CarSelectScreenBase backing;
 
-            protected Carousel carousel => dnd.carousel;
+            protected Carousel carousel => backing.carousel;
             /// <summary>
             /// Starts at one page, which keeps scrolling off until a subclass sets a larger count.
             /// </summary>
@@ -46,7 +46,7 @@ namespace Assets.Code.Screens.Forwarded
                 IRxVal<ScreenPosition> mouse
             ) : base(ScreensEnum.CarSelect, null)
             {
-                dnd = backing;
+                this.backing = backing;
                 var controllerScrolling = new ControllerScrolling.Init(backing.controllerScrolling, canvasCamera, mouse, (trigger, amount) =>
                 {
                     // Input arriving mid-animation is dropped, so one trigger moves at most one

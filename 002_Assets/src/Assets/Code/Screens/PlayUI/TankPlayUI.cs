@@ -32,7 +32,7 @@ namespace Assets.Code.Screens.PlayUI {
 
     public class Init : StandardPlayUI.Init, IDisposable {
       private readonly TankPlayUI backing;
-      protected readonly com.beltelor.LORVARELLib.dispose.DisposableTracker dmm;
+      protected readonly com.beltelor.LORVARELLib.dispose.DisposableTracker tracker;
       private float currentCooldown;
       private Option<float> fireCooldown;
 
@@ -41,13 +41,13 @@ namespace Assets.Code.Screens.PlayUI {
 
       public Init(TankPlayUI backing, StandardPlayUIConstructorParams parameters) : base(backing, parameters) {
         this.backing = backing;
-        dmm = new com.beltelor.LORVARELLib.dispose.DisposableTracker();
+        tracker = new com.beltelor.LORVARELLib.dispose.DisposableTracker();
         editorFireClick = new Subject<Unit>();
         var car = parameters.car;
         projectileBindingOpt = F.opt(car.GetComponentInChildren<CarProjectileBinding>());
         fireCooldown = projectileBindingOpt.map(b => b.fireCooldown);
         backing.onUpdate += onUpdate;
-        dmm.track(new Subscription(() => backing.onUpdate -= onUpdate));
+        tracker.track(new Subscription(() => backing.onUpdate -= onUpdate));
         var fire = new PlayUIButton(
           backing, new[] { backing.fireClick.gameObject }, new[] { InputController.playerActions.x },
           isActive: () => _pauseState.value != PauseState.PAUSED
@@ -63,7 +63,7 @@ namespace Assets.Code.Screens.PlayUI {
         });
       }
 
-      public void Dispose() => dmm.Dispose();
+      public void Dispose() => tracker.Dispose();
 
       /// <summary>
       /// Cooldown counts down from the full value toward zero and goes negative if left alone.
