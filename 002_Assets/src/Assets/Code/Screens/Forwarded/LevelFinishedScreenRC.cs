@@ -82,10 +82,10 @@ namespace Assets.Code.Screens.Forwarded {
 		}
 
       protected override Either<CarWinnings, CurrencyWinnings> getRandomWinnings(uint finishedTimes, LevelFinishRewards rewards, List<CarsSkinModel> eligibleCars, int currencyWinnings, Option<FinishPlace> placeFinishedOpt) {
-        var currencyWinnings2 = base.getRandomWinnings(finishedTimes, rewards, eligibleCars, currencyWinnings, placeFinishedOpt);
-        foreach (var currencyWinnings3 in currencyWinnings2.rightValue) {
+        var baseWinnings = base.getRandomWinnings(finishedTimes, rewards, eligibleCars, currencyWinnings, placeFinishedOpt);
+        foreach (var currency in baseWinnings.rightValue) {
           foreach (var place in placeFinishedOpt) {
-            var amount = currencyWinnings3.amount;
+            var amount = currency.amount;
             var trophies = winningBoxRc.trophies;
             var trophyByPlace = trophies.trophyByPlace(place);
             // Only a currency result with a known place is rebuilt, with multiplier 1 when no
@@ -93,7 +93,7 @@ namespace Assets.Code.Screens.Forwarded {
             return new Either<CarWinnings, CurrencyWinnings>(new CurrencyWinnings(amount, trophyByPlace.fold(1, tr => tr.multiplier), winningBoxRc.denominator));
           }
         }
-        return currencyWinnings2;
+        return baseWinnings;
       }
 
       Future<Unit> showTrophy(Duration showTrophyTime) {

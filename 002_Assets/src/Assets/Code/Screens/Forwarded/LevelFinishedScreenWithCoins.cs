@@ -295,9 +295,9 @@ namespace Assets.Code.Screens.Forwarded {
                 // then tweened to twice fullAmount to show the doubled total.
                 gameCoins.coins += coins.fullAmount;
 
-                var exponentialAmount = coins.fullAmount * 2;
+                var doubledAmount = coins.fullAmount * 2;
                 numbers.Add(new LinearTweenData(
-                  currencyCurrent, exponentialAmount, 330.milli(),
+                  currencyCurrent, doubledAmount, 330.milli(),
                   () => promise.complete(Unit.instance)
                 ));
               }

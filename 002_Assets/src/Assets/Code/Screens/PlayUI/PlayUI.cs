@@ -593,9 +593,9 @@ namespace Assets.Code.Screens.PlayUI {
         );
         // Left pushes +1 and right pushes -1; releasing either emits 0, so releasing one button
         // while holding the other drops the output to 0 until the held button is pressed again.
-        var lpx = leftButton.onDown.map(_ =>  1.0f).join(leftButton.onUp.map(_ =>  0.0f));
-        var lmx = rightButton.onDown.map(_ => -1.0f).join(rightButton.onUp.map(_ =>  0.0f));
-        outputRx = lpx.join(lmx).toRxVal(0f);
+        var leftOutput = leftButton.onDown.map(_ =>  1.0f).join(leftButton.onUp.map(_ =>  0.0f));
+        var rightOutput = rightButton.onDown.map(_ => -1.0f).join(rightButton.onUp.map(_ =>  0.0f));
+        outputRx = leftOutput.join(rightOutput).toRxVal(0f);
       }
 
       public void enableButtons(bool enabled) {
