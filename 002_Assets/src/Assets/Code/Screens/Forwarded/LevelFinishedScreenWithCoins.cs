@@ -65,7 +65,7 @@ namespace Assets.Code.Screens.Forwarded {
       public CurrencyWinnings(int amount, int multiplier, int denominator) {
         this.amount = amount;
         this.placeCoinMultiplier = multiplier;
-        this.amount = Mathf.RoundToInt((float)amount / (float)denominator);
+        this.amount = Mathf.RoundToInt((float)amount / denominator);
       }
     }
 
@@ -164,7 +164,7 @@ namespace Assets.Code.Screens.Forwarded {
         var back =
           target.DORotate(Vector3.zero, 0.05f, RotateMode.Fast)
           .SetEase(Ease.OutQuad);
-        var sequence =
+        return
           DOTween.Sequence()
             .Append(left)
             .Append(right)
@@ -173,7 +173,6 @@ namespace Assets.Code.Screens.Forwarded {
             .SetLoops(loops)
             .SetDelay(delay)
             .Pause();
-        return sequence;
       }
 
       /// <summary>

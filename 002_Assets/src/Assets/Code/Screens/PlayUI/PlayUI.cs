@@ -474,7 +474,7 @@ namespace Assets.Code.Screens.PlayUI {
       bool refreshAchievement(WorldBinding.Achievment achievement, SmallStarBinding star, AchievementInfoBinding view) {
         var achieved = false;
         var times = "";
-        switch ((achievement.type)) {
+        switch (achievement.type) {
           case WorldBinding.AchievementType.TIME:
             // A time goal can only be met after completion, because the elapsed time is known only
             // then.

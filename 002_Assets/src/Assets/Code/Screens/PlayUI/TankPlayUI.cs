@@ -102,7 +102,7 @@ namespace Assets.Code.Screens.PlayUI {
       /// launch force.
       /// </summary>
       public void shootProjectile(CarProjectileBinding binding, BaseCar car) {
-        var driveDirection = (Vector3) binding.shotPosition.right;
+        var driveDirection = binding.shotPosition.right;
         car.body.AddForce(-driveDirection * binding.pushBackForce, ForceMode2D.Impulse);
         var projectileMovement = UnityEngine.Object.Instantiate(binding.projectilePrefab);
         projectileMovement.transform.position = binding.shotPosition.position;
