@@ -474,7 +474,7 @@ namespace Assets.Code.Screens.PlayUI {
       bool refreshAchievement(WorldBinding.Achievment achievement, SmallStarBinding star, AchievementInfoBinding view) {
         var achieved = false;
         var times = "";
-        switch ((achievement.type)) {
+        switch (achievement.type) {
           case WorldBinding.AchievementType.TIME:
             // A time goal can only be met after completion, because the elapsed time is known only
             // then.
@@ -593,9 +593,9 @@ namespace Assets.Code.Screens.PlayUI {
         );
         // Left pushes +1 and right pushes -1; releasing either emits 0, so releasing one button
         // while holding the other drops the output to 0 until the held button is pressed again.
-        var lpx = leftButton.onDown.map(_ =>  1.0f).join(leftButton.onUp.map(_ =>  0.0f));
-        var lmx = rightButton.onDown.map(_ => -1.0f).join(rightButton.onUp.map(_ =>  0.0f));
-        outputRx = lpx.join(lmx).toRxVal(0f);
+        var leftOutput = leftButton.onDown.map(_ =>  1.0f).join(leftButton.onUp.map(_ =>  0.0f));
+        var rightOutput = rightButton.onDown.map(_ => -1.0f).join(rightButton.onUp.map(_ =>  0.0f));
+        outputRx = leftOutput.join(rightOutput).toRxVal(0f);
       }
 
       public void enableButtons(bool enabled) {
