@@ -39,7 +39,7 @@ namespace Assets.Code {
 
             // Negative because the joint motor speed is negated below; backward drive flips the
             // sign.
-            var targetSpeed = -wheelSpeed * calculatedBoost * 1f * 1f;
+            var targetSpeed = -wheelSpeed * calculatedBoost;
             if (driveMode == DriveMode.AccelerateBackward)
                 targetSpeed *= -1;
             if (!wheelsTurn) {

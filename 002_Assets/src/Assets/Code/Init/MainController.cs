@@ -150,7 +150,7 @@ namespace Assets.Code.Init {
         if (Settings.musicEnabled.value) args.backgroundAudio.Play();
         args.backgroundAudio.volume = args.gameData.backgroundAudioVolume;
       });
-      ((Observable<bool>) Settings.musicEnabled).subscribe(on => {
+      Settings.musicEnabled.subscribe(on => {
         if (on) args.backgroundAudio.Play();
         else args.backgroundAudio.Stop();
       });
