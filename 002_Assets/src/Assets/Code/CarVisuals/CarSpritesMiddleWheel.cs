@@ -23,13 +23,13 @@ namespace Assets.Code.CarVisuals {
     /// </summary>
     [Inspect(Priority = 1)]
     void run() {
-      var postionA = leftWheel.localPosition;
+      var positionA = leftWheel.localPosition;
       var positionB = rightWheel.localPosition;
-      var positionLerped = positionB - postionA;
+      var wheelsOffset = positionB - positionA;
       // Ratio 0.5 gives the midpoint. For example, left (0,0) and right (2,2) give (1,1) at 45
       // degrees.
-      transform.localPosition = postionA + (positionLerped * positionRatio);
-      transform.localRotation = Quaternion.Euler(0, 0, Mathf.Atan2(positionLerped.y, positionLerped.x) * Mathf.Rad2Deg);
+      transform.localPosition = positionA + (wheelsOffset * positionRatio);
+      transform.localRotation = Quaternion.Euler(0, 0, Mathf.Atan2(wheelsOffset.y, wheelsOffset.x) * Mathf.Rad2Deg);
       if (wheelToRotate) wheelToRotate.localRotation = leftWheel.localRotation;
     }
   }
