@@ -62,8 +62,7 @@ namespace Assets.Code.Configuration {
     );
 
     /// <summary>
-    /// Both version numbers are passed separately; bump configVersion when the shape of the default
-    /// config changes.
+    /// The config is to be set up on the first level load and the ads on the second.
     /// </summary>
     private static readonly InitGameSettings initGameSettings = new InitGameSettings(
       initLorvarelConfigAtNthLevelLoad: 1,
