@@ -17,10 +17,10 @@ namespace Code.events {
 
     public override void onEvent() {
       var anyEvents = codeEvents.isSet();
-      if (anyEvents) ASync.WithDelay(delaySeconds, alg, runOnSelf ? this : null, timeScale);
+      if (anyEvents) ASync.WithDelay(delaySeconds, invokeEvents, runOnSelf ? this : null, timeScale);
     }
 
-    private void alg() => codeEvents.invoke();
+    private void invokeEvents() => codeEvents.invoke();
   }
 
 }

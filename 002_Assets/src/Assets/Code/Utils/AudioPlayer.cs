@@ -20,7 +20,7 @@ public class AudioPlayer {
 	
   public AudioPlayer(AudioBinding binding) {
   	pool = new Smooth.Pools.Pool<AudioBinding>(
-  	  () => Object.Instantiate(binding).tap(apx), a => a.reset());
+  	  () => Object.Instantiate(binding).tap(setRelease), a => a.reset());
 	}
   
   public void playAudio(Audio audio) {
@@ -32,6 +32,6 @@ public class AudioPlayer {
   	if (audio.clip != null) pool.Borrow().play(audio, duration);
   }
 
-  void apx(AudioBinding a) => a.release = pool.Release;
+  void setRelease(AudioBinding a) => a.release = pool.Release;
 }
 }

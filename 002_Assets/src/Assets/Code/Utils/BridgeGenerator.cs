@@ -20,7 +20,7 @@ public class BridgeGenerator : MonoBehaviour {
 			if (Log.isInfo) Log.info("Body not assigned to bridge: " + name);
 		}
 		else {
-			Rigidbody2D nextRb = null;
+			Rigidbody2D prevRb = null;
 			var fixAnchor = new Vector2(-anchor.x, -anchor.y);
 			for (var i = 1; i <= segments; i++) {
 				// Instantiate the object
@@ -39,7 +39,7 @@ public class BridgeGenerator : MonoBehaviour {
 				else {
 					var hingeJoint = curRb.gameObject.AddComponent<HingeJoint2D>();
 					hingeJoint.autoConfigureConnectedAnchor = false;
-					hingeJoint.connectedBody = nextRb;
+					hingeJoint.connectedBody = prevRb;
 					hingeJoint.anchor = fixAnchor;
 					hingeJoint.connectedAnchor = anchor;
 				}
@@ -54,7 +54,7 @@ public class BridgeGenerator : MonoBehaviour {
 
 				// Put segment as a child to the correct parent to reflect hierarchy
 				curRb.transform.SetParent(body.transform.parent, false);
-				nextRb = curRb;
+				prevRb = curRb;
 			}
 		}
 	}
