@@ -25,7 +25,7 @@ public class BridgeGenerator : MonoBehaviour {
 			for (var i = 1; i <= segments; i++) {
 				// Instantiate the object
 				var curRb = i == segments ? body :
-					(Rigidbody2D) Instantiate(body);
+					Instantiate(body);
 
 				// Create an anchor if it's the first segment
 				if (i == 1) {

@@ -25,7 +25,7 @@ public class UnityEventOnTrigger : MonoBehaviour, IMB_OnTriggerEnter2D {
     // With onlyOnce set, the flag is raised only by a Body-layer entry, so entries from other
     // layers never use up the single firing.
     if (onlyOnce && triggered) return;
-    if (collision.gameObject.layer == (int) SRLayers.Body) {
+    if (collision.gameObject.layer == SRLayers.Body) {
       triggered = true;
       codeEvents.invoke();
       unityEvent?.Invoke();

@@ -33,7 +33,7 @@ public class UnityEventOnTriggerEnterExit :
 		if (onEnterUnityEvent == null && !onEnterCodeEvent.isSet()) return;
 		if (onlyOnce && triggeredEnter) return;
     
-    if (collision.gameObject.layer == (int) SRLayers.Body) {
+    if (collision.gameObject.layer == SRLayers.Body) {
       collidersInside++;
     triggeredEnter = true;
     if (collidersInside == 1) {
@@ -48,7 +48,7 @@ public class UnityEventOnTriggerEnterExit :
 		if (onExitUnityEvent == null && !onExitCodeEvent.isSet()) return;
 		if (onlyOnce && triggeredExit) return;
     
-    if (collision.gameObject.layer == (int) SRLayers.Body) {
+    if (collision.gameObject.layer == SRLayers.Body) {
       collidersInside--;
       triggeredExit = true;
       if (collidersInside == 0) {

@@ -29,7 +29,7 @@ namespace Assets.MiniScripts.CodeEvents
             for (int i = 0, count = Random.Range(counToSpawnFrom, counToSpawnTo + 1); i < count; i++)
             {
                 // Spawned with no rotation, at this object's pivot when no position is given.
-                var spawnedObject = Instantiate(go, position == null ? gameObject.transform.position : position.position, Quaternion.identity) as GameObject;
+                var spawnedObject = Instantiate(go, position == null ? gameObject.transform.position : position.position, Quaternion.identity);
 
                 if (inObject)
                     spawnedObject.transform.parent = gameObject.transform;

@@ -33,7 +33,7 @@ namespace Assets.MiniScripts.CodeEvents
             // The count is drawn once, from counToSpawnFrom to counToSpawnTo inclusive.
             for (int i = 0, count = Random.Range(obj.counToSpawnFrom, obj.counToSpawnTo + 1); i < count; i++)
             {
-                var spawnedObject = Instantiate(go, obj.position == null ? gameObject.transform.position : obj.position.position, Quaternion.identity) as GameObject;
+                var spawnedObject = Instantiate(go, obj.position == null ? gameObject.transform.position : obj.position.position, Quaternion.identity);
 
                 if (obj.inObject)
                     spawnedObject.transform.parent = gameObject.transform;

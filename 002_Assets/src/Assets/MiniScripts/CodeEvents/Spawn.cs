@@ -25,7 +25,7 @@ namespace Assets.MiniScripts.CodeEvents
             // The count is drawn once, from counToSpawnFrom to counToSpawnTo inclusive.
             for (int i = 0, count = Random.Range(counToSpawnFrom, counToSpawnTo + 1); i < count; i++)
             {
-                var spawnedObject = Instantiate(toSpawn, position == null ? gameObject.transform.position : position.position, Quaternion.identity) as GameObject;
+                var spawnedObject = Instantiate(toSpawn, position == null ? gameObject.transform.position : position.position, Quaternion.identity);
 
                 if (inObject)
                     spawnedObject.transform.parent = gameObject.transform;
