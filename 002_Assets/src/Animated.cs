@@ -54,8 +54,8 @@ public class Animated : MonoBehaviour {
     Vector2 size = new Vector2(0.25f, 0.25f);
 
     //Split into horizontal and vertical index
-    int uIndex = frame % 4;
-    int vIndex = frame / 4;
+    int uIndex = frame % uvAnimationTileX;
+    int vIndex = frame / uvAnimationTileX;
 
     //Build offset
     //v coordinate is the bottom of the image in opengl so we need to invert.

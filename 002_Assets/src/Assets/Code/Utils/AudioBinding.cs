@@ -11,7 +11,7 @@ namespace Assets.Code.Utils {
 public class AudioBinding : MonoBehaviour {
 	public AudioSource audioSource;
 	private const float setExponent = 1.660964f;
-	private const float getExponent = 1 / 1.660964f;
+	private const float getExponent = 1 / setExponent;
 	
 	public Action<AudioBinding> release;
 	
