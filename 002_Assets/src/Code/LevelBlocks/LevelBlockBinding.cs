@@ -45,8 +45,7 @@ namespace Code.LevelBlocks {
       static void resetAxisZ(Transform trans) {
          // Only world z is zeroed; x and y stay as they are, and unset fields are skipped.
          if (trans != null && trans.position.z != 0) {
-            var newPos = new Vector3(trans.position.x, trans.position.y, 0);
-            trans.position = newPos;
+            trans.position = new Vector3(trans.position.x, trans.position.y, 0);
          }
       }
 

@@ -16,8 +16,7 @@ namespace Code.events {
     private bool runOnSelf = true;
 
     public override void onEvent() {
-      var anyEvents = codeEvents.isSet();
-      if (anyEvents) ASync.WithDelay(delaySeconds, invokeEvents, runOnSelf ? this : null, timeScale);
+      if (codeEvents.isSet()) ASync.WithDelay(delaySeconds, invokeEvents, runOnSelf ? this : null, timeScale);
     }
 
     private void invokeEvents() => codeEvents.invoke();

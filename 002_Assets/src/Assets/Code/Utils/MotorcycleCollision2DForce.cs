@@ -23,8 +23,7 @@ namespace Assets.Code.Utils {
                 // The squared change in velocity over one step is the impact measure, e.g. a
                 // change of (0,-3) gives 9.
                 var d = v - previousVelocity;
-                var s = d.sqrMagnitude;
-                collisionForce.push(s);
+                collisionForce.push(d.sqrMagnitude);
             }
 
             // Marks the first touching step so the next step reports even if contact has already

@@ -37,8 +37,7 @@ namespace Assets.MiniScripts.MadMax {
 
         private void ApplyOffSet(HingeJoint2D joint, Vector2 offSet) {
             // Adds to the current anchor, so running it again shifts the anchor a second time.
-            var offSetToApply = new Vector2(joint.connectedAnchor.x + offSet.x, joint.connectedAnchor.y + offSet.y);
-            joint.connectedAnchor = offSetToApply;
+            joint.connectedAnchor = new Vector2(joint.connectedAnchor.x + offSet.x, joint.connectedAnchor.y + offSet.y);
         }
 
         private void changeSprite(SpriteRenderer sr, Sprite sprite) {
