@@ -16,11 +16,10 @@ namespace Code.events {
     private bool runOnSelf = true;
 
     public override void onEvent() {
-      var anyEvents = codeEvents.isSet();
-      if (anyEvents) ASync.WithDelay(delaySeconds, alg, runOnSelf ? this : null, timeScale);
+      if (codeEvents.isSet()) ASync.WithDelay(delaySeconds, invokeEvents, runOnSelf ? this : null, timeScale);
     }
 
-    private void alg() => codeEvents.invoke();
+    private void invokeEvents() => codeEvents.invoke();
   }
 
 }
