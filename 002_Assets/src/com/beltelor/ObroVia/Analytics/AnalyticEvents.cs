@@ -118,9 +118,9 @@ namespace com.beltelor.ObroVia.Analytics {
     public CrunchyData crunchy => new CrunchyData(
       type: "tlpiab-purchase",
       crunchyExtraParams:
-        ((IDictionary<string, string>) new Dictionary<string, string> {
+        new Dictionary<string, string> {
           {"sku", sku},
-        }).addOptAnd(
+        }.addOptAnd(
           "errorNo" ,
           error.map(a => a.errorNo.ToString())
         )

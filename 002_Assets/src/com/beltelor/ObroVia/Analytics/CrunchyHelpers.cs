@@ -7,8 +7,8 @@ namespace com.beltelor.ObroVia.Analytics {
   public static class CrunchyHelpers {
     [PublicAPI]
     public static readonly Str<Option<AdNetwork>> networkOptStr =
-      ((Str<Option<AdNetwork>>) new Str.LambdaStr<Option<AdNetwork>>(option =>
+      new Str.LambdaStr<Option<AdNetwork>>(option =>
         option.fold("no-fill", net => net.name())
-      ));
+      );
   }
 }

@@ -6,7 +6,6 @@
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;
 using com.beltelor.LORVARELLib.Android;
-using com.beltelor.LORVARELLib.Android.Bindings.android.content;
 using com.beltelor.LORVARELLib.Android.Bindings.android.telephony;
 using com.beltelor.LORVARELLib.Android.Bindings.com.beltelor.tlplib;
 using com.beltelor.LORVARELLib.Concurrent;
@@ -28,7 +27,7 @@ namespace com.beltelor.ObroVia.Services {
       // immediately. Otherwise the location lookup's right value is flattened into an Option.
       androidCountryCode =
         UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android
-          ? ((Context) AndroidActivity.current).telephonyManager.phoneCountryIso.fold(
+          ? AndroidActivity.current.telephonyManager.phoneCountryIso.fold(
               () => LORVARELBridge.countryCodeFromLastKnownLocation.map(a => a.rightValue.flatten()),
               country => Future.successful(F.some(country))
             )
