@@ -1,5 +1,5 @@
 using com.beltelor.LORVARELLib.Functional;
-using FirebaseImmutableList = System.Collections.Immutable.ImmutableList<string>;
+using System.Collections.Immutable;
 using FirebaseEvent = com.beltelor.LORVARELLib.Android.Bindings.com.google.firebase.analytics.FirebaseEvent;
 
 namespace com.beltelor.ObroVia.Analytics {
@@ -8,7 +8,7 @@ namespace com.beltelor.ObroVia.Analytics {
     /// The left side carries a list of strings instead of an event, so callers must handle both
     /// outcomes before sending.
     /// </summary>
-    public static Either<FirebaseImmutableList, FirebaseEvent> toFirebase(this IFirebaseEvent evt) =>
+    public static Either<ImmutableList<string>, FirebaseEvent> toFirebase(this IFirebaseEvent evt) =>
       FirebaseEvent.a(evt.eventName, evt.firebaseParams());
   }
 }
