@@ -85,14 +85,14 @@ namespace com.beltelor.ObroVia.Components.MouseCursor {
             // The step is screen height times speed times frame time: at 1080 px, speed 0.75 and
             // 0.016 s, about 13 px. Both axes are scaled by height, so movement speed is the same
             // horizontally and vertically.
-            var x2 = Screen.height / (1/currentCursorMovementSpeed) * Time.unscaledDeltaTime;
+            var step = Screen.height / (1/currentCursorMovementSpeed) * Time.unscaledDeltaTime;
             // Clamped to the last pixel so the raycast point stays on screen.
             cursorPosition.x = Mathf.Clamp(
-              cursorPosition.x + x2 * x, 
+              cursorPosition.x + step * x, 
               0, Screen.width - 1
             );
             cursorPosition.y = Mathf.Clamp(
-              cursorPosition.y + x2 * y, 
+              cursorPosition.y + step * y, 
               0, Screen.height - 1
             );
 
