@@ -75,14 +75,13 @@ namespace com.beltelor.ObroVia.Purchases {
     HelpItem androidSkuHelp { get {
       // The caution warning replaces only a HelpType.None result, so length messages from strHelp
       // take precedence.
-      var baseArgs =
+      return
         strHelp(() => androidSku, MAX_LENGTH_ANDROID_SKU, true)
           // Take care text only if there is no other message
           .mapVal(help => help.Type == HelpType.None
             ? new HelpItem(HelpType.Warning, "Take care when changing this value, this is tied to Google Play purchases!")
             : help
           );
-      return baseArgs;
     } }
 
     [SerializeField] bool _consumable;
