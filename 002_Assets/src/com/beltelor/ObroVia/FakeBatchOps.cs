@@ -13,7 +13,7 @@ namespace com.beltelor.ObroVia {
 		public void redeemCode(string code) {
 			// Warning reads as "FakeBatchOps: redeemCode(CODE)"; a null code formats as empty, so
 			// nothing throws.
-			if (Log.isWarn) Log.warn(string.Format("{0}: {1}({2})", "FakeBatchOps", "redeemCode", code), null);
+			if (Log.isWarn) Log.warn($"{nameof(FakeBatchOps)}: {nameof(redeemCode)}({code})");
 		}
 	}
 }

@@ -55,10 +55,10 @@ namespace com.beltelor.ObroVia.Configuration {
 
     public override string ToString() {
       return "KidozCfg["
-        + string.Format("{0}: {1}, ", "publisherID", publisherID)
-        + string.Format("{0}: {1}, ", "securityToken", securityToken)
-        + string.Format("{0}: {1}, ", "offerwallMode", offerwallMode)
-        + string.Format("{0}: {1}", "moreExpensiveThanBanner", moreExpensiveThanBanner)
+        + $"{nameof(publisherID)}: {publisherID}, "
+        + $"{nameof(securityToken)}: {securityToken}, "
+        + $"{nameof(offerwallMode)}: {offerwallMode}, "
+        + $"{nameof(moreExpensiveThanBanner)}: {moreExpensiveThanBanner}"
         + "]";
     }
 
@@ -67,7 +67,7 @@ namespace com.beltelor.ObroVia.Configuration {
     /// </summary>
     public struct GameButton {
       public override string ToString() {
-        return string.Format("{0}[", "GameButton") + "]";
+        return $"{nameof(GameButton)}[" + "]";
       }
     }
 
@@ -99,9 +99,9 @@ namespace com.beltelor.ObroVia.Configuration {
       }
 
       public override string ToString() {
-        return string.Format("{0}[", "SdkButton")
-          + string.Format("{0}: {1}, ", "panelType", panelType)
-          + string.Format("{0}: {1} ", "handlePosition", handlePosition)
+        return $"{nameof(SdkButton)}["
+          + $"{nameof(panelType)}: {panelType}, "
+          + $"{nameof(handlePosition)}: {handlePosition} "
           + "]";
       }
     }

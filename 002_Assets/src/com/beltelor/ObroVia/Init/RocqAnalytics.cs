@@ -11,7 +11,7 @@ namespace com.beltelor.ObroVia.Init {
   public class RocqAnalyticsNoOp : IRocqAnalytics {
     public void initialize() {
       // Skips building the message unless debug logging is enabled.
-      if (Log.isDebug) Log.rdebug("Not initializing Rocq, not enabled or not building for Android.", null);
+      if (Log.isDebug) Log.rdebug("Not initializing Rocq, not enabled or not building for Android.");
     }
   }
 }
