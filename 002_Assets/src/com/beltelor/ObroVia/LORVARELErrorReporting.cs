@@ -52,7 +52,7 @@ namespace com.beltelor.ObroVia {
             new UserInterface.Id(ObroViaAnalytics.clientId.value)
           );
 
-          var error = new SendOnErrorData(
+          var sendOnErrorData = new SendOnErrorData(
             "obrovia", eData.appInfo, extraData,
             new UserInterface(
               obroViaData,
@@ -65,8 +65,8 @@ namespace com.beltelor.ObroVia {
 
           // In the editor errors are only logged, not sent.
           var reporter = Application.isEditor 
-            ? SentryAPI.createLogOnError(error, dsn)
-            : SentryAPI.createSendOnError(error, dsn.reportingUrl, dsn.keys, eData.onlySendUniqueErrors);
+            ? SentryAPI.createLogOnError(sendOnErrorData, dsn)
+            : SentryAPI.createSendOnError(sendOnErrorData, dsn.reportingUrl, dsn.keys, eData.onlySendUniqueErrors);
 
           ErrorReporter.registerToUnity(reporter);
           if (Log.isDebug) Log.rdebug("Registered sentry error reporter");
