@@ -75,12 +75,12 @@ namespace com.beltelor.ObroVia.AdNetworks {
         },
         data => {
           var cacheResult = new Subject<CacheResult>();
-          var bannerListener = createInterstitialListener();
-          bannerListener.loaded += () => cacheResult.push(CacheResult.Loaded);
-          bannerListener.failed += _ => cacheResult.push(CacheResult.Failed);
+          var interstitialListener = createInterstitialListener();
+          interstitialListener.loaded += () => cacheResult.push(CacheResult.Loaded);
+          interstitialListener.failed += _ => cacheResult.push(CacheResult.Failed);
           // Calls to load and show wait on a future that completes one second after the factory
           // runs, so neither reaches the native ad before that delay.
-          var interstitial = Future.successful(new MobFoxInterstitial(data.mobFoxCfg, bannerListener))
+          var interstitial = Future.successful(new MobFoxInterstitial(data.mobFoxCfg, interstitialListener))
             .flatMap(ad => Future.delay(1.second(), F.unit).map(_ => ad));
           return interstitialFns(NETWORK,
             () => interstitial.onComplete(ad => ad.load()), 

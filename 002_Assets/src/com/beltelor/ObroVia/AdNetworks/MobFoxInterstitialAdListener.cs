@@ -25,22 +25,22 @@ namespace com.beltelor.ObroVia.AdNetworks {
     public event Action shown; // onShow
     public MobFoxInterstitialAdListener() : base("com.mobfox.sdk.interstitialads.InterstitialAdListener") { }
     
-    public void onInterstitialLoaded(AndroidJavaObject banner) => 
+    public void onInterstitialLoaded(AndroidJavaObject interstitial) => 
       invoke(() => loaded);
     /// <summary>
     /// As with the banner listener, failed subscribers get only the exception message.
     /// </summary>
-    public void onInterstitialFailed(AndroidJavaObject banner, AndroidJavaObject exception) =>
+    public void onInterstitialFailed(AndroidJavaObject interstitial, AndroidJavaObject exception) =>
       invoke(() => failed, new Throwable(exception).message);
-    public void onInterstitialClosed(AndroidJavaObject banner) =>
+    public void onInterstitialClosed(AndroidJavaObject interstitial) =>
       invoke(() => closed);
     public void onInterstitialFinished() => invoke(() => finished);
-    public void onInterstitialClicked(AndroidJavaObject banner) => 
+    public void onInterstitialClicked(AndroidJavaObject interstitial) => 
       invoke(() => clicked);
     /// <summary>
     /// The shown event has no subscribers in this adapter.
     /// </summary>
-    public void onInterstitialShown(AndroidJavaObject banner) => 
+    public void onInterstitialShown(AndroidJavaObject interstitial) => 
       invoke(() => shown);
   }
 }
