@@ -186,11 +186,11 @@ namespace com.beltelor.ObroVia.AdNetworks {
     }
 
     public static InterstitialFns standardInterstitialFns(
-      AdNetwork NETWORK,
+      AdNetwork network,
       IStandardInterstitial interstitial,
       IObservable<CacheResult> interstitialLoaded
     ) => interstitialFns(
-      network: NETWORK, 
+      network: network, 
       cache: interstitial.load,
       show: interstitial.show,
       cacheResult: interstitialLoaded,
@@ -198,12 +198,12 @@ namespace com.beltelor.ObroVia.AdNetworks {
     );
 
     public static IncentivizedFns standardIncentivizedFns(
-      AdNetwork NETWORK,
+      AdNetwork network,
       IStandardIncentivized incentivized,
       IObservable<CacheResult> incentivizedLoaded
     ) {
       return incentivizedFns(
-        network: NETWORK,
+        network: network,
         cache: incentivized.load,
         show: () => {
           // The future completes with the adWatched flag from the first callback after show.
@@ -245,7 +245,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
     public static IncentivizedFns incentivizedFns(
       AdNetwork network, Action cache, Fn<Future<bool>> show, IObservable<CacheResult> cacheResult, Fn<bool> check = null
     ) {
-      var showInterstitial = check == null
+      var showIncentivized = check == null
         ? new ShowIncentivizedFn(show)
         : new ShowIncentivizedFn(() => {
           if (check()) return show();
@@ -256,7 +256,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
             return Future<bool>.successful(false);
           }
         });
-      return new IncentivizedFns(waterfallFns(network, cache, showInterstitial, cacheResult, check));
+      return new IncentivizedFns(waterfallFns(network, cache, showIncentivized, cacheResult, check));
     }
 
     /// <summary>

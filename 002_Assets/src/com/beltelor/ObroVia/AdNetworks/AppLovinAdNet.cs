@@ -27,32 +27,32 @@ namespace com.beltelor.ObroVia.AdNetworks {
           var cfg = initData.cfg;
           // The default plugin is shared: the console actions and the ad functions below all drive
           // this same instance.
-          var appLoving = AppLovin.getDefaultPlugin();
+          var appLovin = AppLovin.getDefaultPlugin();
           // The callback object's name is what setAdListener registers, so it has to exist first;
           // DontDestroyOnLoad keeps it alive across scene loads so callbacks keep arriving.
           var callbacks = new GameObject("applovin callbacks").AddComponent<AppLovinCallbacks>();
           // SetAdListener MUST be called before initializeSdk.
-          appLoving.setAdListener(callbacks.name);
+          appLovin.setAdListener(callbacks.name);
           UnityEngine.Object.DontDestroyOnLoad(callbacks);
           if (ObroVia.adNetworkLogging.value) {
             callbacks.eventReceived += logger<string>(NETWORK, "eventReceived");
           }
-          appLoving.setSdkKey(cfg.appLovin.sdkKey);
-          appLoving.initializeSdk();
+          appLovin.setSdkKey(cfg.appLovin.sdkKey);
+          appLovin.initializeSdk();
 
           // Console actions call the SDK directly, so they affect the same preloaded ads the
           // game's interstitial and incentivized functions use.
           DConsole.instance.onShow += dc => {
             var registrar = dc.registrarFor(NETWORK.ToString());
-            registrar.register("Preload interstitial", appLoving.preloadInterstitial);
-            registrar.register("Interstitial loaded?", appLoving.hasPreloadedInterstitial);
-            registrar.register("Show Interstitial", () => appLoving.showInterstitial());
-            registrar.register("Load Incentivized", appLoving.loadIncentInterstitial);
-            registrar.register("Has Incentivized?", appLoving.isIncentInterstitialReady);
-            registrar.register("Show Incentivized", () => appLoving.showIncentInterstitial());
+            registrar.register("Preload interstitial", appLovin.preloadInterstitial);
+            registrar.register("Interstitial loaded?", appLovin.hasPreloadedInterstitial);
+            registrar.register("Show Interstitial", () => appLovin.showInterstitial());
+            registrar.register("Load Incentivized", appLovin.loadIncentInterstitial);
+            registrar.register("Has Incentivized?", appLovin.isIncentInterstitialReady);
+            registrar.register("Show Incentivized", () => appLovin.showIncentInterstitial());
           };
 
-          return createData(new FactoryData(appLoving, callbacks));
+          return createData(new FactoryData(appLovin, callbacks));
         }, createBannerFns: null, createInterstitialFns: data => {
           var cacheResult = new Subject<CacheResult>();
           data.callbacks.onInterstitialLoad += success =>
@@ -67,7 +67,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
             cacheResult.push(success ? CacheResult.Ad : CacheResult.Fail);
           // Each show subscribes fresh handlers; the first of approved, rejected, timeout or
           // closed-early completes the future, true only for approval.
-          Fn<Future<bool>> show = () => Future<bool>.async((p, _) => {
+          Fn<Future<bool>> show = () => Future<bool>.async((p, f) => {
             Action
               rewardSuccess = () => p.complete(true),
               rewardFailure = () => p.complete(false);
@@ -76,7 +76,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
             data.callbacks.onRewardTimeout += rewardFailure;
             data.callbacks.onUserClosedEarly += rewardFailure;
             // Unsubscribes once complete so earlier shows do not react to later reward events.
-            _.onComplete(_1 => {
+            f.onComplete(_ => {
               data.callbacks.onRewardApproved -= rewardSuccess;
               data.callbacks.onRewardRejected -= rewardFailure;
               data.callbacks.onRewardTimeout -= rewardFailure;

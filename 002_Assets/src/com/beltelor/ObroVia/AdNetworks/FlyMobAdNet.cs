@@ -22,9 +22,9 @@ namespace com.beltelor.ObroVia.AdNetworks {
           RuntimePlatform.Android,
           RuntimePlatform.IPhonePlayer
         }, initData => {
-          var f = initData.cfg.flyMob;
-          FlyMob.SetDnt(f.doNotTrack);
-          FlyMob.SetCoppa(f.coppa);
+          var cfg = initData.cfg.flyMob;
+          FlyMob.SetDnt(cfg.doNotTrack);
+          FlyMob.SetCoppa(cfg.coppa);
           // Testing is only switched on here, never off, so a value set earlier in the session
           // stays in effect.
           if (ObroVia.adNetworkTestMode.value) FlyMob.SetTesting(true);
@@ -44,7 +44,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
             HasObjFn<FlyMobInterstitial> hasInterstitial = () => F.opt(interstitial);
             reg.register("Create Interstitial", () => {
               // Creating again replaces the reference without destroying the previous ad object.
-              interstitial = new FlyMobInterstitial(f.interstitialZoneId);
+              interstitial = new FlyMobInterstitial(cfg.interstitialZoneId);
               var l = new InterstitialListener();
               registerInterstitialLogging(l);
               interstitial.AddListener(l);
@@ -59,7 +59,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
             });
           };
           // Carries only the FlyMob config into the interstitial builder below.
-          return createData(new FactoryData(f));
+          return createData(new FactoryData(cfg));
         }, createInterstitialFns: data => {
           // One ad object per provider instance, using the configured interstitial zone.
           var interstitial = new FlyMobInterstitial(data.cfg.interstitialZoneId);

@@ -66,8 +66,8 @@ namespace com.beltelor.ObroVia.AdNetworks {
         if (Log.isDebug) InMobiBridge.setLogLevel(InMobiBridge.LogLevel.DEBUG);
         // Age group and gender are applied before init, once per configured value. An empty list
         // skips the call, and with several values the last one is the last set.
-        foreach (var level in cfg.ageGroup) InMobiBridge.setAgeGroup(level);
-        foreach (var level in cfg.gender) InMobiBridge.setGender(level);
+        foreach (var ageGroup in cfg.ageGroup) InMobiBridge.setAgeGroup(ageGroup);
+        foreach (var gender in cfg.gender) InMobiBridge.setGender(gender);
         
         // Listeners are created after init, one for the waterfall's ad of each kind; the console's
         // ads get their own, so their events reach no ad of the waterfall.
@@ -96,13 +96,13 @@ namespace com.beltelor.ObroVia.AdNetworks {
           foreach (var g in new [] {InMobiCfg.Gender.MALE, InMobiCfg.Gender.FEMALE}) {
             registrar.register($"gender={g}", () => InMobiBridge.setGender(g));
           }
-          foreach (var g in new [] {
+          foreach (var ageGroup in new [] {
             InMobiCfg.AgeGroup.BELOW_18,
             InMobiCfg.AgeGroup.BETWEEN_18_AND_20, InMobiCfg.AgeGroup.BETWEEN_21_AND_24,
             InMobiCfg.AgeGroup.BETWEEN_25_AND_34, InMobiCfg.AgeGroup.BETWEEN_35_AND_54,
             InMobiCfg.AgeGroup.ABOVE_55
           }) {
-            registrar.register($"age group={g}", () => InMobiBridge.setAgeGroup(g));
+            registrar.register($"age group={ageGroup}", () => InMobiBridge.setAgeGroup(ageGroup));
           }
           var isTopBanner = false;
           foreach (var b in DConsole.bools) {

@@ -129,15 +129,15 @@ namespace com.beltelor.ObroVia.AdNetworks {
           var consoleData = new FactoryData(consoleBannerListener, consoleInterstitialListener, inneractiveCfg);
           // register console
           DConsole.instance.onShow += dc => {
-            var dconsole = dc.registrarFor(NETWORK.ToString());
+            var registrar = dc.registrarFor(NETWORK.ToString());
             foreach (var level in com.beltelor.LORVARELLib.Android.AndroidLogLevels.levels) {
-              dconsole.register(
+              registrar.register(
                 $"log level={level}",
                 () => InneractiveBridge.setLogLevel(level)
               );
             }
             foreach (var b in DConsole.bools) {
-              dconsole.register(
+              registrar.register(
                 $"video test mode={b}",
                 () => InneractiveBridge.setVideoTestMode(b)
               );
@@ -147,11 +147,11 @@ namespace com.beltelor.ObroVia.AdNetworks {
             // whatever value is set when it is created.
             bool isTopBanner = false;
             foreach (var b in DConsole.bools) {
-              dconsole.register($"top banner={b}", () => isTopBanner = b);
+              registrar.register($"top banner={b}", () => isTopBanner = b);
             }
 
-            registerBannerDConsole(dconsole, "banner", () => createBanner(consoleData, isTopBanner));
-            registerInterstitialDConsole(dconsole, "interstitial", () => createInterstitial(consoleData));
+            registerBannerDConsole(registrar, "banner", () => createBanner(consoleData, isTopBanner));
+            registerInterstitialDConsole(registrar, "interstitial", () => createInterstitial(consoleData));
           };
 
           // Blocks game input while a banner is expanded. This depends on onExpanded and

@@ -108,7 +108,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
           Fn<RevMobBanner> createBanner = () =>
             data.revmob.CreateBanner((int) rect.xMin, (int) rect.yMin, (int) rect.width, (int) rect.height);
 
-          var b = new BannerShowHideFns(
+          var showHide = new BannerShowHideFns(
             show: () => {
               // Showing is skipped until the network reports a received banner, so a banner still
               // loading is never shown.
@@ -161,7 +161,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
             };
           });
 
-          return bannerFns(AdNetwork.RevMob, fetch, ()=>hasBanner, b.show, b.hide, cacheResult);
+          return bannerFns(AdNetwork.RevMob, fetch, ()=>hasBanner, showHide.show, showHide.hide, cacheResult);
         },
         data => {
           var interstitialResult =
