@@ -48,7 +48,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
       Option<ITiming> timing
     ) {
       this.analytics = analytics;
-      bannerShowing = activeBanner.map(opt => opt.map(cr => cr.network));
+      bannerShowing = activeBanner.map(opt => opt.map(ad => ad.network));
 
       var initDeps = new AdNetworkProvider.FactoryInitDependencies(config, analytics);
       foreach (var t in timing) t.openScope("provider create");
@@ -154,7 +154,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
                                          - a.cooldownBetweenInterstitials)
                                .getOrElse(() => int.MinValue);
       cooldownBetweenInterstitials =
-        config.interstitials.map(_ => _.cooldownBetweenInterstitials).getOrElse(() => 0);
+        config.interstitials.map(a => a.cooldownBetweenInterstitials).getOrElse(() => 0);
 
       registerToDConsole(factories);
     }
@@ -186,7 +186,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
       // own adStatusChanged stream.
       var initObservable =
         initLazy.asFuture().toRxVal()
-         .flatMap(_ => _.fold(
+         .flatMap(initOpt => initOpt.fold(
             Observable.empty<IAdStatus<A>>(),
             a => a.adStatusChanged
           ));
@@ -328,15 +328,15 @@ namespace com.beltelor.ObroVia.AdNetworks {
       r.register($"{name} has ad", () => ctrl.hasAd);
       r.register($"{name} consume", () => lastConsume = ctrl.retrieveAd());
       r.register($"{name} run {nameof(lastConsume)}", () => {
-        foreach (var cr in lastConsume) run(cr.value);
+        foreach (var ad in lastConsume) run(ad.value);
       });
       foreach (var t in run2)
         r.register($"{name} {t._1} {nameof(lastConsume)}",
           () => {
-            foreach (var cr in lastConsume) t._2(cr.value);
+            foreach (var ad in lastConsume) t._2(ad.value);
           });
       r.register($"{name} consumed {nameof(lastConsume)}", () => {
-        foreach (var cr in lastConsume) cr.consumed();
+        foreach (var ad in lastConsume) ad.consumed();
       });
     }
 
@@ -396,10 +396,10 @@ namespace com.beltelor.ObroVia.AdNetworks {
       return banner.flatMap(ctrl =>
         ctrl.retrieveAd()
             .tap(opt => reportToAnalytics(AdFormat.Banner, analyticsScreenName, opt))
-            .map(cr => {
-               cr.value.show();
-               activeBanner.value = cr.some();
-               return cr.network;
+            .map(ad => {
+               ad.value.show();
+               activeBanner.value = ad.some();
+               return ad.network;
              })
       );
     }
@@ -429,7 +429,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
                future
                   .timeout(timeout)
                   .onComplete(
-                     _ => _.voidFold(_1 => {
+                     result => result.voidFold(_ => {
                        if (Log.isError)
                          Log.error($"Incentivized show timeout ({timeout}) for " +
                                    $"network {ad.network}");

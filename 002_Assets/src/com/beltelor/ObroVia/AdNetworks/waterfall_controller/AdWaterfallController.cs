@@ -253,8 +253,8 @@ namespace com.beltelor.ObroVia.AdNetworks.waterfall_controller {
                 var state = adNetworkStates.get(entry.network);
                 // A network is left alone while it is fetching or its ad is being consumed.
                 // Otherwise its entry goes back to Initial.
-                var isRailEmpty = !state.exists(a => a.isFetching() || a.isConsuming());
-                if (isRailEmpty) {
+                var isIdle = !state.exists(a => a.isFetching() || a.isConsuming());
+                if (isIdle) {
                     waterfall[i] = entry.withState(AdWaterfallState.Initial);
                     state = adNetworkStates.get(entry.network);
                     var isReady = state.exists(a => a.isReady());
