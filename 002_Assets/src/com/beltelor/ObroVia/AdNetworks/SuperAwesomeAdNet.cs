@@ -99,21 +99,21 @@ namespace com.beltelor.ObroVia.AdNetworks {
 
           // Only load success and load failure are forwarded as availability changes; any other
           // SDK event is ignored by the switch.
-          var _onAvailabilityChange = new Subject<AdNetworkProviderHelpers.CacheResult>();
+          var onAvailabilityChange = new Subject<AdNetworkProviderHelpers.CacheResult>();
 
           interstitial.events.subscribe(evt => {
             switch (evt) {
               case SuperAwesome.SAEvent.AdLoaded:
-                _onAvailabilityChange.push(AdNetworkProviderHelpers.CacheResult.Ad);
+                onAvailabilityChange.push(AdNetworkProviderHelpers.CacheResult.Ad);
                 break;
               case SuperAwesome.SAEvent.AdFailedToLoad:
-                _onAvailabilityChange.push(AdNetworkProviderHelpers.CacheResult.Fail);
+                onAvailabilityChange.push(AdNetworkProviderHelpers.CacheResult.Fail);
                 break;
             }
           });
 
           return AdNetworkProviderHelpers.interstitialFns(
-            NETWORK, interstitial.load, interstitial.play, _onAvailabilityChange, 
+            NETWORK, interstitial.load, interstitial.play, onAvailabilityChange, 
             interstitial.hasAvailable
           );
         }, null, null

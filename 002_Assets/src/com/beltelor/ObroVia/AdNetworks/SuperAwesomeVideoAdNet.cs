@@ -35,23 +35,23 @@ namespace com.beltelor.ObroVia.AdNetworks {
         var c = data.cfg;
         var video = new SAVideo(c.videoId, c.isParentalGateEnabled, data.testModeEnabled);
 
-        var _onAvailabilityChange = new Subject<AdNetworkProviderHelpers.CacheResult>();
+        var onAvailabilityChange = new Subject<AdNetworkProviderHelpers.CacheResult>();
 
         // Maps load events to availability the same way the interstitial does; other events
         // produce no push.
         video.events.subscribe(evt => {
           switch (evt) {
             case SuperAwesome.SAEvent.AdLoaded:
-              _onAvailabilityChange.push(AdNetworkProviderHelpers.CacheResult.Ad);
+              onAvailabilityChange.push(AdNetworkProviderHelpers.CacheResult.Ad);
               break;
             case SuperAwesome.SAEvent.AdFailedToLoad:
-              _onAvailabilityChange.push(AdNetworkProviderHelpers.CacheResult.Fail);
+              onAvailabilityChange.push(AdNetworkProviderHelpers.CacheResult.Fail);
               break;
           }
         });
 
         return AdNetworkProviderHelpers.interstitialFns(
-          NETWORK, video.load, () => showVideo(video), _onAvailabilityChange, 
+          NETWORK, video.load, () => showVideo(video), onAvailabilityChange, 
           video.hasAvailable
         );
       },

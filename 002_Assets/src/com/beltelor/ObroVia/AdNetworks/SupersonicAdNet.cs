@@ -168,11 +168,11 @@ namespace com.beltelor.ObroVia.AdNetworks {
           return AdNetworkProviderHelpers.createData(new SupersonicFactoryData(cfg));
         }, null,
         data => {
-          var _onAvailabilityChange = new Subject<CacheResult>();
+          var onAvailabilityChange = new Subject<CacheResult>();
           // These handlers are never removed, so each call of this factory adds another set that
           // pushes to its own subject.
-          SupersonicEvents.onInterstitialReadyEvent += () => _onAvailabilityChange.push(CacheResult.Ad);
-          SupersonicEvents.onInterstitialLoadFailedEvent += _ => _onAvailabilityChange.push(CacheResult.Fail);
+          SupersonicEvents.onInterstitialReadyEvent += () => onAvailabilityChange.push(CacheResult.Ad);
+          SupersonicEvents.onInterstitialLoadFailedEvent += _ => onAvailabilityChange.push(CacheResult.Fail);
           SupersonicEvents.onInterstitialInitFailedEvent += error => {
             if (Log.isError) Log.error($"{NETWORK}|{"onInterstitialLoadFailedEvent"}: {error}");
           };
@@ -191,7 +191,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
             NETWORK,
             () => initedFtr.onComplete(_ => Supersonic.Agent.loadInterstitial()),
             () => Supersonic.Agent.showInterstitial(),
-            _onAvailabilityChange, () => Supersonic.Agent.isInterstitialReady()
+            onAvailabilityChange, () => Supersonic.Agent.isInterstitialReady()
           );
         }, data => {
           // Each call shows a rewarded video and resolves true when the reward event fires, or
@@ -200,30 +200,30 @@ namespace com.beltelor.ObroVia.AdNetworks {
             new Fn<Future<bool>>(() => Future<bool>.async((p, f) => {
               Action<SupersonicPlacement> didComplete = _ => p.complete(true);
               Action didNotComplete = () => p.complete(false);
-              Action<SupersonicError> didNotComplete2 = _ => didNotComplete();
+              Action<SupersonicError> showFailed = _ => didNotComplete();
               SupersonicEvents.onRewardedVideoAdRewardedEvent += didComplete;
               SupersonicEvents.onRewardedVideoAdClosedEvent += didNotComplete;
-              SupersonicEvents.onRewardedVideoShowFailEvent += didNotComplete2;
+              SupersonicEvents.onRewardedVideoShowFailEvent += showFailed;
 
               // Handlers are detached once the future completes, so one playback's events never
               // resolve a later future.
               f.onComplete(_ => {
                 SupersonicEvents.onRewardedVideoAdRewardedEvent -= didComplete;
                 SupersonicEvents.onRewardedVideoAdClosedEvent -= didNotComplete;
-                SupersonicEvents.onRewardedVideoShowFailEvent -= didNotComplete2;
+                SupersonicEvents.onRewardedVideoShowFailEvent -= showFailed;
               });
 
               Supersonic.Agent.showRewardedVideo(data.cfg.incentivizedName);
             }));
 
-          var _onAvailabilityChange = new Subject<CacheResult>();
+          var onAvailabilityChange = new Subject<CacheResult>();
           // Tracks the previous availability so losing a cached ad is reported as Expired, while
           // being unavailable with nothing cached before is reported as Fail. For example true
           // then false gives Ad then Expired; false then false gives Fail twice.
           bool hasAdCached = false;
           // Subscribed before rewarded video init runs so the first availability change is caught.
           SupersonicEvents.onVideoAvailabilityChangedEvent += available => {
-            _onAvailabilityChange.push(
+            onAvailabilityChange.push(
               available ? CacheResult.Ad : (hasAdCached ? CacheResult.Expired : CacheResult.Fail)
               );
             hasAdCached = available;
@@ -233,7 +233,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
           return incentivizedFns(
             NETWORK, 
             () => { }, 
-            incentivized, _onAvailabilityChange, () => Supersonic.Agent.isRewardedVideoAvailable()
+            incentivized, onAvailabilityChange, () => Supersonic.Agent.isRewardedVideoAvailable()
           );
         },
         null
