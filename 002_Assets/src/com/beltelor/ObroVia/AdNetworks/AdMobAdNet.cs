@@ -138,22 +138,19 @@ namespace com.beltelor.ObroVia.AdNetworks {
           );
         },
         data => {
-          // Keeps the factory data in a local so the load lambda captures the value, not the
-          // parameter.
-          var data0 = data;
           var cacheResult = new Subject<IAdStatus<ShowInterstitialFn>>();
           // Each waterfall load builds a new InterstitialAd, and its result goes out through the
           // one shared cacheResult subject, so subscribers cannot tell which ad a result came
           // from.
           return new InterstitialFns(AdWaterfallInit.a<ShowInterstitialFn>(AdNetwork.AdMob, () => {
-            var newAd = new InterstitialAd(data0.cfg.interstitialId);
+            var newAd = new InterstitialAd(data.cfg.interstitialId);
             // The pushed show function is bound to this particular ad instance, so showing always
             // plays the ad that reported loaded.
             newAd.OnAdLoaded += (sender, args) => ASync.OnMainThread(() => cacheResult.push(AdStatus<ShowInterstitialFn>.GotAd.a(newAd.Show)));
             newAd.OnAdFailedToLoad += (sender, args) => ASync.OnMainThread(() => cacheResult.push(AdStatus<ShowInterstitialFn>.Failure.generalInstance));
             if (ObroVia.adNetworkLogging.value) registerInterstitialLogging(newAd);
             newAd.LoadAd(createRequest(
-              data0.cfg.childDirected, "interstitial"
+              data.cfg.childDirected, "interstitial"
             ).Build());
           }, cacheResult));
         }

@@ -63,8 +63,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
     /// Same as loggerAct, but adapted to System.Action for APIs that expect that type.
     /// </summary>
     public static Action<A> logger<A>(AdNetwork network, string prefix) {
-      var logger = loggerAct<A>(network,prefix);
-      return logger.Invoke;
+      return loggerAct<A>(network,prefix).Invoke;
     }
 
     public static void log0(AdNetwork network, string prefix) {

@@ -194,9 +194,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
             var registrar = dc.registrarFor(NETWORK.ToString());
             bool isTopBanner = false;
             foreach (var b in DConsole.bools) {
-              // Copies the loop variable so each registered action captures its own value.
-              var b1 = b;
-              registrar.register($"top banner={b1}", () => { isTopBanner = b1; });
+              registrar.register($"top banner={b}", () => { isTopBanner = b; });
             }
 
             // Default size for console-created banners, independent of the configured bannerSize.

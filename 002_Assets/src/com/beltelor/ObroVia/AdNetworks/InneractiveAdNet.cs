@@ -2,7 +2,6 @@ using com.beltelor.ObroVia.Configuration;
 using com.beltelor.LORVARELLib.Android.Ads;
 using com.beltelor.LORVARELLib.Components.DebugConsole;
 using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Reactive;
 using Unit = com.beltelor.LORVARELLib.Functional.Unit;
@@ -102,7 +101,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
           var inneractiveCfg = cfg.inneractive;
 
           // The log level has to be set before init so the SDK's startup messages use it.
-          if (((Ref<bool>) ObroVia.adNetworkLogging).value) 
+          if (ObroVia.adNetworkLogging.value) 
             InneractiveBridge.setLogLevel(com.beltelor.LORVARELLib.Android.AndroidLogLevel.Info);
           // Init runs before any listener or ad is created, so ads are never built on an SDK that
           // isn't running.
@@ -112,7 +111,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
           var bannerListener = new InneractiveBannerAdListener();
           var interstitialListener = new InneractiveInterstitialAdListener();
           // The logging flag is read once here; turning it on later adds no debug listeners.
-          if (((Ref<bool>) ObroVia.adNetworkLogging).value) {
+          if (ObroVia.adNetworkLogging.value) {
             setupDebugListeners(bannerListener);
             setupDebugListeners(interstitialListener);
           }
@@ -122,7 +121,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
           // waterfall.
           var consoleBannerListener = new InneractiveBannerAdListener();
           var consoleInterstitialListener = new InneractiveInterstitialAdListener();
-          if (((Ref<bool>) ObroVia.adNetworkLogging).value) {
+          if (ObroVia.adNetworkLogging.value) {
             setupDebugListeners(consoleBannerListener);
             setupDebugListeners(consoleInterstitialListener);
           }

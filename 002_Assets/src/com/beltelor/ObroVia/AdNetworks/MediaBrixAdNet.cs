@@ -47,8 +47,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
             new AdNetworkProvider.Factory<FactoryData>(
                 AdNetwork.MediaBrix, new[] { RuntimePlatform.Android },
                 initData => {
-                    LORVARELConfig c = initData.cfg;
-                    MediaBrixCfg cfg = c.mediabrix;
+                    MediaBrixCfg cfg = initData.cfg.mediabrix;
 
                     var listener = new MediabrixEventListener();
                     // logging for our own iteration purposes in the app

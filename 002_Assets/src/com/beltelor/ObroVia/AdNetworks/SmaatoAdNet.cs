@@ -233,10 +233,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
           () => interstitial.onComplete(i => i.load()),
           () => interstitial.onComplete(i => i.show()),
           cacheResult,
-          () => {
-            var f = interstitial.value;
-            return f.exists(i => i.isInterstitialReady);
-          }
+          () => interstitial.value.exists(i => i.isInterstitialReady)
         );
       },
       null, null

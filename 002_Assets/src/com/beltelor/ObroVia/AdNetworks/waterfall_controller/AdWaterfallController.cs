@@ -138,9 +138,8 @@ namespace com.beltelor.ObroVia.AdNetworks.waterfall_controller {
             var normal = retrieveNormal();
             // The ready entry earliest in the waterfall wins. Only if no unconsumed entry is ready
             // do we take any ready network, regardless of its entry's state.
-            var outOfOrder = normal ? normal : retrieveOutOfOrder();
-            var ret = outOfOrder.map(toAd);
-            return ret;
+            var retrieved = normal ? normal : retrieveOutOfOrder();
+            return retrieved.map(toAd);
         }
 
         private Ad toAd(System.Tpl<AdNetwork, A> t) =>
