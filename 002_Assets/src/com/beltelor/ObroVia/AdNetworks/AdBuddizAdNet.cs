@@ -31,13 +31,13 @@ namespace com.beltelor.ObroVia.AdNetworks {
 
             const string TAG_A = "AdBuddizRewardedVideoManager";
             AdBuddizRewardedVideoManager.didFetch +=
-              () => log0(NETWORK, $"{TAG_A}.{"didFetch"}");
+              () => log0(NETWORK, $"{TAG_A}.didFetch");
             AdBuddizRewardedVideoManager.didFail +=
-              err => log(NETWORK, $"{TAG_A}.{"didFail"}", err);
+              err => log(NETWORK, $"{TAG_A}.didFail", err);
             AdBuddizRewardedVideoManager.didComplete +=
-              () => log0(NETWORK, $"{TAG_A}.{"didComplete"}");
+              () => log0(NETWORK, $"{TAG_A}.didComplete");
             AdBuddizRewardedVideoManager.didNotComplete +=
-              () => log0(NETWORK, $"{TAG_A}.{"didNotComplete"}");
+              () => log0(NETWORK, $"{TAG_A}.didNotComplete");
           }
           #endregion
 

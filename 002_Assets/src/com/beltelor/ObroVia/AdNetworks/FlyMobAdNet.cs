@@ -96,23 +96,23 @@ namespace com.beltelor.ObroVia.AdNetworks {
       // Logging handlers are attached only if the flag is set when the listener is wired; changing
       // the flag later does not affect existing listeners.
       if (!ObroVia.adNetworkLogging.value) return;
-      listener.loaded += logger0(NETWORK, $"{"interstitial"} {"loaded"}");
-      listener.failed += logger0(NETWORK, $"{"interstitial"} {"failed"}");
-      listener.shown += logger0(NETWORK, $"{"interstitial"} {"shown"}");
-      listener.clicked += logger0(NETWORK, $"{"interstitial"} {"clicked"}");
-      listener.closed += logger0(NETWORK, $"{"interstitial"} {"closed"}");
-      listener.expired += logger0(NETWORK, $"{"interstitial"} {"expired"}");
+      listener.loaded += logger0(NETWORK, "interstitial loaded");
+      listener.failed += logger0(NETWORK, "interstitial failed");
+      listener.shown += logger0(NETWORK, "interstitial shown");
+      listener.clicked += logger0(NETWORK, "interstitial clicked");
+      listener.closed += logger0(NETWORK, "interstitial closed");
+      listener.expired += logger0(NETWORK, "interstitial expired");
     }
 
     static void registerRewardedLogging(RewardedListener listener) {
       if (!ObroVia.adNetworkLogging.value) return;
-      listener.loaded += logger0(NETWORK, $"{"rewarded"} {"loaded"}");
-      listener.failed += logger0(NETWORK, $"{"rewarded"} {"failed"}");
-      listener.shown += logger0(NETWORK, $"{"rewarded"} {"shown"}");
-      listener.closed += logger0(NETWORK, $"{"rewarded"} {"closed"}");
-      listener.expired += logger0(NETWORK, $"{"rewarded"} {"expired"}");
-      listener.started += logger0(NETWORK, $"{"rewarded"} {"started"}");
-      listener.completed += logger0(NETWORK, $"{"rewarded"} {"completed"}");
+      listener.loaded += logger0(NETWORK, "rewarded loaded");
+      listener.failed += logger0(NETWORK, "rewarded failed");
+      listener.shown += logger0(NETWORK, "rewarded shown");
+      listener.closed += logger0(NETWORK, "rewarded closed");
+      listener.expired += logger0(NETWORK, "rewarded expired");
+      listener.started += logger0(NETWORK, "rewarded started");
+      listener.completed += logger0(NETWORK, "rewarded completed");
     }
 
     class InterstitialListener : IFlyMobInterstitialListener {

@@ -31,16 +31,16 @@ namespace com.beltelor.ObroVia.AdNetworks {
     /// </summary>
     static void setupDebugListeners(InneractiveBannerAdListener listener) {
       setupBaseDebugListeners("banner", listener);
-      listener.onCollapsed += logger0(NETWORK, $"{"banner"} {nameof(listener.onCollapsed)}");
-      listener.onExpanded += logger0(NETWORK, $"{"banner"} {nameof(listener.onExpanded)}");
-      listener.onResized += logger0(NETWORK, $"{"banner"} {nameof(listener.onResized)}");
+      listener.onCollapsed += logger0(NETWORK, $"banner {nameof(listener.onCollapsed)}");
+      listener.onExpanded += logger0(NETWORK, $"banner {nameof(listener.onExpanded)}");
+      listener.onResized += logger0(NETWORK, $"banner {nameof(listener.onResized)}");
     }
 
     static void setupDebugListeners(InneractiveInterstitialAdListener listener) {
       setupBaseDebugListeners("interstitial", listener);
-      listener.onShow += logger0(NETWORK, $"{"interstitial"} {nameof(listener.onShow)}");
-      listener.onDismiss += logger0(NETWORK, $"{"interstitial"} {nameof(listener.onDismiss)}");
-      listener.onVideoCompleted += logger0(NETWORK, $"{"interstitial"} {nameof(listener.onVideoCompleted)}");
+      listener.onShow += logger0(NETWORK, $"interstitial {nameof(listener.onShow)}");
+      listener.onDismiss += logger0(NETWORK, $"interstitial {nameof(listener.onDismiss)}");
+      listener.onVideoCompleted += logger0(NETWORK, $"interstitial {nameof(listener.onVideoCompleted)}");
     }
 
     /// <summary>

@@ -241,18 +241,18 @@ namespace com.beltelor.ObroVia.AdNetworks {
 
     static void setupDebugListeners(SmaatoBannerStateListener stateListener, SmaatoBannerAdListener bannerListener) {
       bannerListener.bannerReady += logger0(NETWORK, "bannerReady");
-      bannerListener.bannerLoadFailed += loggerAct<string>(NETWORK, $"{"bannerLoadFailed"}");
+      bannerListener.bannerLoadFailed += loggerAct<string>(NETWORK, "bannerLoadFailed");
       bannerListener.bannerNoFill += logger0(NETWORK, "bannerNoFill");
       stateListener.willOpenLandingPage += logger0(NETWORK, "willOpenLandingPage");
       stateListener.willCloseLandingPage += logger0(NETWORK, "willCloseLandingPage");
     }
 
     static void setupDebugListeners(SmaatoInterstitialAdListener interstitialListener) {
-      interstitialListener.failedToLoadAd += logger0(NETWORK, "interstitial " + "failedToLoadAd");
-      interstitialListener.readyToShow += logger0(NETWORK, "interstitial " + "readyToShow");
-      interstitialListener.willOpenLandingPage += logger0(NETWORK, "interstitial " + "willOpenLandingPage");
-      interstitialListener.willClose += logger0(NETWORK, "interstitial " + "willClose");
-      interstitialListener.willShow += logger0(NETWORK, "interstitial " + "willShow");
+      interstitialListener.failedToLoadAd += logger0(NETWORK, "interstitial failedToLoadAd");
+      interstitialListener.readyToShow += logger0(NETWORK, "interstitial readyToShow");
+      interstitialListener.willOpenLandingPage += logger0(NETWORK, "interstitial willOpenLandingPage");
+      interstitialListener.willClose += logger0(NETWORK, "interstitial willClose");
+      interstitialListener.willShow += logger0(NETWORK, "interstitial willShow");
     }
   }
 

@@ -16,21 +16,21 @@ namespace com.beltelor.ObroVia.AdNetworks {
     public new const AdNetwork NETWORK = AdNetwork.SmaatoVideo;
 
     static void setupVideoDebugListeners(string prefix, SmaatoVASTAdListener videoListener) {
-      videoListener.failedToLoadAd += logger0(NETWORK, $"{prefix} {"failedToLoadAd"}");
-      videoListener.readyToShow += logger0(NETWORK, $"{prefix} {"readyToShow"}");
-      videoListener.willOpenLandingPage += logger0(NETWORK, $"{prefix} {"willOpenLandingPage"}");
-      videoListener.willClose += logger0(NETWORK, $"{prefix} {"willClose"}");
-      videoListener.willShow += logger0(NETWORK, $"{prefix} {"willShow"}");
+      videoListener.failedToLoadAd += logger0(NETWORK, $"{prefix} failedToLoadAd");
+      videoListener.readyToShow += logger0(NETWORK, $"{prefix} readyToShow");
+      videoListener.willOpenLandingPage += logger0(NETWORK, $"{prefix} willOpenLandingPage");
+      videoListener.willClose += logger0(NETWORK, $"{prefix} willClose");
+      videoListener.willShow += logger0(NETWORK, $"{prefix} willShow");
     }
     /// <summary>
     /// Logs rewarded-video progress events, from start through each quartile to completion.
     /// </summary>
     static void setupRewardedVideoDebugListeners(string prefix, SmaatoRewardedVideoListener listener) {
-      listener.rewardedVideoStarted += logger0(NETWORK, $"{prefix} {"rewardedVideoStarted"}");
-      listener.firstQuartileCompleted += logger0(NETWORK, $"{prefix} {"firstQuartileCompleted"}");
-      listener.secondQuartileCompleted += logger0(NETWORK, $"{prefix} {"secondQuartileCompleted"}");
-      listener.thirdQuartileCompleted += logger0(NETWORK, $"{prefix} {"thirdQuartileCompleted"}");
-      listener.rewardedVideoCompleted += logger0(NETWORK, $"{prefix} {"rewardedVideoCompleted"}");
+      listener.rewardedVideoStarted += logger0(NETWORK, $"{prefix} rewardedVideoStarted");
+      listener.firstQuartileCompleted += logger0(NETWORK, $"{prefix} firstQuartileCompleted");
+      listener.secondQuartileCompleted += logger0(NETWORK, $"{prefix} secondQuartileCompleted");
+      listener.thirdQuartileCompleted += logger0(NETWORK, $"{prefix} thirdQuartileCompleted");
+      listener.rewardedVideoCompleted += logger0(NETWORK, $"{prefix} rewardedVideoCompleted");
     }
 
     public static readonly AdNetworkProvider.IFactory factory = new Factory<FactoryData>(

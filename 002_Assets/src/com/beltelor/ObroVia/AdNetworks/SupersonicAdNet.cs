@@ -174,7 +174,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
           SupersonicEvents.onInterstitialReadyEvent += () => onAvailabilityChange.push(CacheResult.Ad);
           SupersonicEvents.onInterstitialLoadFailedEvent += _ => onAvailabilityChange.push(CacheResult.Fail);
           SupersonicEvents.onInterstitialInitFailedEvent += error => {
-            if (Log.isError) Log.error($"{NETWORK}|{"onInterstitialLoadFailedEvent"}: {error}");
+            if (Log.isError) Log.error($"{NETWORK}|onInterstitialLoadFailedEvent: {error}");
           };
 
           // Loading must wait for interstitial init success; the promise is created before init is
