@@ -1,5 +1,3 @@
-using System.Runtime.CompilerServices;
-
 namespace com.beltelor.ObroVia.AdNetworks;
 using System;
 using com.beltelor.LORVARELLib.Concurrent;

@@ -11,7 +11,6 @@ using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Reactive;
 using static com.beltelor.ObroVia.AdNetworks.AdNetworkProvider;
-using static UnityEngine.RuntimePlatform;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   /// <summary>

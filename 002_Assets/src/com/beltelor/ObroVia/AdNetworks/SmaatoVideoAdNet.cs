@@ -5,7 +5,6 @@ using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Reactive;
 using UnityEngine;
 using static com.beltelor.ObroVia.AdNetworks.AdNetworkProvider;
-using static UnityEngine.RuntimePlatform;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
 using static com.beltelor.LORVARELLib.Functional.F;

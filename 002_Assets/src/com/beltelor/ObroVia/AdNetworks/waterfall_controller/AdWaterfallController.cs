@@ -11,7 +11,6 @@ using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;
 using com.beltelor.LORVARELLib.Reactive;
 using UnityEngine;
-using n=System.Runtime.CompilerServices;
 
 namespace com.beltelor.ObroVia.AdNetworks.waterfall_controller {
     public class AdWaterfallController<A> : IAdWaterfallController<A> {
