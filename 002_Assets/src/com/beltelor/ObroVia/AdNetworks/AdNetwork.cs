@@ -47,7 +47,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
     /// Shares value 28 with GreedyGame, so casting 28 back yields whichever name the runtime picks,
     /// and only GreedyGame has an entry in map.
     /// </summary>
-    GreedyFox = 28,
+    GreedyFox = GreedyGame,
     MobFox = 29,
 
     Ampiri = 30,
