@@ -63,8 +63,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
     /// Same as loggerAct, but adapted to System.Action for APIs that expect that type.
     /// </summary>
     public static Action<A> logger<A>(AdNetwork network, string prefix) {
-      var logger = loggerAct<A>(network,prefix);
-      return logger.Invoke;
+      return loggerAct<A>(network,prefix).Invoke;
     }
 
     public static void log0(AdNetwork network, string prefix) {
@@ -186,11 +185,11 @@ namespace com.beltelor.ObroVia.AdNetworks {
     }
 
     public static InterstitialFns standardInterstitialFns(
-      AdNetwork NETWORK,
+      AdNetwork network,
       IStandardInterstitial interstitial,
       IObservable<CacheResult> interstitialLoaded
     ) => interstitialFns(
-      network: NETWORK, 
+      network: network, 
       cache: interstitial.load,
       show: interstitial.show,
       cacheResult: interstitialLoaded,
@@ -198,12 +197,12 @@ namespace com.beltelor.ObroVia.AdNetworks {
     );
 
     public static IncentivizedFns standardIncentivizedFns(
-      AdNetwork NETWORK,
+      AdNetwork network,
       IStandardIncentivized incentivized,
       IObservable<CacheResult> incentivizedLoaded
     ) {
       return incentivizedFns(
-        network: NETWORK,
+        network: network,
         cache: incentivized.load,
         show: () => {
           // The future completes with the adWatched flag from the first callback after show.
@@ -245,7 +244,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
     public static IncentivizedFns incentivizedFns(
       AdNetwork network, Action cache, Fn<Future<bool>> show, IObservable<CacheResult> cacheResult, Fn<bool> check = null
     ) {
-      var showInterstitial = check == null
+      var showIncentivized = check == null
         ? new ShowIncentivizedFn(show)
         : new ShowIncentivizedFn(() => {
           if (check()) return show();
@@ -256,7 +255,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
             return Future<bool>.successful(false);
           }
         });
-      return new IncentivizedFns(waterfallFns(network, cache, showInterstitial, cacheResult, check));
+      return new IncentivizedFns(waterfallFns(network, cache, showIncentivized, cacheResult, check));
     }
 
     /// <summary>

@@ -2,7 +2,6 @@ using com.beltelor.ObroVia.Configuration;
 using com.beltelor.LORVARELLib.Android.Ads;
 using com.beltelor.LORVARELLib.Components.DebugConsole;
 using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Reactive;
 using Unit = com.beltelor.LORVARELLib.Functional.Unit;
@@ -32,16 +31,16 @@ namespace com.beltelor.ObroVia.AdNetworks {
     /// </summary>
     static void setupDebugListeners(InneractiveBannerAdListener listener) {
       setupBaseDebugListeners("banner", listener);
-      listener.onCollapsed += logger0(NETWORK, $"{"banner"} {nameof(listener.onCollapsed)}");
-      listener.onExpanded += logger0(NETWORK, $"{"banner"} {nameof(listener.onExpanded)}");
-      listener.onResized += logger0(NETWORK, $"{"banner"} {nameof(listener.onResized)}");
+      listener.onCollapsed += logger0(NETWORK, $"banner {nameof(listener.onCollapsed)}");
+      listener.onExpanded += logger0(NETWORK, $"banner {nameof(listener.onExpanded)}");
+      listener.onResized += logger0(NETWORK, $"banner {nameof(listener.onResized)}");
     }
 
     static void setupDebugListeners(InneractiveInterstitialAdListener listener) {
       setupBaseDebugListeners("interstitial", listener);
-      listener.onShow += logger0(NETWORK, $"{"interstitial"} {nameof(listener.onShow)}");
-      listener.onDismiss += logger0(NETWORK, $"{"interstitial"} {nameof(listener.onDismiss)}");
-      listener.onVideoCompleted += logger0(NETWORK, $"{"interstitial"} {nameof(listener.onVideoCompleted)}");
+      listener.onShow += logger0(NETWORK, $"interstitial {nameof(listener.onShow)}");
+      listener.onDismiss += logger0(NETWORK, $"interstitial {nameof(listener.onDismiss)}");
+      listener.onVideoCompleted += logger0(NETWORK, $"interstitial {nameof(listener.onVideoCompleted)}");
     }
 
     /// <summary>
@@ -102,7 +101,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
           var inneractiveCfg = cfg.inneractive;
 
           // The log level has to be set before init so the SDK's startup messages use it.
-          if (((Ref<bool>) ObroVia.adNetworkLogging).value) 
+          if (ObroVia.adNetworkLogging.value) 
             InneractiveBridge.setLogLevel(com.beltelor.LORVARELLib.Android.AndroidLogLevel.Info);
           // Init runs before any listener or ad is created, so ads are never built on an SDK that
           // isn't running.
@@ -112,7 +111,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
           var bannerListener = new InneractiveBannerAdListener();
           var interstitialListener = new InneractiveInterstitialAdListener();
           // The logging flag is read once here; turning it on later adds no debug listeners.
-          if (((Ref<bool>) ObroVia.adNetworkLogging).value) {
+          if (ObroVia.adNetworkLogging.value) {
             setupDebugListeners(bannerListener);
             setupDebugListeners(interstitialListener);
           }
@@ -122,22 +121,22 @@ namespace com.beltelor.ObroVia.AdNetworks {
           // waterfall.
           var consoleBannerListener = new InneractiveBannerAdListener();
           var consoleInterstitialListener = new InneractiveInterstitialAdListener();
-          if (((Ref<bool>) ObroVia.adNetworkLogging).value) {
+          if (ObroVia.adNetworkLogging.value) {
             setupDebugListeners(consoleBannerListener);
             setupDebugListeners(consoleInterstitialListener);
           }
           var consoleData = new FactoryData(consoleBannerListener, consoleInterstitialListener, inneractiveCfg);
           // register console
           DConsole.instance.onShow += dc => {
-            var dconsole = dc.registrarFor(NETWORK.ToString());
+            var registrar = dc.registrarFor(NETWORK.ToString());
             foreach (var level in com.beltelor.LORVARELLib.Android.AndroidLogLevels.levels) {
-              dconsole.register(
+              registrar.register(
                 $"log level={level}",
                 () => InneractiveBridge.setLogLevel(level)
               );
             }
             foreach (var b in DConsole.bools) {
-              dconsole.register(
+              registrar.register(
                 $"video test mode={b}",
                 () => InneractiveBridge.setVideoTestMode(b)
               );
@@ -147,11 +146,11 @@ namespace com.beltelor.ObroVia.AdNetworks {
             // whatever value is set when it is created.
             bool isTopBanner = false;
             foreach (var b in DConsole.bools) {
-              dconsole.register($"top banner={b}", () => isTopBanner = b);
+              registrar.register($"top banner={b}", () => isTopBanner = b);
             }
 
-            registerBannerDConsole(dconsole, "banner", () => createBanner(consoleData, isTopBanner));
-            registerInterstitialDConsole(dconsole, "interstitial", () => createInterstitial(consoleData));
+            registerBannerDConsole(registrar, "banner", () => createBanner(consoleData, isTopBanner));
+            registerInterstitialDConsole(registrar, "interstitial", () => createInterstitial(consoleData));
           };
 
           // Blocks game input while a banner is expanded. This depends on onExpanded and

@@ -11,7 +11,6 @@ using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Reactive;
 using static com.beltelor.ObroVia.AdNetworks.AdNetworkProvider;
-using static UnityEngine.RuntimePlatform;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   /// <summary>
@@ -233,10 +232,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
           () => interstitial.onComplete(i => i.load()),
           () => interstitial.onComplete(i => i.show()),
           cacheResult,
-          () => {
-            var f = interstitial.value;
-            return f.exists(i => i.isInterstitialReady);
-          }
+          () => interstitial.value.exists(i => i.isInterstitialReady)
         );
       },
       null, null
@@ -244,18 +240,18 @@ namespace com.beltelor.ObroVia.AdNetworks {
 
     static void setupDebugListeners(SmaatoBannerStateListener stateListener, SmaatoBannerAdListener bannerListener) {
       bannerListener.bannerReady += logger0(NETWORK, "bannerReady");
-      bannerListener.bannerLoadFailed += loggerAct<string>(NETWORK, $"{"bannerLoadFailed"}");
+      bannerListener.bannerLoadFailed += loggerAct<string>(NETWORK, "bannerLoadFailed");
       bannerListener.bannerNoFill += logger0(NETWORK, "bannerNoFill");
       stateListener.willOpenLandingPage += logger0(NETWORK, "willOpenLandingPage");
       stateListener.willCloseLandingPage += logger0(NETWORK, "willCloseLandingPage");
     }
 
     static void setupDebugListeners(SmaatoInterstitialAdListener interstitialListener) {
-      interstitialListener.failedToLoadAd += logger0(NETWORK, "interstitial " + "failedToLoadAd");
-      interstitialListener.readyToShow += logger0(NETWORK, "interstitial " + "readyToShow");
-      interstitialListener.willOpenLandingPage += logger0(NETWORK, "interstitial " + "willOpenLandingPage");
-      interstitialListener.willClose += logger0(NETWORK, "interstitial " + "willClose");
-      interstitialListener.willShow += logger0(NETWORK, "interstitial " + "willShow");
+      interstitialListener.failedToLoadAd += logger0(NETWORK, "interstitial failedToLoadAd");
+      interstitialListener.readyToShow += logger0(NETWORK, "interstitial readyToShow");
+      interstitialListener.willOpenLandingPage += logger0(NETWORK, "interstitial willOpenLandingPage");
+      interstitialListener.willClose += logger0(NETWORK, "interstitial willClose");
+      interstitialListener.willShow += logger0(NETWORK, "interstitial willShow");
     }
   }
 

@@ -11,7 +11,6 @@ using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;
 using com.beltelor.LORVARELLib.Reactive;
 using UnityEngine;
-using n=System.Runtime.CompilerServices;
 
 namespace com.beltelor.ObroVia.AdNetworks.waterfall_controller {
     public class AdWaterfallController<A> : IAdWaterfallController<A> {
@@ -138,9 +137,8 @@ namespace com.beltelor.ObroVia.AdNetworks.waterfall_controller {
             var normal = retrieveNormal();
             // The ready entry earliest in the waterfall wins. Only if no unconsumed entry is ready
             // do we take any ready network, regardless of its entry's state.
-            var outOfOrder = normal ? normal : retrieveOutOfOrder();
-            var ret = outOfOrder.map(toAd);
-            return ret;
+            var retrieved = normal ? normal : retrieveOutOfOrder();
+            return retrieved.map(toAd);
         }
 
         private Ad toAd(System.Tpl<AdNetwork, A> t) =>
@@ -253,8 +251,8 @@ namespace com.beltelor.ObroVia.AdNetworks.waterfall_controller {
                 var state = adNetworkStates.get(entry.network);
                 // A network is left alone while it is fetching or its ad is being consumed.
                 // Otherwise its entry goes back to Initial.
-                var isRailEmpty = !state.exists(a => a.isFetching() || a.isConsuming());
-                if (isRailEmpty) {
+                var isIdle = !state.exists(a => a.isFetching() || a.isConsuming());
+                if (isIdle) {
                     waterfall[i] = entry.withState(AdWaterfallState.Initial);
                     state = adNetworkStates.get(entry.network);
                     var isReady = state.exists(a => a.isReady());
