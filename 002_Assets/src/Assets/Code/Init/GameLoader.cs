@@ -125,7 +125,7 @@ namespace Assets.Code.Init {
       if (chainBackgroundPlayer) {
         chainBackgroundPlayer.init(chainBackgroundAudio);
         // The chain follows the music setting muted, so its clips stay in step.
-        ((Observable<bool>) Settings.musicEnabled).subscribe(on => {
+        Settings.musicEnabled.subscribe(on => {
           foreach (var source in chainBackgroundPlayer.GetComponents<AudioSource>()) source.mute = !on;
         });
       }
