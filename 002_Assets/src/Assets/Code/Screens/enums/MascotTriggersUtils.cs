@@ -1,7 +1,7 @@
 using com.beltelor.LORVARELLib.Functional;
 
 namespace Assets.Code.Screens.enums {
-  public class MascotTriggers2 {
+  public class MascotTriggersUtils {
     /// <summary>
     /// Maps a lowercase trigger name to its enum value; any other string, including a different
     /// case or null, yields none.
